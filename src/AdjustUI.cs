@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class AdjustUI : MonoBehaviour
+{
+	void Start () 
+	{
+		DoAdjust();
+	}
+
+	/// <summary>
+	/// Has no effect yet; Start calls it once.
+	/// </summary>
+	public void DoAdjust()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Melsatra.ISOMap{
+	public class ColliderToTileMapObject : MonoBehaviour {
+		public ISOTileMapObject ISOTileMapObject;
+	}
+}

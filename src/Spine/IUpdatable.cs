@@ -1,0 +1,10 @@
+namespace Spine
+{
+    public interface IUpdatable
+    {
+        /// <summary>
+        /// Single update call with no arguments.
+        /// </summary>
+        void Update();
+    }
+}

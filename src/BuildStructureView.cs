@@ -159,14 +159,14 @@ public class BuildStructureView : DefaultView
 			_ecoStructure.UserMapStructure.Structure, 
 			_ecoStructure.TreasuryCost, 
             unitTreasury, 
-			_treasuryStatus.Treasury > _ecoStructure.TreasuryCost || _ecoStructure.TreasuryCost == 0,
+			_treasuryStatus.Treasury >= _ecoStructure.TreasuryCost || _ecoStructure.TreasuryCost == 0,
 			UserDataService.GetTranslatedText("UI_TimeUnit_Second")
 		);
 		NonEcoStructureCardView.SetEffect(
 			_nonEcoStructure.UserMapStructure.Structure, 
 			_nonEcoStructure.TreasuryCost, 
 			unitTreasury,
-			_treasuryStatus.Treasury > _nonEcoStructure.TreasuryCost || _nonEcoStructure.TreasuryCost == 0,
+			_treasuryStatus.Treasury >= _nonEcoStructure.TreasuryCost || _nonEcoStructure.TreasuryCost == 0,
 			UserDataService.GetTranslatedText("UI_TimeUnit_Second")
 		);
 		UpdateTranslateText();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RED.Common;
 using RED.Models;
 using UnityEngine;
 using UnityEngine.UI;

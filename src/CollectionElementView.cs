@@ -1,5 +1,4 @@
 using System;
-using RED.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

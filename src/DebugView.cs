@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RED.Models;
-using GameStateSnapshot;
-using UIFramework;
-using RED.Data;
 
 /// <summary>
 /// Debug cheat buttons that write straight into game state.

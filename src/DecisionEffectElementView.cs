@@ -45,7 +45,7 @@ public class DecisionEffectElementView : MonoBehaviour
 	
 	public string GetCharacterHappinessIcon(int characterTypeId)
 	{
-		switch((CharacterSelected)characterTypeId)
+		switch(characterTypeId)
 		{
 			case CharacterSelected.ScientistCard:
 				return "icon_environment";

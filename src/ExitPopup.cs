@@ -1,4 +1,3 @@
-using Constant = RED.Common.Constant;
 using System.Collections.Generic;
 using RED.Models;
 using RED.Service;

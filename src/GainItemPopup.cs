@@ -137,9 +137,9 @@ public class GainItemPopup : Popup
                 x.gameObject.SetActive(false);
             }
 
-            foreach (var star in ImageStar)
+            foreach (var starImage in ImageStar)
             {
-                star.gameObject.SetActive(false);
+                starImage.gameObject.SetActive(false);
             }
 
             SoundManager.StopMusic();

@@ -101,6 +101,7 @@ public class GameManager : MonoBehaviour {
 
 		_userService = new UserService();
 		_userService.Init(_sqliteDatabaseService);
+		_userService.SetTapjoyService(new Melsatra.TapjoyService.TapjoyService());
 		_viewManager.SetUserService(_userService);
 
 		yield return new WaitForEndOfFrame();

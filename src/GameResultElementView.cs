@@ -9,7 +9,7 @@ public class GameResultElementView : MonoBehaviour
 	public GameObject RewardContainer;
 	public Text TextRewardValue;
 
-	public void SetData(string textValue, bool showArrow, bool showReward, int rewardValue = 0)
+	public void SetData(string textValue, bool showArrow, bool showReward = false, int rewardValue = 0)
 	{
 		TextValue.text = textValue;
 		ImageArrow.gameObject.SetActive(showArrow);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Melsatra;
 using Melsatra.ISOMap;
 using RED.Models;
+using RED.Service;
 using UnityEngine;
 
 /// <summary>

@@ -94,9 +94,17 @@ public class IapManager : IIapManager {
 	
 	public void Purchase(int iapStoreId, Action<int, bool> cb) {
 		_cb = cb;
-		_dataService.PurchaseSuccess(iapStoreId);
+		IapStore storeData = _dataService.GetIapStore(iapStoreId);
+		if (storeData.IsIapPurchase()) {
+			_iapService.Purchase(storeData.Sku);
+			return;
+		}
+		bool paid = ((UserService)_dataService).Spend(Currency.Gem, (long)storeData.PurchaseCost);
+		if (paid) {
+			_dataService.PurchaseSuccess(iapStoreId);
+		}
 		if(_cb != null) {
-			_cb(iapStoreId, true);
+			_cb(iapStoreId, paid);
 		}
 	}
 	

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using RED.Service;
 using RED.Models;
-using RED.Models.Season;
+using static RED.Models.Season;
 using Melsatra;
 using DG.Tweening;
 
@@ -315,10 +315,10 @@ public class MainGameView : DefaultView
         CarbonBarContainer.SetAmount(GameStateService.CarbonStatus.CarbonEmission);
 
         // The colour follows the bar state, so SetAmount must run first. High is red, Mid is
-        // orange, anything else is green.
+        // yellow, anything else is green.
         CarbonContainer.AnimateNumberChange(GameStateService.CarbonStatus.CarbonEmission,
                                             CarbonBarContainer.State == CarbonBarState.High ? HUDElementView.ColorType.Red :
-                                                CarbonBarContainer.State == CarbonBarState.Mid ? HUDElementView.ColorType.Orange :
+                                                CarbonBarContainer.State == CarbonBarState.Mid ? HUDElementView.ColorType.Yellow :
                                                                                             HUDElementView.ColorType.Green,
                                             EffectManager.IsPauseCarbonPenaltyEffect);
     }
@@ -579,6 +579,8 @@ public class MainGameView : DefaultView
 
     public void OnNewsClicked()
     {
+        SoundManager.PlayButtonYes();
+        ViewManager.GoToNewsView();
     }
 
     public void OnDebugClicked()

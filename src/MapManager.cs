@@ -4,7 +4,7 @@ using System.Linq;
 using Melsatra;
 using Melsatra.ISOMap;
 using RED.Models;
-using RED.Models.Season;
+using static RED.Models.Season;
 using RED.Service;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -82,9 +82,6 @@ public class MapManager : DisposableMono, IMapManager
         foreach (var tmo in mapObjectList)
         {
             RemoveMapObject(tmo.TileIndexX, tmo.TileIndexY, animate);
-            // Removes the key a second time by tile position, after RemoveMapObject has already
-            // removed it by tile index.
-            _mapObjectDictionary.Remove(GetMapObjectKey(tmo.GetTileX(), tmo.GetTileY()));
         }
         
         SceneryManager.ClearMap();

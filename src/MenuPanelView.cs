@@ -5,7 +5,6 @@ using RED.Models;
 using RED.Service;
 using UnityEngine;
 using UnityEngine.UI;
-using Constant = RED.Common.Constant;
 
 /// <summary>
 /// Main menu screen: shows saved city name, best population and duration, player rank, and loops a

@@ -99,7 +99,6 @@ public class NotEnoughGemPopup : StorePanelView
 
     public override void Back()
     {
-        base.Back();
         this.OnBtnClosePopup();
     }
 }

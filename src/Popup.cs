@@ -27,7 +27,7 @@ public abstract class Popup : DefaultView
     /// Fields are cleared before invoking so a repeated click or Back cannot deliver a second
     /// answer; the router receives the real callback and decides when to call it.
     /// </summary>
-    protected void ClosePopup(CallBackIndex ans)
+    protected void ClosePopup(CallBackIndex ans = CallBackIndex.None)
     {
         Action<CallBackIndex, Action<CallBackIndex>, Popup> cb = this._toViewManagerCB;
         Action<CallBackIndex> action = this._realCB;

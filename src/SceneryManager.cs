@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Melsatra.ISOMap;
-using RED.Models.Season;
+using static RED.Models.Season;
 using UnityEngine;
 
 public class SceneryManager : DisposableMono

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using System;
 using System.Linq.Expressions;
 using RED.Models;
-using RED.View;
 using RED.Service;
 using DG.Tweening;
 using ChartboostSDK;

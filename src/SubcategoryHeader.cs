@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RED.Service;
-using RED.Data;
 
 public class SubcategoryHeader : MonoBehaviour
 {

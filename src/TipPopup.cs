@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using RED.Service;
 using DG.Tweening;
-using RED.Common;
 
 /// <summary>
 /// Confirms buying a tip with gems; Yes closes only when the user can afford the cost.

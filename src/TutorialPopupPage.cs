@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RED.Service;
+using DG.Tweening;
 
 /// <summary>
 /// 教學 Page

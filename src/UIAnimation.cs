@@ -139,7 +139,7 @@ public class UIAnimation : MonoBehaviour
     /// </summary>
     /// <param name="callback">播放完回傳的delegate</param>
     /// <param name="startDelay">延遲播放時間（播放後延遲n秒）</param>
-    public void PlayShowAnimation(System.Action callback, float startDelay = 0f)
+    public void PlayShowAnimation(System.Action callback = null, float startDelay = 0f)
     {
         // Restoring the recorded states first means content hidden by an interrupted play is not
         // left out of _contentList.

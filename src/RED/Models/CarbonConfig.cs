@@ -40,6 +40,12 @@ namespace RED.Models
         [Column("change_amount")]
         public float ChangeAmount { get; set; }
 
+        /// <summary>
+        /// The emission at which this row takes effect (its indicator range).
+        /// </summary>
+        [Ignore]
+        public long EmissionTriggerValue => IndicatorRange;
+
 		#endregion
 	}
 

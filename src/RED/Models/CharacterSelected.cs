@@ -4,22 +4,19 @@ using System;
 
 namespace RED.Models
 {
-	public enum CharacterAnimationIndex
-	{
-		Idle,
-		Idle2,
-		Yes,
-		No,
-		Angry,
-
-	}
-
 	/// <summary>
 	/// Holds the selected character and the latest animation request. Listeners react through
 	/// PropertyChanged.
 	/// </summary>
 	public class CharacterSelected : INotifyPropertyChanged, ICharacterSelected, ICharacterAnimationControl
 	{
+
+		/// <summary>
+		/// Character type ids of the three advisers, as the UI names them.
+		/// </summary>
+		public const int ScientistCard = 1;
+		public const int CapitalistCard = 2;
+		public const int CitizenCard = 3;
 
 		#region Member
 
@@ -110,7 +107,7 @@ namespace RED.Models
 		/// The fields are set before TriggerAnimation, so listeners reading AnimIndex, Loop and CB
 		/// inside the notification see the new request.
 		/// </summary>
-		public void PlayAnimation(CharacterAnimationIndex animIndex, bool loop, System.Action cb = null)
+		public void PlayAnimation(CharacterAnimationIndex animIndex, bool loop = true, System.Action cb = null)
 		{
 
 			_animIndex = animIndex;

@@ -26,6 +26,20 @@ namespace RED.Models
 		public const int ScientistId = 1;
 		public const int CapitalistId = 2;
 		public const int CitizenId = 3;
+
+		/// <summary>
+		/// The same advisers by their field: environment, economy and public support.
+		/// </summary>
+		public const int Environmentalist = ScientistId;
+		public const int Businessman = CapitalistId;
+		public const int Activist = CitizenId;
+
+		public enum Type
+		{
+			Scientist = ScientistId,
+			Capitalist = CapitalistId,
+			Citizen = CitizenId
+		}
 		#endregion
 	}
 }

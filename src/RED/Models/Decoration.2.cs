@@ -6,30 +6,6 @@ using UnityEngine;
 namespace RED.Models
 {
     /// <summary>
-    /// Read-only view of a decoration's static data plus a per-item "new" flag, so callers need not
-    /// touch the underlying Decoration row.
-    /// </summary>
-    public interface IDecorationData
-    {
-        int NumOfStar { get; }
-        string CollectionIconName { get; }
-        string CollectionBigIconName { get; }
-        int DecorationType { get; }
-        int GemDirectBuy { get; }
-        CollectionType CollectionType { get; }
-        int Carbon { get; }
-        int CarbonReleasePeriod { get; }
-        int Treasury { get; }
-        int TreasuryReleasePeriod { get; }
-        bool HasActiveEffect { get; }
-        DecorationEffectType ActiveEffect { get; }
-        bool IsLimited { get; }
-
-        void SetNew(bool isNew);
-        bool IsNew();
-    }
-
-    /// <summary>
     /// One row per decoration id. Decoration is not a column and must be attached after loading, or
     /// every derived property falls back to its default.
     /// </summary>

@@ -7,18 +7,6 @@ using UnityEngine;
 
 namespace RED.Models
 {
-    /// <summary>
-    /// Per-player state for a timed store offer, stored in user_iap_store.
-    /// </summary>
-    public interface IStarterPack
-    {
-        int IapStoreId { get; set; }
-        double RemainTime { get; set; }
-        bool Purchased { get; set; }
-        bool IsNew { get; set; }
-
-    }
-
     [Table("user_iap_store")]
     public class UserIapStore: IDataAccessObject, IStarterPack
     {

@@ -357,7 +357,21 @@ namespace RED.Models
     {
         public const string YesNo       = "YesNo";
         public const string AB          = "A/B";
+
+        // Effect types as the decision result and tip views name them.
+        public const string DecisionTypeCarbon      = EffectType.Carbon;
+        public const string DecisionTypeGrowth      = EffectType.Growth;
+        public const string DecisionTypeGrowth1     = EffectType.Growth1;
+        public const string DecisionTypeTreasury    = EffectType.Treasury;
+        public const string DecisionTypeCoin        = EffectType.Coin;
+        public const string DecisionTypeCoin1       = EffectType.Coin1;
+        public const string DecisionTypeCoin2       = EffectType.Coin2;
+        public const string DecisionTypePopulation  = EffectType.Population;
     }
+
+    // The decision views' names for OutcomeType and EffectDirection.
+    public class DecisionOutcomeType : OutcomeType { }
+    public class DecisionEffect : EffectDirection { }
 
     public class Direction
     {

@@ -2,17 +2,6 @@ using SQLite4Unity3d;
 
 namespace RED.Models
 {
-    /// <summary>
-    /// None and Empty are separate members, with values 0 and 1.
-    /// </summary>
-    public enum DecorationEffectType
-    {
-        None,
-        Empty,
-        Carbon,
-        Treasury
-    }
-
     public interface IDecorationData
     {
         int DecorationId { get; }
@@ -34,7 +23,7 @@ namespace RED.Models
         int Treasury { get; }
         int TreasuryReleasePeriod { get; }
         /// <summary>
-        /// ActiveEffect uses DecorationEffectType, so it can be None or Empty.
+        /// ActiveEffect uses DecorationEffectType, so it can be Empty.
         /// </summary>
         bool HasActiveEffect { get; }
         DecorationEffectType ActiveEffect { get; }

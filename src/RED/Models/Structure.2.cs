@@ -5,29 +5,6 @@ using UnityEngine;
 namespace RED.Models
 {
     /// <summary>
-    /// Read-only view of a structure's static data plus a per-item "new" flag.
-    /// </summary>
-    public interface IStructureData
-    {
-        int StructureId { get; set; }
-        bool IsOwned { get; set; }
-        bool IsSelected { get; set; }
-        int NumOfStar { get; }
-        string CollectionIconName { get; }
-        int GemDirectBuy { get; }
-        CollectionType CollectionType { get; }
-        int MaxBlock { get; }
-        int EarnTreasuryAmount { get; }
-        int EarnTreasuryPeriod { get; }
-        int AdditionalCarbon { get; }
-        int CarbonReleasePeriod { get; }
-        bool IsLimited { get; }
-
-        void SetNew(bool isNew);
-        bool IsNew();
-    }
-
-    /// <summary>
     /// One row per structure id. Structure is not a column and must be attached after loading, or
     /// every derived property returns its default.
     /// </summary>

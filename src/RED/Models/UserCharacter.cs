@@ -1,4 +1,3 @@
-using RED.Common;
 using SQLite4Unity3d;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Melsatra.ISOMap.MiniJSON;
 using RED.Service;
-using RED.UI;
 using System.ComponentModel;
 using System.Linq;
 

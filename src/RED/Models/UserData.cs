@@ -11,7 +11,7 @@ namespace RED.Models
     /// refreshes.
     /// </summary>
     [Table("user_data")]
-    public class UserData : INotifyPropertyChanged, IDataAccessObject, RED.IUserData
+    public class UserData : INotifyPropertyChanged, IDataAccessObject, IUserData
     {
         [PrimaryKey, AutoIncrement, Column("user_id")]
         public int UserId { get; set; }

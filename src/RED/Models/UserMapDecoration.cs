@@ -29,8 +29,8 @@ namespace RED.Models
             {
                 switch (this.Decoration.Type)
                 {
-                    case Decoration.DecorationType.DecoPiece:
-                    case Decoration.DecorationType.Pet:
+                    case Decoration.TypeDecoPiece:
+                    case Decoration.TypePet:
                         // A treasury period takes priority. The carbon period is used only when
                         // the treasury period is 0 or less. Other decoration types keep their
                         // current cooldown.

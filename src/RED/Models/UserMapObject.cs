@@ -1,6 +1,5 @@
 using Melsatra.ISOMap.MiniJSON;
 using RED.Service;
-using RED.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

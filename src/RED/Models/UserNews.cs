@@ -1,5 +1,4 @@
 using RED.Service;
-using RED.UI;
 
 namespace RED.Models
 {

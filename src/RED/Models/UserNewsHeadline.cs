@@ -1,6 +1,5 @@
 using System;
 using RED.Service;
-using RED.UI;
 using System.ComponentModel;
 
 namespace RED.Models

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using RED.Models;
-using Debug = RED.Common.Logger;
 using SQLite4Unity3d;
 
 #pragma warning disable 0067

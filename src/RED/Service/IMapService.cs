@@ -3,7 +3,6 @@ using System.ComponentModel;
 using RED.Models;
 using SQLite4Unity3d;
 using UnityEngine;
-using Debug = RED.Common.Logger;
 
 namespace RED.Service
 {

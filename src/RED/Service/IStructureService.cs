@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SQLite4Unity3d;
 using RED.Models;
-using Debug = RED.Common.Logger;
 
 namespace RED.Service
 {

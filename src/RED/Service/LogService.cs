@@ -40,4 +40,17 @@ namespace RED.Service
             }
         }
     }
+
+    /// <summary>
+    /// Levels passed to LogService: 1 error, 2 warning, 3 normal, 4 developer-only messages.
+    /// </summary>
+    public static class LogLevel
+    {
+        public const int Warning = 2;
+    }
+
+    public static class MessageType
+    {
+        public const int DevOnly = 4;
+    }
 }

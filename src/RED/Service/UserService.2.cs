@@ -9,7 +9,6 @@ using Melsatra.Data;
 using Melsatra.ISOMap.MiniJSON;
 using RED.Models;
 using RED.Service;
-using StansAssets.Foundation.Patterns;
 using UnityEngine;
 using UnityEngine.Purchasing.Security;
 
@@ -210,7 +209,7 @@ namespace RED.Service
 					// The news index is the 1-based position of the current range in the negative
 					// list. A range missing from that list gives IndexOf -1, so the index becomes
 					// 0.
-					PushNews(NewsFeedTypes.CarbonIndicator, Array.IndexOf(_deathRateCarbonNegRangeList, UserCityState.CurrentCarbonEmissionRange) + 1); //1 based index
+					PushNews(NewsType.CarbonIndicator, Array.IndexOf(_deathRateCarbonNegRangeList, UserCityState.CurrentCarbonEmissionRange) + 1); //1 based index
 				}
 			}
 		}
@@ -701,7 +700,7 @@ namespace RED.Service
 				{
 					climateState.CurrentClimateIntensity = _currentClimateDisplay.Intensity;
 					if(!isInit)
-						PushNews(NewsFeedTypes.Climate,climateState.CurrentClimateIntensity);
+						PushNews(NewsType.Climate,climateState.CurrentClimateIntensity);
 				}
 			}
 			CheckEmergencyState(UserCityState);

@@ -2,9 +2,6 @@ using Melsatra.Data;
 using System;
 using UnityEngine;
 using RED.Models;
-using RED.Api;
-using RED.Utility;
-using Melsatra.Device;
 namespace RED.Service
 {
     public partial class UserService
@@ -103,11 +100,11 @@ namespace RED.Service
 
             switch (characterTypeId)
             {
-                case CharacterTypeId.Child:
+                case CharacterType.ScientistId:
                     break;
-                case CharacterTypeId.Male:
+                case CharacterType.CapitalistId:
                     break;
-                case CharacterTypeId.Female:
+                case CharacterType.CitizenId:
                     break;
             }
 

@@ -30,7 +30,7 @@ namespace RED.Service
       if (ud != null && !ud.IsOwned)
       {
         ud.IsOwned = true;
-        ud.SetNew();
+        ud.SetNew(true);
         ud.Save();
       }
     }
@@ -142,7 +142,7 @@ namespace RED.Service
         else
         {
           uc.IsOwned = true;
-          uc.SetNew();
+          uc.SetNew(true);
           uc.Save();
         }
         type = Category.Character;
@@ -302,7 +302,7 @@ namespace RED.Service
         if (uc != null)
         {
           uc.IsOwned = true;
-          uc.SetNew();
+          uc.SetNew(true);
           uc.Save();
         }
         else

@@ -295,7 +295,7 @@ namespace RED.Service
 			}
 		}
 
-		void InitTiers()
+		void InitTiers(bool disableBlocks = true)
 		{
 			List<TierConfig> tierConfigList = _tierConfigList;
 			foreach(TierConfig config in tierConfigList)
@@ -314,7 +314,10 @@ namespace RED.Service
 
 			// This runs after the tiers are assigned, because disabling works by resetting tier
 			// values.
-			DisableBlocksInMapByTier(GeneralConfig.DisableBlocksByTierAmount);
+			if(disableBlocks)
+			{
+				DisableBlocksInMapByTier(GeneralConfig.DisableBlocksByTierAmount);
+			}
 		}
 		#endregion
 

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Melsatra.ISOMap;
-using Melsatra.SaveGame;
 using Melsatra.Data;
 using Melsatra.ISOMap.MiniJSON;
 using RED.Models;
-using REDUtility.Components.Pixel;
-using REDUtility.StandardAssets.ImageEffects;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -778,6 +775,17 @@ namespace RED.Service
                 return false;
             }
 
+            // After a restart nothing of what StartNewGame builds exists yet. It is rebuilt here
+            // without the random parts: props and the rarity pool come from the backup, and the
+            // tiers from the config with no blocks disabled.
+            InitUserNews();
+            InitUserNewsHeadline();
+            InitUserDecisions();
+            InitUserMapCharacters(UserCityState);
+            InitTiers(false);
+            InitUserMapStructurePools();
+            InitMapDecorations();
+
             //Load map
             if (!PlayerPrefs.HasKey(BackupMapJsonKey) || !LoadMapJson(PlayerPrefs.GetString(BackupMapJsonKey),UserMapGridObjects, true))
             {
@@ -827,6 +835,12 @@ namespace RED.Service
             // The climate display is refreshed from the restored city state before the resume
             // event fires.
             UpdateClimateDisplay(UserCityState, UserCityState, UserCityState, true);
+            if (_structureCount < MAX_STRUCTURE_COUNT)
+            {
+                UpdateUserHeadlineAmount("Population", GetNextBuildingTargetPopulation());
+                UpdateUserHeadlineAmount("BuildingCost", NextEcoCandidate.TreasuryCost);
+            }
+            _isGameStarted = _canSaveBackup = true;
 
             //Fire the Resume event last
             TriggerResume = true;

@@ -55,17 +55,17 @@ namespace RED.Service
 					// several variants or an empty list.
 					_translationDictionary = this.Connection.Table<TranslationText>().GroupBy(x => x.Key)
 						.ToDictionary(x => x.Key,
-							x => x.Select(y => y.EnglishText).Where(z => z.Length > 0).ToList());
+							x => x.Select(y => y.EnglishText).Where(z => !string.IsNullOrEmpty(z)).ToList());
 					break;
 				case "CH":
 					_translationDictionary = this.Connection.Table<TranslationText>().GroupBy(x => x.Key)
 						.ToDictionary(x => x.Key,
-							x => x.Select(y => y.SimplifiedChineseText).Where(z => z.Length > 0).ToList());
+							x => x.Select(y => y.SimplifiedChineseText).Where(z => !string.IsNullOrEmpty(z)).ToList());
 					break;
 				case "ZH":
 					_translationDictionary = this.Connection.Table<TranslationText>().GroupBy(x => x.Key)
 						.ToDictionary(x => x.Key,
-							x => x.Select(y => y.TraditionalChineseText).Where(z => z.Length > 0).ToList());
+							x => x.Select(y => y.TraditionalChineseText).Where(z => !string.IsNullOrEmpty(z)).ToList());
 					break;
 			}
 		}

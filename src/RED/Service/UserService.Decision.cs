@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using RED.Api;
 using RED.Models;
 using Melsatra.Data;
 
@@ -54,6 +53,23 @@ namespace RED.Service
         #region Decision
 
         /// <summary>
+        /// Loads the decision tables into the lookups that GenerateDecision and AnswerDecision read:
+        /// outcomes by decision, variances by character type and variance, chances by character type.
+        /// </summary>
+        public void InitDecisions()
+        {
+            this._decisionDictionary = this.Connection.Table<Decision>().ToDictionary(x => x.DecisionId);
+            this._decisionOutcomeDictionary = this.Connection.Table<DecisionOutcome>().GroupBy(x => x.DecisionId)
+                .ToDictionary(x => x.Key, x => x.ToList());
+            this._decisionEffectLevelConfigDictionary = this.Connection.Table<DecisionEffectLevelConfig>()
+                .ToDictionary(x => x.DecisionEffectLevelConfigId);
+            this._decisionVarianceConfigDictionary = this.Connection.Table<DecisionVarianceConfig>().GroupBy(x => x.CharacterTypeId)
+                .ToDictionary(x => x.Key, x => x.GroupBy(y => y.Variance).ToDictionary(y => y.Key, y => y.ToList()));
+            this._decisionChanceConfigDictionary = this.Connection.Table<DecisionChanceConfigNew>().GroupBy(x => x.CharacterTypeId)
+                .ToDictionary(x => x.Key, x => x.ToList());
+        }
+
+        /// <summary>
         /// 입력된 결정에 대한 정보를 반환한다.
         /// </summary>
         public Decision GetDecision(int decisionId)
@@ -96,7 +112,7 @@ namespace RED.Service
             if (!this._decisionVarianceConfigDictionary.ContainsKey(characterType) ||
                 !this._decisionVarianceConfigDictionary[characterType].ContainsKey(variance))
             {
-                this.LogService.Log(string.Format("Decision variance not found, Variance: {0}", variance), LogColor.DEFAULT);
+                LogService.Log(string.Format("Decision variance not found, Variance: {0}", variance));
                 return Mathf.Clamp(baseEffectLevel, 1, 3);
             }
             var varianceConfig = this._decisionVarianceConfigDictionary[characterType][variance];
@@ -133,7 +149,7 @@ namespace RED.Service
             if (!this._decisionChanceConfigDictionary.ContainsKey(characterTypeId) ||
                 this._decisionChanceConfigDictionary[characterTypeId].Count == 0)
             {
-                this.LogService.LogError("CharacterTypeID not found in DecisionChanceConfigDictionary");
+                LogService.LogError("CharacterTypeID not found in DecisionChanceConfigDictionary");
                 return null;
             }
 
@@ -146,13 +162,13 @@ namespace RED.Service
 
             if (availableGroups.Count() == 0)
             {
-                this.LogService.LogError(string.Format(
+                LogService.LogError(string.Format(
                     "No Decision Group Requirements Met: CurrentHighestPopulation: {0:n0}, Treasury: {1:n0}, " +
                     "Checked Groups: ", this.UserCityState.Population, this.UserCityState.Treasury));
 
                 foreach (var groups in this._decisionChanceConfigDictionary[characterTypeId])
                 {
-                    this.LogService.LogError("Group Id: " + groups.GroupId);
+                    LogService.LogError("Group Id: " + groups.GroupId);
                 }
 
                 return null;
@@ -186,7 +202,7 @@ namespace RED.Service
             if (!this._userDecisionGroupDictionary.ContainsKey(groupId) ||
                 this._userDecisionGroupDictionary[groupId].Count == 0)
             {
-                this.LogService.LogError("GroupId not found in UserDecisionGroupDictionary");
+                LogService.LogError("GroupId not found in UserDecisionGroupDictionary");
                 return null;
             }
 
@@ -243,7 +259,7 @@ namespace RED.Service
 
                 if (effectLevelConfig == null)
                 {
-                    this.LogService.LogError(string.Format(
+                    LogService.LogError(string.Format(
                         "Failed to get DecisionEffectLevelConfig for params EffectType: {0}, " +
                         "EffectDirection: {1}, EffectLevel: {2}",
                         outcome.EffectType, outcome.EffectDirection, resultEffectLevel));
@@ -264,7 +280,7 @@ namespace RED.Service
                     }
                     else
                     {
-                        this.LogService.LogError("This decision has multiple effects on same character: " + decisionId);
+                        LogService.LogError("This decision has multiple effects on same character: " + decisionId);
                     }
                 }
                 else if (outcome.OutcomeType == "NO")
@@ -277,7 +293,7 @@ namespace RED.Service
                     }
                     else
                     {
-                        this.LogService.LogError("This decision has multiple effects on same character: " + decisionId);
+                        LogService.LogError("This decision has multiple effects on same character: " + decisionId);
                     }
                 }
             }
@@ -311,26 +327,26 @@ namespace RED.Service
                 // amount against the values current at answer time.
                 case "Carbon":
                     data.AmountFloat = config.EffectAmount;
-                    data.AffectedCharacterId = CharacterTypeId.Child;
+                    data.AffectedCharacterId = CharacterType.ScientistId;
                     break;
                 case "Coin":
                 case "Coin1":
                 case "Coin2":
                     data.AmountLong = config.EffectAmountLong;
-                    data.AffectedCharacterId = CharacterTypeId.Male;
+                    data.AffectedCharacterId = CharacterType.CapitalistId;
                     break;
                 case "Population":
                     data.AmountLong = config.EffectAmountLong;
-                    data.AffectedCharacterId = CharacterTypeId.Female;
+                    data.AffectedCharacterId = CharacterType.CitizenId;
                     break;
                 case "Growth":
                 case "Growth1":
                     data.AmountFloat = config.EffectAmount;
-                    data.AffectedCharacterId = CharacterTypeId.Female;
+                    data.AffectedCharacterId = CharacterType.CitizenId;
                     break;
                 case "Treasury":
                     data.AmountFloat = config.EffectAmount;
-                    data.AffectedCharacterId = CharacterTypeId.Male;
+                    data.AffectedCharacterId = CharacterType.CapitalistId;
                     break;
             }
 

@@ -3,11 +3,8 @@ using UnityEngine;
 using System.Linq;
 using System;
 
-using RED.Api;
 using RED.Models;
 using Melsatra.Data;
-using RED.Purchase;
-using Melsatra.Device;
 
 namespace RED.Service
 {
@@ -109,10 +106,10 @@ namespace RED.Service
             // Selection ids come from GetSelectedDecorationIdByType, which returns 0 when nothing
             // is selected; the map objects are then initialised with whatever GetDecoration
             // returns for that id.
-            this.PetSelectedSource.DecorationId = this.GetSelectedDecorationIdByType(DecorationType.Pet);
+            this.PetSelectedSource.DecorationId = this.GetSelectedDecorationIdByType(DecorationTypeValue.Pet);
             this.PetSelectedSource.Action = RED.Models.DecorationSelected.AnimationIndex.Idle;
 
-            this.DecorationSelectedSource.DecorationId = this.GetSelectedDecorationIdByType(DecorationType.Decoration);
+            this.DecorationSelectedSource.DecorationId = this.GetSelectedDecorationIdByType(DecorationTypeValue.DecoPiece);
             this.DecorationSelectedSource.Action = RED.Models.DecorationSelected.AnimationIndex.Idle;
 
             this._userMapPet = new UserMapDecoration();
@@ -123,7 +120,7 @@ namespace RED.Service
 
 
             var userDeco = this._userDecorationDictionary.Values
-                .Where(x => x.DecorationType == DecorationType.Floor && x.IsSelected).FirstOrDefault();
+                .Where(x => x.DecorationType == DecorationTypeValue.Floor && x.IsSelected).FirstOrDefault();
 
             if (userDeco != null)
             {
@@ -319,7 +316,7 @@ namespace RED.Service
             if (this._decorationTypeToDecorationIdsDictionary == null)
             {
                 this._decorationTypeToDecorationIdsDictionary = new Dictionary<int, List<int>>();
-                for (int type = DecorationType.Pet; type <= DecorationType.Floor; type++)
+                for (int type = DecorationTypeValue.Pet; type <= DecorationTypeValue.Floor; type++)
                 {
                     this._decorationTypeToDecorationIdsDictionary[type] =
                         new List<int>(

@@ -63,7 +63,7 @@ namespace RED.Service
         private CharacterSelected _capitalistSelectedSource;
 
         private Dictionary<int, UserCharacter> _userCharacterDictionary = new Dictionary<int, UserCharacter>();
-        private Dictionary<int, List<int>> _characterTypeToCharacterIdList = new Dictionary<int, List<int>>();
+        private Dictionary<int, List<int>> _characterTypeToCharacterIdList;
 
         #endregion //Variables
         #endregion //ICharacterService
@@ -123,8 +123,8 @@ namespace RED.Service
         private Dictionary<int, Dictionary<string, List<DecisionVarianceConfig>>> _decisionVarianceConfigDictionary 
             = new Dictionary<int, Dictionary<string, List<DecisionVarianceConfig>>>();
         private Dictionary<int, List<DecisionChanceConfigNew>> _decisionChanceConfigDictionary = new Dictionary<int, List<DecisionChanceConfigNew>>();
-        private Dictionary<int, UserDecision> _userDecisionDictionary = new Dictionary<int, UserDecision>();
-        private Dictionary<int, List<UserDecision>> _userDecisionGroupDictionary = new Dictionary<int, List<UserDecision>>();
+        private Dictionary<int, UserDecision> _userDecisionDictionary;
+        private Dictionary<int, List<UserDecision>> _userDecisionGroupDictionary;
         private DecisionData _currentDecisionData;
 
         #endregion //Variables
@@ -164,8 +164,6 @@ namespace RED.Service
 
         #region Variables
 
-        private UserCityState _userCityState;
-
         /// <summary>
         /// The long trigger fields start at 0 and the bool triggers start at false until they are
         /// set.
@@ -196,13 +194,6 @@ namespace RED.Service
         /// null before use, or it will throw.
         /// </summary>
         private Dictionary<int, UserIapStore> _userIapStoreDictionary = null;
-
-        private List<int> _allIapIdList = new List<int>();
-        /// <summary>
-        /// This starts as null, unlike _allIapIdList, which starts as an empty list. Code that
-        /// reads it before it is loaded must allow for null.
-        /// </summary>
-        private List<int> _storeIapList = null;
 
         #endregion //Variables
         #endregion //IIapService
@@ -278,7 +269,7 @@ namespace RED.Service
         /// </summary>
         public Stack<UserNews> StructureNewsRecordQueue;
 
-        private Dictionary<string, UserNewsHeadline> _userNewsHeadlineDictionary = new Dictionary<string, UserNewsHeadline>();
+        private Dictionary<string, UserNewsHeadline> _userNewsHeadlineDictionary;
 
         private Queue<UserNewsHeadline> _userNewsHeadlineQueue; //records last 10 news headlines
 

@@ -13,6 +13,16 @@ namespace PlatformSupport.Collections.Specialized
 
     public delegate void NotifyCollectionChangedEventHandler(Object sender, NotifyCollectionChangedEventArgs e);
 
+    public class NotifyCollectionChangedEventArgs : EventArgs
+    {
+        public NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction action)
+        {
+            Action = action;
+        }
+
+        public NotifyCollectionChangedAction Action { get; }
+    }
+
     public enum NotifyCollectionChangedAction
     {
         Add,

@@ -1,0 +1,85 @@
+// The engine's part of the game: builds the main scene and runs the frame loop.
+// Usage: dotnet run --project host -- [dataDir] [seconds]
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using Melsatra;
+using UnityEngine;
+
+public static class MainScene
+{
+    /// <summary>
+    /// The main scene as the editor holds it: the managers GameManager finds by name, each view and
+    /// popup of the ViewManager on its own object under the canvas (hidden until it is opened), and
+    /// the GameManager with the details of this build.
+    /// </summary>
+    public static void Build()
+    {
+        Engine.LoadScene(() =>
+        {
+            GameObject canvas = new GameObject("Canvas");
+            GameObject viewManagerObject = new GameObject("ViewManager");
+            ViewManager viewManager = viewManagerObject.AddComponent<ViewManager>();
+            viewManagerObject.AddComponent<SoundManager>();
+            viewManagerObject.AddComponent<EffectManager>();
+            viewManagerObject.AddComponent<CacheManager>();
+            foreach (FieldInfo field in typeof(ViewManager).GetFields())
+            {
+                if (typeof(DefaultView).IsAssignableFrom(field.FieldType))
+                {
+                    GameObject viewObject = new GameObject(field.Name);
+                    viewObject.transform.SetParent(canvas.transform, false);
+                    viewObject.SetActive(false);
+                    field.SetValue(viewManager, viewObject.AddComponent(field.FieldType));
+                }
+            }
+
+            new GameObject("MapManager").AddComponent<MapManager>();
+            new GameObject("HighScoreMapManager").AddComponent<HighScoreMapManager>();
+
+            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
+            gameManager.ApplicationSkin = ApplicationSkin.Default;
+            gameManager.ApplicationDetailsSettings = new REDApplicationDetails[] {
+                new REDApplicationDetails {
+                    ApplicationVersion = "1.0.0",
+                    SkinName = "Default",
+                    EnableCheat = false,
+                    LogLevel = 2,
+                    AndroidInfo = new AndroidInfo { LeaderboardId = "leaderboard_population" },
+                    AndroidIapKey = "store-public-key",
+                    AndroidPluginInfo = new PluginInfo {
+                        IronSourceInfo = new IronSourceInfo {
+                            AppId = "ironsource-app",
+                            ZoneInfo = new IronSourceZoneInfo[] {
+                                new IronSourceZoneInfo { Name = "InGame", ZoneID = "InGame" },
+                                new IronSourceZoneInfo { Name = "FreeSpin", ZoneID = "FreeSpin" }
+                            }
+                        }
+                    }
+                }
+            };
+        });
+    }
+}
+
+public static class Program
+{
+    /// <summary>
+    /// Runs the game on the data folder args[0] (default ./data) until it quits, or for args[1]
+    /// seconds, then quits it as the platform would (OnApplicationQuit).
+    /// </summary>
+    public static void Main(string[] args)
+    {
+        Application.persistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "data");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : float.PositiveInfinity;
+
+        MainScene.Build();
+        for (float time = 0f; !Engine.QuitRequested && time < seconds; time += Engine.FrameDeltaTime)
+        {
+            Engine.RunFrames(1);
+        }
+        Engine.Quit();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps unused UI objects by key for reuse.
+/// </summary>
+public interface ICacheManager
+{
+    GameObject GetGameObject(string key);
+    void CacheGameObject(string key, GameObject obj);
+    void ClearObjectByKey(string key);
+    void ClearAll();
+}

@@ -1,0 +1,41 @@
+using DG.Tweening;
+using RED.Models;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A UI image with one sprite per season, indexed by the season enum value.
+/// </summary>
+public class SeasonalUIObject : MonoBehaviour
+{
+    public const float FRAME_SEC = 0.031666666f;
+
+    public Image Image;
+    public Sprite[] SeasonSprites;
+
+    /// <summary>
+    /// Animated, the old sprite fades out and the new one fades in after the delay; a season with
+    /// no sprite slot leaves the image unchanged.
+    /// </summary>
+    public void SetSeason(Season.SeasonEnum season, float delay, bool isAnimate = true)
+    {
+        if ((int)season >= SeasonSprites.Length)
+        {
+            return;
+        }
+
+        var sprite = SeasonSprites[(int)season];
+        if (!isAnimate)
+        {
+            Image.sprite = sprite;
+            Image.color = Color.white;
+            return;
+        }
+
+        var seq = DOTween.Sequence();
+        seq.Insert(delay, Image.DOFade(0f, 8.0f * FRAME_SEC));
+        seq.InsertCallback(delay + 8.0f * FRAME_SEC, () => Image.sprite = sprite);
+        seq.Insert(delay + 8.0f * FRAME_SEC, Image.DOFade(1f, 8.0f * FRAME_SEC));
+        seq.Play();
+    }
+}

@@ -34,6 +34,17 @@ public static class MainScene
                     field.SetValue(viewManager, viewObject.AddComponent(field.FieldType));
                 }
             }
+            // The settings list: one row per setting, music and sound with an on/off switch.
+            var settingRows = new System.Collections.Generic.List<SettingElementView>();
+            foreach (SettingElementView.SettingIndex index in Enum.GetValues(typeof(SettingElementView.SettingIndex)))
+            {
+                GameObject row = new GameObject(index.ToString());
+                row.transform.SetParent(viewManager.SettingView.transform, false);
+                SettingElementView element = index <= SettingElementView.SettingIndex.Sound ? row.AddComponent<SettingOnOffElement>() : row.AddComponent<SettingElementView>();
+                element.Index = index;
+                settingRows.Add(element);
+            }
+            viewManager.SettingView.SettingElementViews = settingRows.ToArray();
 
             new GameObject("MapManager").AddComponent<MapManager>();
             new GameObject("HighScoreMapManager").AddComponent<HighScoreMapManager>();

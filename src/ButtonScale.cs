@@ -8,14 +8,14 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class ButtonScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
-    public float PressedScale = 0.9f;
+    private const float PRESSED_SCALE = 0.9f;
     private const float DURATION = 0.1f;
 
     public void OnPointerDown(PointerEventData eventData)
     {
         if (enabled)
         {
-            transform.DOScale(PressedScale, DURATION);
+            transform.DOScale(PRESSED_SCALE, DURATION);
         }
     }
 

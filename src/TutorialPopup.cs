@@ -52,6 +52,7 @@ public class TutorialPopup : Popup
         new Step(TutorialFlag.GameLose, TutorialFlag.Finish, StatType.nux_step_023_tutorial_finish),
     };
 
+    private readonly List<TutorialFlag> _tutorials = new List<TutorialFlag>();
     private readonly Queue<int> _stepQueue = new Queue<int>();
     private int _currentStep = -1;
     private ITutorialService _tutorialService;
@@ -85,14 +86,18 @@ public class TutorialPopup : Popup
     public override void ShowPopup(Dictionary<string, object> param)
     {
         TutorialFlag tutorial = (TutorialFlag) param[TutorialFlagKey];
-        for (int i = 0; i < Steps.Length; i++)
+        if (!_tutorials.Contains(tutorial))
         {
-            if (Steps[i].Tutorial == tutorial && i != _currentStep && !_stepQueue.Contains(i))
+            _tutorials.Add(tutorial);
+            for (int i = 0; i < Steps.Length; i++)
             {
-                _stepQueue.Enqueue(i);
+                if (Steps[i].Tutorial == tutorial)
+                {
+                    _stepQueue.Enqueue(i);
+                }
             }
         }
-        if (_currentStep < 0 && _stepQueue.Count > 0)
+        if (_currentStep < 0)
         {
             ShowStep(_stepQueue.Dequeue());
             UIAnimation.PlayShowAnimation();
@@ -142,6 +147,7 @@ public class TutorialPopup : Popup
         else
         {
             _currentStep = -1;
+            _tutorials.Clear();
             ClosePopup(CallBackIndex.OK);
         }
     }

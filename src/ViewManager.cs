@@ -277,18 +277,19 @@ public class ViewManager : MonoBehaviour, IViewManager
     }
 
     /// <summary>
-    /// MainGameView drops the subscriptions of its Init when it is left, so each entry runs its
-    /// Init again.
+    /// A game starts on each entry (GameManager restores a saved game over it with LoadSnapshot).
+    /// It starts before MainGameView enters, whose Init shows the new game once by hand. The view
+    /// drops the subscriptions of its Init when it is left, so each entry runs its Init again.
     /// </summary>
     public void GoToGameView()
     {
+        _userService.StartNewGame();
         _initedViews.Remove(MainGameView);
         ChangeBaseView(MainGameView, null);
     }
 
     public void StartNewGame()
     {
-        _userService.GameStateService.StartNewGame();
         GoToGameView();
     }
 
@@ -426,9 +427,12 @@ public class ViewManager : MonoBehaviour, IViewManager
         ChangeView(MailView, new Dictionary<string, object> { { MailView.FromGameKey, true } });
     }
 
+    /// <summary>
+    /// Views not opened yet take their texts when they are first opened.
+    /// </summary>
     public void UpdateAllViewTranslation()
     {
-        foreach (DefaultView view in AllViews)
+        foreach (DefaultView view in _initedViews)
         {
             view.UpdateTranslateText();
         }
@@ -438,8 +442,13 @@ public class ViewManager : MonoBehaviour, IViewManager
 
     #region Popups
 
+    /// <summary>
+    /// A popup shown again while it is open moves to the top of the stack rather than being
+    /// stacked twice.
+    /// </summary>
     private void OpenPopup(DefaultView popup, Dictionary<string, object> param)
     {
+        _popups.Remove(popup);
         _popups.Add(popup);
         popup.transform.SetAsLastSibling();
         EnterView(popup, param);

@@ -3,14 +3,11 @@
 -- script into a fresh app.gamedata. The player's own tables (user_*) are not made here.
 -- Types follow the property types: INTEGER for int, long and bool (0/1), REAL for float,
 -- TEXT for string. Columns a row leaves out take their default (0 or '').
--- No semicolon appears inside a comment or a text value, so the script may be split at each
--- semicolon into single statements.
 
 -- ============================================================================
 -- Game-wide settings
 -- ============================================================================
 
-DROP TABLE IF EXISTS "general_config";
 CREATE TABLE "general_config" (
   "general_config_id" INTEGER PRIMARY KEY,
   "month_refresh_time" INTEGER DEFAULT 0,
@@ -108,13 +105,13 @@ UPDATE general_config SET
   year_gem_reward = 2,                     -- gems per year survived, paid at game end
   disable_blocks_by_tier_amount = 0,       -- keeps all 16 tiered cells buildable
   map_common_building_count = 8,           -- structures built before rarer ones are drawn
-  map_epic_building_count = 1,
+  map_epic_building_count = 7,             -- 8 Epic draws (count + 1) for builds 9..16
   map_legendary_building_count = 0,
   carbon_max = 2000,
   carbon_yellow_percentage = 0.5,
   carbon_red_percentage = 0.8,
   emergency_activate_value = 1600,         -- carbon emission that starts the emergency
-  over_pop_deduct_base_percent = 0.01,
+  over_pop_deduct_base_percent = 0.02,     -- growth lost per cooldown while overcrowded
   over_pop_deduct_cooldown = 10,
   scientist_penalty_amount = 0.05,         -- share of the emission added by an ignored scientist
   citizen_penalty_amount = 0.01,           -- growth lost by an ignored citizen
@@ -129,7 +126,6 @@ WHERE general_config_id = 1;
 -- Advisers
 -- ============================================================================
 
-DROP TABLE IF EXISTS "character_type_id";
 CREATE TABLE "character_type_id" (
   "character_type_id" INTEGER PRIMARY KEY,
   "name" TEXT DEFAULT ''
@@ -139,7 +135,6 @@ INSERT INTO character_type_id (character_type_id, name) VALUES
   (2, 'Capitalist'),
   (3, 'Citizen');
 
-DROP TABLE IF EXISTS "character";
 CREATE TABLE "character" (
   "character_id" INTEGER PRIMARY KEY,
   "sequence" INTEGER DEFAULT 0,
@@ -167,7 +162,6 @@ INSERT INTO character (character_id, sequence, name, rarity, character_type_id, 
 -- Buildings and the map
 -- ============================================================================
 
-DROP TABLE IF EXISTS "structure";
 CREATE TABLE "structure" (
   "structure_id" INTEGER PRIMARY KEY,
   "type" TEXT DEFAULT '',
@@ -200,11 +194,10 @@ INSERT INTO structure (structure_id, sequence, is_eco_friendly, rarity, structur
     base_carbon, additional_carbon, carbon_release_period, earn_treasury_amount, earn_treasury_period,
     build_block_cap, build_block_variance, structure_count_cap, pattern_type, gem_direct_buy, "default", gacha, platform) VALUES
   (101, 1, 1, 'Common', 'Solar Farm',   101,  0, 0, 10,  20, 10, 3, 1, 16, 1,   0, 1, 0, ''),
-  (102, 1, 0, 'Common', 'Coal Plant',   102, 50, 5, 10,  60, 10, 3, 1, 16, 1,   0, 1, 0, ''),
+  (102, 1, 0, 'Common', 'Coal Plant',   102, 30, 2, 10,  60, 10, 3, 1, 16, 1,   0, 1, 0, ''),
   (210, 2, 1, 'Epic',   'Wind Farm',    210,  0, 0, 10,  40, 10, 4, 1, 16, 1, 100, 0, 1, ''),
-  (211, 2, 0, 'Epic',   'Oil Refinery', 211, 80, 8, 10, 120, 10, 4, 1, 16, 1, 100, 0, 1, '');
+  (211, 2, 0, 'Epic',   'Oil Refinery', 211, 50, 4, 10, 120, 10, 4, 1, 16, 1, 100, 0, 1, '');
 
-DROP TABLE IF EXISTS "tier_config";
 CREATE TABLE "tier_config" (
   "tier_config_id" INTEGER PRIMARY KEY,
   "x" INTEGER DEFAULT 0,
@@ -218,7 +211,6 @@ INSERT INTO tier_config (x, y, tier) VALUES
   (1, 3, 2), (2, 3, 1), (3, 3, 1), (4, 3, 2),
   (1, 4, 2), (2, 4, 2), (3, 4, 2), (4, 4, 2);
 
-DROP TABLE IF EXISTS "tier_unlock_config";
 CREATE TABLE "tier_unlock_config" (
   "tier_unlock_config_id" INTEGER PRIMARY KEY,
   "structure_count" INTEGER DEFAULT 0,
@@ -229,7 +221,6 @@ INSERT INTO tier_unlock_config (structure_count, treasury_requirement) VALUES
   (1, 500), (2, 600), (3, 700), (4, 800), (5, 1000), (6, 1200), (7, 1400), (8, 1600),
   (9, 1800), (10, 2000), (11, 2500), (12, 3000), (13, 3500), (14, 4000), (15, 5000), (16, 6000);
 
-DROP TABLE IF EXISTS "city_display";
 CREATE TABLE "city_display" (
   "city_display_id" INTEGER PRIMARY KEY,
   "population" INTEGER DEFAULT 0,
@@ -250,7 +241,6 @@ INSERT INTO city_display (population, build_count, tier, structure_count) VALUES
   (6000, 1, 2, 8),
   (8000, 1, 2, 9);
 
-DROP TABLE IF EXISTS "prop";
 CREATE TABLE "prop" (
   "prop_id" INTEGER PRIMARY KEY,
   "sprite_name" TEXT DEFAULT ''
@@ -260,7 +250,6 @@ INSERT INTO prop (prop_id, sprite_name) VALUES
   (1, 'prop_tree_{0}'),
   (2, 'prop_rock_{0}');
 
-DROP TABLE IF EXISTS "map_prop_layout";
 CREATE TABLE "map_prop_layout" (
   "map_prop_layout_id" INTEGER PRIMARY KEY,
   "group_id" INTEGER DEFAULT 0,
@@ -278,7 +267,6 @@ INSERT INTO map_prop_layout (group_id, x, y, prop_id) VALUES
 -- Carbon and climate
 -- ============================================================================
 
-DROP TABLE IF EXISTS "carbon_config";
 CREATE TABLE "carbon_config" (
   "carbon_config_id" INTEGER PRIMARY KEY,
   "character_type" TEXT DEFAULT '',
@@ -288,19 +276,28 @@ CREATE TABLE "carbon_config" (
   "change_type" TEXT DEFAULT '',
   "change_amount" REAL DEFAULT 0
 );
--- Growth change when the emission crosses a threshold: rising ('Negative') lowers growth,
--- falling below the next lower threshold ('Positive') gives it back.
+-- Growth change when the emission crosses a threshold: rising past one ('Negative') lowers
+-- growth, falling below the next lower one ('Positive') gives that amount back.
 INSERT INTO carbon_config (character_type, trigger_effect_type, trigger_effect_direction, indicator_range, change_type, change_amount) VALUES
-  ('', 'Carbon', 'Negative',    0, 'Death',  0.0),
-  ('', 'Carbon', 'Negative',  400, 'Death', -0.005),
-  ('', 'Carbon', 'Negative',  800, 'Death', -0.01),
-  ('', 'Carbon', 'Negative', 1200, 'Death', -0.02),
-  ('', 'Carbon', 'Positive',    0, 'Death',  0.005),
-  ('', 'Carbon', 'Positive',  400, 'Death',  0.01),
-  ('', 'Carbon', 'Positive',  800, 'Death',  0.02),
-  ('', 'Carbon', 'Positive', 1200, 'Death',  0.0);
+  ('', 'Carbon', 'Negative',     0, 'Death',  0.0),
+  ('', 'Carbon', 'Negative',   300, 'Death', -0.005),
+  ('', 'Carbon', 'Negative',   600, 'Death', -0.01),
+  ('', 'Carbon', 'Negative',  1000, 'Death', -0.01),
+  ('', 'Carbon', 'Negative',  2000, 'Death', -0.02),
+  ('', 'Carbon', 'Negative',  5000, 'Death', -0.05),
+  ('', 'Carbon', 'Negative', 10000, 'Death', -0.1),
+  ('', 'Carbon', 'Negative', 50000, 'Death', -0.2),
+  ('', 'Carbon', 'Negative', 500000, 'Death', -0.5),
+  ('', 'Carbon', 'Positive',     0, 'Death',  0.005),
+  ('', 'Carbon', 'Positive',   300, 'Death',  0.01),
+  ('', 'Carbon', 'Positive',   600, 'Death',  0.01),
+  ('', 'Carbon', 'Positive',  1000, 'Death',  0.02),
+  ('', 'Carbon', 'Positive',  2000, 'Death',  0.05),
+  ('', 'Carbon', 'Positive',  5000, 'Death',  0.1),
+  ('', 'Carbon', 'Positive', 10000, 'Death',  0.2),
+  ('', 'Carbon', 'Positive', 50000, 'Death',  0.5),
+  ('', 'Carbon', 'Positive', 500000, 'Death', 0.0);
 
-DROP TABLE IF EXISTS "climate_display";
 CREATE TABLE "climate_display" (
   "climate_display_id" INTEGER PRIMARY KEY,
   "carbon_emission" INTEGER DEFAULT 0,
@@ -314,15 +311,14 @@ INSERT INTO climate_display (carbon_emission, month, season_display, intensity, 
   (0,  1, 'Winter', 1, 3), (0,  2, 'Winter', 1, 3), (0,  3, 'Spring', 1, 0), (0,  4, 'Spring', 1, 0),
   (0,  5, 'Spring', 1, 0), (0,  6, 'Summer', 1, 1), (0,  7, 'Summer', 1, 1), (0,  8, 'Summer', 1, 1),
   (0,  9, 'Autumn', 1, 2), (0, 10, 'Autumn', 1, 2), (0, 11, 'Autumn', 1, 2), (0, 12, 'Winter', 1, 3),
-  (1200,  1, 'Winter', 2, 3), (1200,  2, 'Spring', 2, 0), (1200,  3, 'Spring', 2, 0), (1200,  4, 'Summer', 2, 1),
-  (1200,  5, 'Summer', 2, 1), (1200,  6, 'Summer', 2, 1), (1200,  7, 'Summer', 2, 1), (1200,  8, 'Summer', 2, 1),
-  (1200,  9, 'Summer', 2, 1), (1200, 10, 'Autumn', 2, 2), (1200, 11, 'Autumn', 2, 2), (1200, 12, 'Winter', 2, 3);
+  (1000,  1, 'Winter', 2, 3), (1000,  2, 'Spring', 2, 0), (1000,  3, 'Spring', 2, 0), (1000,  4, 'Summer', 2, 1),
+  (1000,  5, 'Summer', 2, 1), (1000,  6, 'Summer', 2, 1), (1000,  7, 'Summer', 2, 1), (1000,  8, 'Summer', 2, 1),
+  (1000,  9, 'Summer', 2, 1), (1000, 10, 'Autumn', 2, 2), (1000, 11, 'Autumn', 2, 2), (1000, 12, 'Winter', 2, 3);
 
 -- ============================================================================
 -- Decorations
 -- ============================================================================
 
-DROP TABLE IF EXISTS "decoration";
 CREATE TABLE "decoration" (
   "decoration_id" INTEGER PRIMARY KEY,
   "decoration_name" INTEGER DEFAULT 0,
@@ -354,7 +350,6 @@ INSERT INTO decoration (decoration_id, decoration_name, sequence, type, rarity, 
 -- News and rewards
 -- ============================================================================
 
-DROP TABLE IF EXISTS "news";
 CREATE TABLE "news" (
   "news_id" INTEGER PRIMARY KEY,
   "trigger_type" TEXT DEFAULT '',
@@ -368,7 +363,6 @@ INSERT INTO news (trigger_type, text, trigger_id, outcome_type) VALUES
   ('Population',     'More families arrive. [AMOUNT] citizens will need new homes.', 0, ''),
   ('Overpopulation', 'The city is overcrowded. Growth drops by [AMOUNT].', 0, '');
 
-DROP TABLE IF EXISTS "reward";
 CREATE TABLE "reward" (
   "reward_id" INTEGER PRIMARY KEY,
   "reward_type" TEXT DEFAULT '',
@@ -387,7 +381,6 @@ INSERT INTO reward (reward_id, reward_type, rewarde_amount, city_value, title_un
 -- Decisions
 -- ============================================================================
 
-DROP TABLE IF EXISTS "decision";
 CREATE TABLE "decision" (
   "decision_id" INTEGER PRIMARY KEY,
   "unlock_type" TEXT DEFAULT '',
@@ -409,7 +402,6 @@ INSERT INTO decision (decision_id, character_type_id, group_id, type, requiremen
   (2, 1, 2, 'YesNo',  800, 0),
   (3, 2, 3, 'A/B',   1000, 0);
 
-DROP TABLE IF EXISTS "decision_outcome";
 CREATE TABLE "decision_outcome" (
   "decision_outcome_id" INTEGER PRIMARY KEY,
   "decision_id" INTEGER DEFAULT 0,
@@ -427,24 +419,23 @@ CREATE TABLE "decision_outcome" (
 INSERT INTO decision_outcome (decision_id, outcome_type, character_type_id, affected_character_id, effect_multiplier, effect_type, effect_direction, base_effect_level, variance) VALUES
   (1, 'OK', 1, 1, 1, 'Carbon',   'Positive', 1, 'Normal'),
   (1, 'OK', 2, 2, 1, 'Treasury', 'Negative', 1, 'Normal'),
-  (1, 'OK', 3, 3, 1, 'Growth',   'Positive', 2, 'Normal'),
+  (1, 'OK', 3, 3, 1, 'Growth',   'Positive', 1, 'Normal'),
   (1, 'NO', 1, 1, 1, 'Carbon',   'Negative', 1, 'Normal'),
   (1, 'NO', 2, 2, 1, 'Treasury', 'Positive', 1, 'Normal'),
   (1, 'NO', 3, 3, 1, 'Growth',   'Negative', 1, 'Normal'),
   (2, 'OK', 1, 1, 1, 'Carbon',   'Positive', 2, 'Normal'),
   (2, 'OK', 2, 2, 1, 'Treasury', 'Negative', 1, 'Normal'),
-  (2, 'OK', 3, 3, 1, 'Growth',   'Positive', 1, 'Normal'),
-  (2, 'NO', 1, 1, 1, 'Carbon',   'Negative', 2, 'Normal'),
+  (2, 'OK', 3, 3, 1, 'Growth',   'Negative', 1, 'Normal'),
+  (2, 'NO', 1, 1, 1, 'Carbon',   'Negative', 1, 'Normal'),
   (2, 'NO', 2, 2, 1, 'Treasury', 'Positive', 1, 'Normal'),
-  (2, 'NO', 3, 3, 1, 'Growth',   'Negative', 1, 'Normal'),
-  (3, 'OK', 1, 1, 1, 'Carbon',   'Negative', 1, 'Normal'),
+  (2, 'NO', 3, 3, 1, 'Growth',   'Positive', 1, 'Normal'),
+  (3, 'OK', 1, 1, 1, 'Carbon',   'Negative', 2, 'Normal'),
   (3, 'OK', 2, 2, 1, 'Treasury', 'Positive', 3, 'Normal'),
-  (3, 'OK', 3, 3, 1, 'Growth',   'Positive', 1, 'Normal'),
+  (3, 'OK', 3, 3, 1, 'Growth',   'Negative', 1, 'Normal'),
   (3, 'NO', 1, 1, 1, 'Carbon',   'Negative', 1, 'Normal'),
   (3, 'NO', 2, 2, 1, 'Treasury', 'Negative', 1, 'Normal'),
   (3, 'NO', 3, 3, 1, 'Growth',   'Positive', 2, 'Normal');
 
-DROP TABLE IF EXISTS "decision_effect_level_config";
 CREATE TABLE "decision_effect_level_config" (
   "decision_effect_level_config_id" INTEGER PRIMARY KEY,
   "effect_multiplier" INTEGER DEFAULT 0,
@@ -459,14 +450,13 @@ CREATE TABLE "decision_effect_level_config" (
 -- Effect size per level. Carbon and Treasury are shares of the current value, Growth is added.
 -- A 'Positive' carbon effect lowers the emission.
 INSERT INTO decision_effect_level_config (effect_multiplier, effect_type, effect_direction, effect_level, effect_amount) VALUES
-  (1, 'Carbon',   'Positive', 1, -0.05), (1, 'Carbon',   'Positive', 2, -0.1),  (1, 'Carbon',   'Positive', 3, -0.2),
-  (1, 'Carbon',   'Negative', 1,  0.05), (1, 'Carbon',   'Negative', 2,  0.1),  (1, 'Carbon',   'Negative', 3,  0.2),
+  (1, 'Carbon',   'Positive', 1, -0.02), (1, 'Carbon',   'Positive', 2, -0.05), (1, 'Carbon',   'Positive', 3, -0.1),
+  (1, 'Carbon',   'Negative', 1,  0.02), (1, 'Carbon',   'Negative', 2,  0.05), (1, 'Carbon',   'Negative', 3,  0.1),
   (1, 'Treasury', 'Positive', 1,  0.05), (1, 'Treasury', 'Positive', 2,  0.1),  (1, 'Treasury', 'Positive', 3,  0.2),
   (1, 'Treasury', 'Negative', 1, -0.05), (1, 'Treasury', 'Negative', 2, -0.1),  (1, 'Treasury', 'Negative', 3, -0.2),
   (1, 'Growth',   'Positive', 1,  0.01), (1, 'Growth',   'Positive', 2,  0.02), (1, 'Growth',   'Positive', 3,  0.03),
   (1, 'Growth',   'Negative', 1, -0.01), (1, 'Growth',   'Negative', 2, -0.02), (1, 'Growth',   'Negative', 3, -0.03);
 
-DROP TABLE IF EXISTS "decision_variance_config";
 CREATE TABLE "decision_variance_config" (
   "decision_variance_config_id" INTEGER PRIMARY KEY,
   "character_type_id" INTEGER DEFAULT 0,
@@ -480,7 +470,6 @@ INSERT INTO decision_variance_config (character_type_id, variance, amount, chanc
   (2, 'Normal', -1, 1), (2, 'Normal', 0, 2), (2, 'Normal', 1, 1),
   (3, 'Normal', -1, 1), (3, 'Normal', 0, 2), (3, 'Normal', 1, 1);
 
-DROP TABLE IF EXISTS "decision_chance_config_new";
 CREATE TABLE "decision_chance_config_new" (
   "group_id" INTEGER PRIMARY KEY,
   "character_id" INTEGER DEFAULT 0,
@@ -499,7 +488,6 @@ INSERT INTO decision_chance_config_new (group_id, character_id, chance, requirem
 -- Gacha
 -- ============================================================================
 
-DROP TABLE IF EXISTS "gacha_config";
 CREATE TABLE "gacha_config" (
   "gacha_config_id" INTEGER PRIMARY KEY,
   "type" TEXT DEFAULT '',
@@ -523,7 +511,6 @@ INSERT INTO gacha_config (requirement, type, rank, chance, duplicate_reward_type
 -- Store
 -- ============================================================================
 
-DROP TABLE IF EXISTS "iap_store";
 CREATE TABLE "iap_store" (
   "iap_store_id" INTEGER PRIMARY KEY,
   "sequence" INTEGER DEFAULT 0,
@@ -544,7 +531,6 @@ INSERT INTO iap_store (iap_store_id, sequence, icon, product_type, amount, sku, 
   (2,  2, 'store_gem_2',        'Gem',    550, 'gem_pack_550', 'IAP', 4.99, 1,      0, 0,    1),
   (11, 3, 'store_starter_pack', 'Bundle',   0, 'starter_pack', 'IAP', 2.99, 1, 259200, 9.99, 0);
 
-DROP TABLE IF EXISTS "store_product_bundle";
 CREATE TABLE "store_product_bundle" (
   "store_product_bundle_id" INTEGER PRIMARY KEY,
   "iap_store_id" INTEGER DEFAULT 0,
@@ -561,7 +547,6 @@ INSERT INTO store_product_bundle (iap_store_id, type, value) VALUES
 -- Achievements
 -- ============================================================================
 
-DROP TABLE IF EXISTS "achievement";
 CREATE TABLE "achievement" (
   "achievement_detail_id" INTEGER PRIMARY KEY,
   "achievement_id" INTEGER DEFAULT 0,
@@ -592,7 +577,6 @@ INSERT INTO achievement (achievement_detail_id, achievement_id, sequence, rank, 
 -- Text
 -- ============================================================================
 
-DROP TABLE IF EXISTS "translation_text";
 CREATE TABLE "translation_text" (
   "translation_text_id" INTEGER PRIMARY KEY,
   "key" TEXT DEFAULT '',
@@ -787,7 +771,6 @@ INSERT INTO translation_text ("key", eng, s_chi, t_chi) VALUES
 -- Tables the game maps but never reads: schema only
 -- ============================================================================
 
-DROP TABLE IF EXISTS "decision_chance_config";
 CREATE TABLE "decision_chance_config" (
   "decision_chance_config_id" INTEGER PRIMARY KEY,
   "group_id" INTEGER DEFAULT 0,
@@ -799,7 +782,6 @@ CREATE TABLE "decision_chance_config" (
   "effect_direction" TEXT DEFAULT ''
 );
 
-DROP TABLE IF EXISTS "decision_chance_lookup";
 CREATE TABLE "decision_chance_lookup" (
   "decision_chance_lookup_id" INTEGER PRIMARY KEY,
   "character_type_id" INTEGER DEFAULT 0,
@@ -807,14 +789,12 @@ CREATE TABLE "decision_chance_lookup" (
   "chance" REAL DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "decision_chance_lookup_new";
 CREATE TABLE "decision_chance_lookup_new" (
   "group_id" INTEGER PRIMARY KEY,
   "character_type_id" INTEGER DEFAULT 0,
   "chance" REAL DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "decision_outcome_lookup";
 CREATE TABLE "decision_outcome_lookup" (
   "DecisionId" INTEGER PRIMARY KEY,
   "character_type_id" INTEGER DEFAULT 0,
@@ -822,7 +802,6 @@ CREATE TABLE "decision_outcome_lookup" (
   "population_requirement" INTEGER DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "decision_requirement";
 CREATE TABLE "decision_requirement" (
   "decision_requirement_id" INTEGER PRIMARY KEY,
   "group_id" INTEGER DEFAULT 0,
@@ -830,21 +809,18 @@ CREATE TABLE "decision_requirement" (
   "requirement_value" INTEGER DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "eco_structure_chance";
 CREATE TABLE "eco_structure_chance" (
   "eco_structure_chance_id" INTEGER PRIMARY KEY,
   "happiness_range" INTEGER DEFAULT 0,
   "build_chance" REAL DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "fun_fact";
 CREATE TABLE "fun_fact" (
   "fun_fact_id" INTEGER PRIMARY KEY,
   "title" TEXT DEFAULT '',
   "Description" TEXT DEFAULT ''
 );
 
-DROP TABLE IF EXISTS "mail";
 CREATE TABLE "mail" (
   "mail_id" INTEGER PRIMARY KEY,
   "skill_description" TEXT DEFAULT '',
@@ -852,7 +828,6 @@ CREATE TABLE "mail" (
   "cooldown_time" INTEGER DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "player_level";
 CREATE TABLE "player_level" (
   "level" INTEGER PRIMARY KEY,
   "exp_requirement" INTEGER DEFAULT 0,
@@ -860,7 +835,6 @@ CREATE TABLE "player_level" (
   "reward_amount" INTEGER DEFAULT 0
 );
 
-DROP TABLE IF EXISTS "tutorial_page";
 CREATE TABLE "tutorial_page" (
   "tutorial_page_id" INTEGER PRIMARY KEY,
   "name" TEXT DEFAULT '',

@@ -39,7 +39,7 @@ namespace Melsatra.MailService
             if (!File.Exists(MailboxPath))
                 return;
             File.WriteAllLines(MailboxPath, File.ReadAllLines(MailboxPath)
-                .Where(line => !line.TrimStart().StartsWith(mailId + " ")));
+                .Where(line => line.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() != mailId.ToString()));
         }
     }
 }

@@ -14,6 +14,8 @@ namespace UnityEngine
         static readonly List<Object> _pendingDestroy = new List<Object>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<string> _errors = new List<string>();
+        /// <summary>Behaviours whose OnEnable ran and OnDisable did not (enabled, on an object active in the hierarchy), in enable order.</summary>
+        static readonly List<MonoBehaviour> _live = new List<MonoBehaviour>();
         static Action _sceneBuilder;
         static bool _reloadPending;
         static bool _inFrame;
@@ -65,6 +67,7 @@ namespace UnityEngine
             _objects.Clear();
             _pendingDestroy.Clear();
             _coroutines.Clear();
+            _live.Clear();
             _errors.Clear();
             _sceneBuilder = null;
             _reloadPending = false;
@@ -126,7 +129,7 @@ namespace UnityEngine
             {
                 Time.Advance(FrameDeltaTime);
                 Input.NextFrame();
-                var behaviours = ActiveBehaviours();
+                var behaviours = _live.ToArray();
                 foreach (var b in behaviours)
                     if (!b._started && IsLive(b)) { b._started = true; CallStart(b); }
                 foreach (var b in behaviours)
@@ -142,17 +145,7 @@ namespace UnityEngine
             finally { _inFrame = false; }
         }
 
-        static bool IsLive(MonoBehaviour b) => !b._destroyed && b.enabled && b._enabledCalled && b._gameObject.activeInHierarchy;
-
-        static List<MonoBehaviour> ActiveBehaviours()
-        {
-            var list = new List<MonoBehaviour>();
-            foreach (var go in _objects)
-                if (!go._destroyed && go.activeInHierarchy)
-                    foreach (var c in go._components)
-                        if (c is MonoBehaviour b && b.enabled && b._enabledCalled) list.Add(b);
-            return list;
-        }
+        static bool IsLive(MonoBehaviour b) => b._enabledCalled && !b._destroyed;
 
         // ---- registry ----
 
@@ -197,6 +190,7 @@ namespace UnityEngine
             if (b.enabled && !b._enabledCalled && !b._destroyed && b._gameObject.activeInHierarchy)
             {
                 b._enabledCalled = true;
+                _live.Add(b);
                 Call(b, "OnEnable");
             }
         }
@@ -205,6 +199,7 @@ namespace UnityEngine
         {
             if (!b._enabledCalled) return;
             b._enabledCalled = false;
+            _live.RemoveAt(_live.FindIndex(x => ReferenceEquals(x, b)));
             Call(b, "OnDisable");
         }
 

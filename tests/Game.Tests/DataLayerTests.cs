@@ -141,9 +141,9 @@ public class DataLayerTests
         Assert.True(db.IsConnected);
 
         db.Connection.Execute("UPDATE general_config SET base_gem = ?", 999);
-        db.Upgrade(ApplicationDetails.GetApplicationVersion("1.0.0"));
+        db.Upgrade(ApplicationDetails.GetApplicationVersion(REDApplicationDetails.CurrentDetails.ApplicationVersion));
         Assert.Equal(999, db.Connection.Table<GeneralConfig>().First().BaseGem);
-        db.Upgrade(ApplicationDetails.GetApplicationVersion("0.9.0"));
+        db.Upgrade(new List<int> { 0, 9 });
         Assert.NotEqual(999, db.Connection.Table<GeneralConfig>().First().BaseGem);
 
         var user = db.Connection.Table<UserData>().Single();

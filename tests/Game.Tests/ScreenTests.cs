@@ -1,0 +1,283 @@
+using System.IO;
+using System.Linq;
+using RED.Models;
+using RED.Service;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// The store, starter pack, mail, reward info and tutorial screens, opened from their buttons in
+/// host/'s scene.
+/// </summary>
+public class ScreenTests
+{
+    static void WaitShown(UIAnimation animation)
+    {
+        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
+    }
+
+    // The game on its second start, in the menu.
+    static TestGame InMenu()
+    {
+        var game = new TestGame();
+        game.Restart();
+        return game;
+    }
+
+    // Clicks through the open tutorial until it closes.
+    static void PassTutorial(TestGame game)
+    {
+        var tutorial = game.View<TutorialPopup>();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<TutorialPopup>(), 600), string.Join("\n", Engine.Errors));
+        for (int i = 0; i < 10 && game.IsOpen<TutorialPopup>(); i++)
+        {
+            WaitShown(tutorial.UIAnimation);
+            tutorial.OnBtnNextClick();
+        }
+        Assert.False(game.IsOpen<TutorialPopup>());
+    }
+
+    [Fact]
+    public void TheTutorialSetsItsFlagsStepByStepAndEndsWithFinish()
+    {
+        using var game = new TestGame();
+        var user = game.UserService;
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.GameStart | TutorialFlag.Intro | TutorialFlag.Year | TutorialFlag.Population));
+        Assert.False(user.HasTutorialFlag(TutorialFlag.Build));
+
+        // The build panel opens by itself and shows its tutorial; the first building brings the
+        // advisers' tutorial, after which the citizen has a decision ready.
+        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 600));
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.Build | TutorialFlag.Eco | TutorialFlag.NonEco));
+        var build = game.View<BuildStructureView>();
+        Assert.True(Engine.RunUntil(() => !build.IsPlaying, 300));
+        build.OnBuildClicked(true);
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.BuildResult | TutorialFlag.Character));
+        Assert.Equal(CharacterState.DecisionReady, user.GetUserMapCharacter(CharacterType.CitizenId).State);
+
+        game.View<MainGameView>().OnCivilianClicked();
+        Assert.True(game.IsOpen<DecisionView>());
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.Decision));
+        var decision = game.View<DecisionView>();
+        WaitShown(decision.UIAnimation);
+        decision.OnOkClicked(false);
+        Assert.True(game.IsOpen<DecisionResultView>());
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.DecisionResult | TutorialFlag.Carbon | TutorialFlag.Growth | TutorialFlag.Treasury));
+        Assert.False(user.HasTutorialFlag(TutorialFlag.Finish));
+
+        game.View<DecisionResultView>().OnOkClicked();
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.GameLose | TutorialFlag.GameWin | TutorialFlag.Finish));
+
+        game.View<MainGameView>().OnPauseClicked();
+        Assert.True(game.IsOpen<PauseView>());
+        game.Restart();
+        Assert.True(game.UserService.HasTutorialFlag(TutorialFlag.Finish | TutorialFlag.GameStart));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheStoreListsItsProductsAndAPurchaseReachesTheUnpaidStore()
+    {
+        using var game = InMenu();
+        long gems = game.UserService.GetUserData().GetGem();
+        game.View<StartMenuView>().OnStoreClicked();
+        var store = game.View<StorePanelView>();
+        Assert.True(game.IsOpen<StorePanelView>());
+        Assert.Equal(game.UserService.GetStoreIapList().Count, store.List.Count);
+        Assert.Equal(string.Format("{0:n0}", gems), store.TextGem.text);
+
+        WaitShown(store.UIAnimation);
+        StandInStore.NextPurchasePaid = false;
+        store.List[0].OnBtnClick();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<PurchasePopup>(), 30));
+        Assert.True(game.View<PurchasePopup>().ImageCross.gameObject.activeSelf);
+        Assert.Equal(gems, game.UserService.GetUserData().GetGem());
+        Assert.False(game.UserService.IsPayUser());
+        Assert.True(game.IsOpen<StorePanelView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheStarterPackShowsItsBundleAndABoughtPackReturnsToTheMenu()
+    {
+        using var game = InMenu();
+        var menu = game.View<StartMenuView>();
+        Assert.True(menu.StarterBundle.gameObject.activeSelf);
+        menu.StarterBundle.OnBtnClick();
+        var pack = game.View<StarterPackView>();
+        Assert.True(game.IsOpen<StarterPackView>());
+        IStarterPack starterPack = game.UserService.GetStartPack();
+        Assert.Equal(starterPack.BundleDetail.StoreProductBundleCount, pack.List.Count);
+        Assert.Equal(string.Format("${0:0.00}", starterPack.PurchaseCost), pack.TextPrice.text);
+
+        WaitShown(pack.UIAnimation);
+        StandInStore.NextPurchasePaid = true;
+        pack.OnBtnBuyClick();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<PurchasePopup>(), 30));
+        Assert.True(game.UserService.IsBundlePurchased(starterPack.IapStoreId));
+        var popup = game.View<PurchasePopup>();
+        WaitShown(popup.UIAnimationSuccess);
+        popup.OnBtnOKClick();
+        Assert.False(game.IsOpen<StarterPackView>());
+        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.False(menu.StarterBundle.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AMailOfAnOwnedDecorationFromTheGameGivesGemsBackAndReturnsToTheGame()
+    {
+        using var game = new TestGame(start: false);
+        File.WriteAllText(Path.Combine(game.DataPath, "mailbox.txt"), "4 deco 107\n5 deco 107\n");
+        game.Start();
+        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        long gems = game.UserService.GetUserData().GetGem();
+
+        game.View<MainGameView>().OnMailClicked();
+        var mail = game.View<MailView>();
+        Assert.Equal(2, mail.List.Count);
+        WaitShown(mail.UIAnimation);
+        mail.List[0].OnBtnClaimClick();
+        Assert.True(game.UserService.GetUserDecoration(107).IsOwned);
+        Assert.Equal(gems, game.UserService.GetUserData().GetGem());
+        game.View<GainServerItemPopup>().OnBtnOKClick();
+
+        mail.List[0].OnBtnClaimClick();
+        Assert.True(game.UserService.GetUserData().GetGem() > gems);
+        Assert.True(game.View<GainServerItemPopup>().ImageGemFrame.gameObject.activeSelf);
+        Assert.Empty(mail.List);
+        Assert.True(mail.TextNoMail.gameObject.activeSelf);
+
+        mail.OnBtnCloseClick();
+        Assert.False(game.IsOpen<MailView>());
+        Assert.True(game.IsOpen<MainGameView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void RewardInfoListsTheMilestonesAndClearsTheBadge()
+    {
+        using var game = InMenu();
+        PlayerPrefs.SetInt(DefaultView.RewardInfoNotifyPrefKey, 1);
+        game.View<StartMenuView>().OnRewardInfoClicked();
+        var info = game.View<RewardInfoView>();
+        Assert.True(game.IsOpen<RewardInfoView>());
+        Assert.Equal(game.UserService.GetRewardList().Count, info.List.Count);
+        Assert.Equal(string.Format("{0:n0}", game.UserService.GetRewardList().Min(r => r.PopulationValue)), info.List[0].TextPopulation.text);
+        Assert.False(PlayerPrefs.HasKey(DefaultView.RewardInfoNotifyPrefKey));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ATutorialAskedForWhileAnotherIsOpenFollowsItOnce()
+    {
+        using var game = new TestGame();
+        var user = game.UserService;
+        // The player reads the first tutorial while the build panel opens beneath it.
+        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 600));
+        Engine.RunSeconds(3);
+        game.ViewManager.ShowTutorialPopup(TutorialFlag.GameStart);
+        PassTutorial(game);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.Population | TutorialFlag.Build | TutorialFlag.NonEco));
+
+        // The back key reaches the view on top again, not the closed tutorial.
+        game.ViewManager.GoToPauseView();
+        Engine.RunSeconds(2);
+        game.PressKey(KeyCode.Escape);
+        Assert.False(game.IsOpen<PauseView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheHelpPanelBrowsesItsPagesAndPausesTheGameThatOpenedIt()
+    {
+        using var game = new TestGame();
+        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        game.View<MainGameView>().OnTriggerHelpPanel();
+        var panel = game.View<TutorialPanelPopup>();
+        Assert.True(game.IsOpen<TutorialPanelPopup>());
+        Assert.True(game.UserService.IsPaused);
+        WaitShown(panel.UIAnimation);
+        Assert.False(panel.BtnPrev.gameObject.activeSelf);
+        panel.OnBtnNextClick();
+        Assert.True(panel.Pages[1].gameObject.activeSelf && !panel.Pages[0].gameObject.activeSelf);
+        Assert.Equal("2/" + panel.Pages.Length, panel.TextPage.text);
+        panel.OnBtnPrevClick();
+        Assert.True(panel.Pages[0].gameObject.activeSelf);
+
+        game.PressKey(KeyCode.Escape);
+        Assert.False(game.IsOpen<TutorialPanelPopup>());
+        Assert.False(game.UserService.IsPaused);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BackOnTheNotEnoughGemStoreClosesOnlyThatPopup()
+    {
+        using var game = new TestGame();
+        bool answered = false;
+        game.ViewManager.ShowNotEnoughGemPopup(true, () => answered = true, true);
+        WaitShown(game.View<NotEnoughGemPopup>().UIAnimation);
+        game.PressKey(KeyCode.Escape);
+        Assert.True(answered);
+        Assert.False(game.IsOpen<NotEnoughGemPopup>());
+        Assert.True(game.IsOpen<MainGameView>());
+        Assert.False(game.IsOpen<StartMenuView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AStructureCostingExactlyTheTreasuryCanBeBuilt()
+    {
+        using var game = new TestGame();
+        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        game.UserService.UserCityState.Treasury = game.UserService.NextEcoCandidate.TreasuryCost;
+        game.ViewManager.GoToBuildStructureView();
+        var build = game.View<BuildStructureView>();
+        Assert.True(build.EcoStructureCardView.BtnBuild.interactable);
+        Assert.True(build.BtnEcoBuild.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheMusicRowOfTheSettingsStepsTheVolumeAndShowsItsSwitch()
+    {
+        using var game = InMenu();
+        game.View<StartMenuView>().OnSettingsCLicked();
+        var settings = game.View<SettingView>();
+        WaitShown(settings.UIAnimation);
+        var music = (SettingOnOffElement)settings.SettingElementViews.First(v => v.Index == SettingElementView.SettingIndex.Music);
+        Assert.False(settings.SettingElementViews.First(v => v.Index == SettingElementView.SettingIndex.CloudSave).gameObject.activeSelf);
+
+        game.ViewManager.SoundManager.MusicVolume = 1f;
+        music.OnBtnClick();
+        Assert.Equal(0f, game.ViewManager.SoundManager.MusicVolume);
+        Assert.True(music.ImageOff.gameObject.activeSelf && !music.ImageOn.gameObject.activeSelf);
+        music.OnBtnClick();
+        Assert.Equal(0.3f, game.ViewManager.SoundManager.MusicVolume);
+        Assert.True(music.ImageOn.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheNewsButtonOpensTheNewsOfTheCity()
+    {
+        using var game = new TestGame();
+        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        game.View<MainGameView>().OnNewsClicked();
+        Assert.True(game.IsOpen<NewsView>());
+        Assert.NotEmpty(game.View<NewsView>().List);
+        Assert.Equal(game.UserService.UserNewsList.Count(n => n.NewsId > 0), game.View<NewsView>().List.Count);
+        game.View<NewsView>().OnCloseClicked();
+        Assert.False(game.IsOpen<NewsView>());
+        Assert.True(game.IsOpen<MainGameView>());
+        Assert.Empty(Engine.Errors);
+    }
+}

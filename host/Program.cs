@@ -1,9 +1,12 @@
 // The engine's part of the game: builds the main scene and runs the frame loop.
 // Usage: dotnet run --project host -- [dataDir] [seconds]
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Melsatra;
 using UnityEngine;
 
@@ -24,6 +27,9 @@ public static class MainScene
             viewManagerObject.AddComponent<SoundManager>();
             viewManagerObject.AddComponent<EffectManager>();
             viewManagerObject.AddComponent<CacheManager>();
+            PoolManager pool = new GameObject("PoolManager").AddComponent<PoolManager>();
+            pool.CacheDataInfoArr = new[] { EffectManager.TextAnimationEffect, EffectManager.PausableTextAnimationEffect, EffectManager.CoinEffect, EffectManager.GemEffect }
+                .Select(name => new PoolManager.CacheDataInfo { Name = name, Prefab = Resources.Load<GameObject>("Effects/" + name), MaxCache = 5 }).ToArray();
             foreach (FieldInfo field in typeof(ViewManager).GetFields())
             {
                 if (typeof(DefaultView).IsAssignableFrom(field.FieldType))
@@ -77,8 +83,8 @@ public static class MainScene
 public static class Program
 {
     /// <summary>
-    /// Runs the game on the data folder args[0] (default ./data) until it quits, or for args[1]
-    /// seconds, then quits it as the platform would (OnApplicationQuit).
+    /// Runs the game in real time on the data folder args[0] (default ./data) until it quits, or
+    /// for args[1] seconds, then quits it as the platform would (OnApplicationQuit).
     /// </summary>
     public static void Main(string[] args)
     {
@@ -87,9 +93,15 @@ public static class Program
         float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : float.PositiveInfinity;
 
         MainScene.Build();
-        for (float time = 0f; !Engine.QuitRequested && time < seconds; time += Engine.FrameDeltaTime)
+        Stopwatch clock = Stopwatch.StartNew();
+        for (int frame = 1; !Engine.QuitRequested && (frame - 1) * Engine.FrameDeltaTime < seconds; frame++)
         {
             Engine.RunFrames(1);
+            int wait = (int)(frame * Engine.FrameDeltaTime * 1000 - clock.ElapsedMilliseconds);
+            if (wait > 0)
+            {
+                Thread.Sleep(wait);
+            }
         }
         Engine.Quit();
     }

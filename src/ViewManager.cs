@@ -257,11 +257,8 @@ public class ViewManager : MonoBehaviour, IViewManager
 
     public void FinishLoading()
     {
-        if (_baseView == LoadingView)
-        {
-            LeaveView(LoadingView);
-            _baseView = null;
-        }
+        LeaveView(LoadingView);
+        _baseView = null;
     }
 
     public void GoToMenuView()
@@ -294,18 +291,11 @@ public class ViewManager : MonoBehaviour, IViewManager
     }
 
     /// <summary>
-    /// Closes the view on top and returns to the base view; in the menu that is the menu panel.
+    /// Closes the overlay and returns to the game view under it.
     /// </summary>
     public void BackToFrontView()
     {
-        if (_baseView == StartMenuView)
-        {
-            ChangeView(MenuPanelView, null);
-        }
-        else
-        {
-            CloseView();
-        }
+        CloseView();
     }
 
     /// <summary>

@@ -279,24 +279,24 @@ CREATE TABLE "carbon_config" (
 -- Growth change when the emission crosses a threshold: rising past one ('Negative') lowers
 -- growth, falling below the next lower one ('Positive') gives that amount back.
 INSERT INTO carbon_config (character_type, trigger_effect_type, trigger_effect_direction, indicator_range, change_type, change_amount) VALUES
-  ('', 'Carbon', 'Negative',     0, 'Death',  0.0),
-  ('', 'Carbon', 'Negative',   300, 'Death', -0.005),
-  ('', 'Carbon', 'Negative',   600, 'Death', -0.01),
-  ('', 'Carbon', 'Negative',  1000, 'Death', -0.01),
-  ('', 'Carbon', 'Negative',  2000, 'Death', -0.02),
-  ('', 'Carbon', 'Negative',  5000, 'Death', -0.05),
-  ('', 'Carbon', 'Negative', 10000, 'Death', -0.1),
-  ('', 'Carbon', 'Negative', 50000, 'Death', -0.2),
-  ('', 'Carbon', 'Negative', 500000, 'Death', -0.5),
-  ('', 'Carbon', 'Positive',     0, 'Death',  0.005),
-  ('', 'Carbon', 'Positive',   300, 'Death',  0.01),
-  ('', 'Carbon', 'Positive',   600, 'Death',  0.01),
-  ('', 'Carbon', 'Positive',  1000, 'Death',  0.02),
-  ('', 'Carbon', 'Positive',  2000, 'Death',  0.05),
-  ('', 'Carbon', 'Positive',  5000, 'Death',  0.1),
-  ('', 'Carbon', 'Positive', 10000, 'Death',  0.2),
-  ('', 'Carbon', 'Positive', 50000, 'Death',  0.5),
-  ('', 'Carbon', 'Positive', 500000, 'Death', 0.0);
+  ('', 'Carbon', 'Negative',      0, 'Death',    0.0),
+  ('', 'Carbon', 'Negative',    300, 'Death', -0.005),
+  ('', 'Carbon', 'Negative',    600, 'Death',  -0.01),
+  ('', 'Carbon', 'Negative',   1000, 'Death',  -0.01),
+  ('', 'Carbon', 'Negative',   2000, 'Death',  -0.02),
+  ('', 'Carbon', 'Negative',   5000, 'Death',  -0.05),
+  ('', 'Carbon', 'Negative',  10000, 'Death',   -0.1),
+  ('', 'Carbon', 'Negative',  50000, 'Death',   -0.2),
+  ('', 'Carbon', 'Negative', 500000, 'Death',   -0.5),
+  ('', 'Carbon', 'Positive',      0, 'Death',  0.005),
+  ('', 'Carbon', 'Positive',    300, 'Death',   0.01),
+  ('', 'Carbon', 'Positive',    600, 'Death',   0.01),
+  ('', 'Carbon', 'Positive',   1000, 'Death',   0.02),
+  ('', 'Carbon', 'Positive',   2000, 'Death',   0.05),
+  ('', 'Carbon', 'Positive',   5000, 'Death',    0.1),
+  ('', 'Carbon', 'Positive',  10000, 'Death',    0.2),
+  ('', 'Carbon', 'Positive',  50000, 'Death',    0.5),
+  ('', 'Carbon', 'Positive', 500000, 'Death',    0.0);
 
 CREATE TABLE "climate_display" (
   "climate_display_id" INTEGER PRIMARY KEY,

@@ -98,12 +98,14 @@ public class StartupTests
     }
 
     [Fact]
-    public void QuitSavesTheUserData()
+    public void QuitSavesTheUserDataAndTheVolumes()
     {
         using var game = new TestGame();
         game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        game.ViewManager.SoundManager.MusicVolume = 0.3f;
         game.Restart();
 
         Assert.True(game.UserService.HasTutorialFlag(TutorialFlag.Finish));
+        Assert.Equal(0.3f, game.ViewManager.GetComponent<SoundManager>().MusicSource.volume);
     }
 }

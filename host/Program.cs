@@ -51,6 +51,16 @@ public static class MainScene
                 settingRows.Add(element);
             }
             viewManager.SettingView.SettingElementViews = settingRows.ToArray();
+            // The builder's eco button is the eco card's build button.
+            viewManager.BuildStructureView.BtnEcoBuild = viewManager.BuildStructureView.EcoStructureCardView.BtnBuild;
+            // The collection detail page has a look for each collection type.
+            viewManager.CollectionDetailsView.UIConfig = ((CollectionType[])Enum.GetValues(typeof(CollectionType)))
+                .Select(type => new CollectionDetailsUIConfig { Name = type.ToString(), Type = type }).ToArray();
+            // Each news ticker headline carries its text on its own object, which the ticker moves.
+            foreach (NewsHeadlineElementView headline in viewManager.MainGameView.NewsHeadlineContainer.TextList)
+            {
+                headline.Text = headline.GetComponent<UnityEngine.UI.Text>();
+            }
 
             new GameObject("MapManager").AddComponent<MapManager>();
             new GameObject("HighScoreMapManager").AddComponent<HighScoreMapManager>();

@@ -188,7 +188,7 @@ public class CollectionSubcategoryView : DefaultView
             {
                 var data = service.GetCharacterData(characterIds[i]);
                 view.Init(data, ViewManager.GetThumbnailAtlas(), ShowDetail);
-                view.SetCollectionType(collectionType);
+                view.SetCollectionType(data.CollectionType);
 
                 // Only owned entries count toward the header's unlocked total. The total shown
                 // against it is cellCount, which includes placeholders.
@@ -248,7 +248,7 @@ public class CollectionSubcategoryView : DefaultView
             if (decorationIds.Count > i)
             {
                 var data = service.GetDecorationData(decorationIds[i]);
-                view.SetCollectionType(collectionType);
+                view.SetCollectionType(data.CollectionType);
                 view.Init(data, ViewManager.GetThumbnailAtlas(), ShowDetail, UserDataService.GetTranslationService());
 
                 if (data != null && data.IsOwned)
@@ -293,7 +293,7 @@ public class CollectionSubcategoryView : DefaultView
             if (structureIds.Count > i)
             {
                 var data = service.GetStructureData(structureIds[i]);
-                view.SetCollectionType(collectionType);
+                view.SetCollectionType(data.CollectionType);
                 view.Init(data, ViewManager.GetThumbnailAtlas(), ShowDetail, null);
 
                 if (data != null && data.IsOwned)

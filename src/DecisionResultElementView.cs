@@ -124,10 +124,10 @@ public class DecisionResultElementView : MonoBehaviour
 		{
 			case DecisionType.DecisionTypeTreasury:
 			case DecisionType.DecisionTypeCarbon:
-				// The plus sign depends on the float alone, so the converted amount can carry no
-				// sign even when AmountLong is positive.
+				// Each amount takes its own plus sign: a treasury rise net of a plan's cost can be
+				// "+20%" with "(-200)".
 				TextChangeAmount.text = string.Format("{1}{0}%", Mathf.Round(data.AmountFloat * 100), data.AmountFloat > 0 ? "+" : string.Empty);
-				TextChangeAmountConverted.text = string.Format("({1}{0})", data.AmountLong, data.AmountFloat > 0 ? "+" : string.Empty);
+				TextChangeAmountConverted.text = string.Format("({1}{0})", data.AmountLong, data.AmountLong > 0 ? "+" : string.Empty);
                 break;
             case DecisionType.DecisionTypeGrowth:
 			case DecisionType.DecisionTypeGrowth1:

@@ -213,6 +213,7 @@ public class DecisionResultView : DefaultView
 		base.OnLeaveView();
 
 		EffectManager.CloseCarbonPenaltyEffect();
+		UserDataService.Pause(false);
     }
 
 	private void PlayUIAnimation()

@@ -641,6 +641,7 @@ public class MainGameView : DefaultView
 
         GameStateService.CanPlayVideoInCarbon = false;
 
+        UserDataService.Pause(true);
         ViewManager.ShowRevertPopup("Carbon", (index)=>
         {
             if(index == Popup.CallBackIndex.Yes)

@@ -89,7 +89,7 @@ public class MenuPanelView : DefaultView
         // log collection data
         if (StatService.LastGameReachSetId > 0)
         {
-            StatService.LogStat(StatType.decision_set_retain_n);
+            StatService.LogStat(StatType.decision_set_retain_n, StatService.LastGameReachSetId);
         }
     }
 

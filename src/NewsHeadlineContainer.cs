@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using RED;
 using RED.Service;
+using Melsatra;
 
 /// <summary>
 /// Scrolling ticker that moves a chain of headline views leftwards and recycles the front one to
@@ -33,6 +34,8 @@ public class NewsHeadlineContainer : DisposableMono
         _centipedeList = new List<NewsHeadlineElementView>();
         NewsService = newsService;
         TranslationService = translationService;
+        ClearDisposables();
+        AddDisposable(PropertyWeakSubscription.Subscribe<INewsService, string>(NewsService, () => NewsService.TriggerNewsHeadlineUpdate, OnNewsHeadlineUpdated));
         _isInit = false;
         foreach(var text in TextList){
             text.Init(TranslationService);

@@ -24,6 +24,7 @@ public class PauseView : DefaultView
 
         // Paired with PauseGame(false) in OnLeaveView and in the confirm-quit path.
         SoundManager.PauseGame(true);
+        UserDataService.Pause(true);
         UIAnimation.PlayShowAnimation();
     }
 
@@ -92,6 +93,7 @@ public class PauseView : DefaultView
     public override void OnLeaveView()
     {
         SoundManager.PauseGame(false);
+        UserDataService.Pause(false);
         base.OnLeaveView();
     }
 

@@ -1,7 +1,8 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a store that lists the products it is given and answers every purchase
 // unpaid (OnPurchaseFailed with PaymentDeclined, on the next frame). Only a test may make one purchase succeed:
 // `StandInStore.NextPurchasePaid = true;` answers the next purchase paid (ProcessPurchase with a transaction id and receipt),
-// then the store is back to unpaid. No game code sets it. Restore reports success with nothing restored.
+// then the store is back to unpaid. No game code sets it. Paid non-consumables are kept in a file beside the data folder
+// (the store account outlives an install); restore hands them back through ProcessPurchase, then reports success.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -177,9 +178,9 @@ namespace UnityEngine.Purchasing
                         listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                         return;
                     }
-                    product.transactionID = Guid.NewGuid().ToString("N");
-                    product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
-                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    if (product.definition.type == ProductType.NonConsumable)
+                        System.IO.File.AppendAllText(OwnedFile, product.definition.id + "\n");
+                    Deliver(product);
                 };
                 Engine.Updated += answer;
                 Engine.Resetting += drop;
@@ -187,7 +188,22 @@ namespace UnityEngine.Purchasing
 
             public T GetExtension<T>() where T : IStoreExtension => (T)(IStoreExtension)this;
 
-            public void RestoreTransactions(Action<bool> callback) => callback(true);
+            static string OwnedFile => System.IO.Path.Combine(Application.persistentDataPath, "..", "store-standin-owned.txt");
+
+            void Deliver(Product product)
+            {
+                product.transactionID = Guid.NewGuid().ToString("N");
+                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
+            }
+
+            public void RestoreTransactions(Action<bool> callback)
+            {
+                if (System.IO.File.Exists(OwnedFile))
+                    foreach (var id in System.IO.File.ReadAllLines(OwnedFile).Distinct())
+                        Deliver(products.WithID(id));
+                callback(true);
+            }
         }
     }
 }

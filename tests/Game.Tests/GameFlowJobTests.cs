@@ -1,0 +1,219 @@
+using System.Linq;
+using RED.Service;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The running game's flow: news, population milestone, pause, carbon revert, end of game and
+/// revive, and the result with its end rewards, through host/'s scene and the frame loop.
+/// </summary>
+public class GameFlowJobTests
+{
+    static void WaitShown(UIAnimation animation)
+    {
+        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
+    }
+
+    // The first game with its tutorial done, so the clock runs.
+    static TestGame Playing()
+    {
+        var game = new TestGame();
+        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        return game;
+    }
+
+    // Bankrupts the city and waits for the loss animation to end in the revive offer.
+    static RevertPopup GoBankrupt(TestGame game)
+    {
+        game.UserService.UserCityState.Treasury = 0;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<RevertPopup>(), 600), string.Join("\n", Engine.Errors));
+        var revert = game.View<RevertPopup>();
+        WaitShown(revert.UIAnimation);
+        return revert;
+    }
+
+    // Accepts a revert popup: the video plays and its finish popup is closed.
+    static void WatchVideo(TestGame game, RevertPopup revert)
+    {
+        revert.OnBtnOKClick();
+        var video = game.View<VideoFinishPopup>();
+        Assert.True(game.IsOpen<VideoFinishPopup>());
+        WaitShown(video.UIAnimation);
+        video.OnBtnCloseClick();
+        Assert.False(game.IsOpen<VideoFinishPopup>() || game.IsOpen<RevertPopup>());
+    }
+
+    // The ticker's distinct texts, and the two headlines the city has for it.
+    static void AssertTicker(TestGame game)
+    {
+        var user = game.UserService;
+        var shown = game.View<MainGameView>().NewsHeadlineContainer.TextList.Select(h => h.Text.text).Distinct().OrderBy(t => t);
+        Assert.Equal(new[] {
+            string.Format("Next building at {0:n0} citizens", user.UserNewsHeadlineDictionary["Population"].Amount),
+            string.Format("Next eco building costs {0:n0} coins", user.NextEcoCandidate.TreasuryCost)
+        }, shown);
+    }
+
+    [Fact]
+    public void TheTickerCyclesTheHeadlinesAndTheNewsListDatesThePopulationNews()
+    {
+        using var game = Playing();
+        var user = game.UserService;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 600));
+        AssertTicker(game);
+
+        // A building moves both targets on; the headlines on screen follow at once.
+        long cost = user.NextEcoCandidate.TreasuryCost;
+        var build = game.View<BuildStructureView>();
+        Assert.True(Engine.RunUntil(() => !build.IsPlaying, 300));
+        build.OnBuildClicked(true);
+        Assert.NotEqual(cost, user.NextEcoCandidate.TreasuryCost);
+        AssertTicker(game);
+
+        Assert.True(Engine.RunUntil(() => user.UserCityState.ElapsedMonths >= 2, 3000));
+        game.View<MainGameView>().OnNewsClicked();
+        var rows = game.View<NewsView>().List;
+        Assert.NotEmpty(rows);
+        Assert.All(rows, row => Assert.Equal(user.UserCityState.ElapsedMonths + " months ago", row.TextPublishTime.text));
+        Assert.All(rows, row => Assert.Contains(string.Format(" {0:n0} citizens", user.UserNewsHeadlineDictionary["Population"].Amount), row.TextNews.text));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PassingAPopulationMilestoneShowsTheNextTarget()
+    {
+        using var game = Playing();
+        var user = game.UserService;
+        var notice = game.View<MainGameView>().RewardInfoNotifyContainer;
+        long target = user.NextRewardTargetPopulation;
+        user.UserCityState.Population = target + 1;
+        Assert.True(Engine.RunUntil(() => user.NextRewardTargetPopulation > target, 300));
+        Assert.True(notice.gameObject.activeSelf);
+        Assert.Equal(string.Format("{0:n0}", user.NextRewardTargetPopulation), notice.TextPopulation.text);
+
+        Engine.RunSeconds(7);
+        Assert.False(notice.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PauseStopsTheClockOffersHelpAndQuittingToTheMenuDropsTheBackup()
+    {
+        using var game = Playing();
+        var user = game.UserService;
+        var main = game.View<MainGameView>();
+        // The phone puts the app in the background and back: the game is backed up.
+        Engine.Pause(true);
+        Engine.Pause(false);
+        Assert.True(user.HasGameBackup);
+        main.OnPauseClicked();
+        var pause = game.View<PauseView>();
+        WaitShown(pause.UIAnimation);
+        Assert.True(user.IsPaused, "paused");
+        Assert.True(main.ImagePauseBlocker.gameObject.activeSelf, "blocker");
+        float time = user.UserCityState.ElapsedTime;
+        Engine.RunSeconds(15);
+        Assert.Equal(time, user.UserCityState.ElapsedTime);
+        Assert.True(game.IsOpen<PauseView>());
+
+        pause.OnHelpClicked();
+        var help = game.View<TutorialPanelPopup>();
+        WaitShown(help.UIAnimation);
+        help.OnBtnCloseClick();
+        Assert.True(user.IsPaused && game.IsOpen<PauseView>());
+        pause.OnCloseClicked();
+        Assert.False(user.IsPaused || game.IsOpen<PauseView>());
+        Engine.RunSeconds(2);
+        Assert.True(user.UserCityState.ElapsedTime > time);
+
+        main.OnPauseClicked();
+        WaitShown(pause.UIAnimation);
+        pause.OnMainMenuClicked();
+        var confirm = game.View<PopupYesNo>();
+        WaitShown(confirm.UIAnimation);
+        confirm.OnBtnYesClick();
+        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.False(user.HasGameBackup);
+        game.Restart();
+        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ACarbonEmergencyOffersAVideoThatCutsTheCarbonAndResumesPlay()
+    {
+        using var game = Playing();
+        var user = game.UserService;
+        user.UserCityState.AccumulatedCarbonEmission = user.GeneralConfig.EmergencyActivateValue;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<RevertPopup>(), 300));
+        var revert = game.View<RevertPopup>();
+        Assert.Equal(string.Format("Watch a video to remove {0:N0} carbon.", user.GeneralConfig.VideoCarbonReduction), revert.TextDescription.text);
+        Assert.True(user.TriggerEmergencyState && user.IsPaused);
+        long carbon = user.UserCityState.AccumulatedCarbonEmission;
+        WaitShown(revert.UIAnimation);
+
+        WatchVideo(game, revert);
+        Assert.Equal(carbon - user.GeneralConfig.VideoCarbonReduction, user.UserCityState.AccumulatedCarbonEmission);
+        Assert.False(user.TriggerEmergencyState || user.IsPaused);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ABankruptCityIsRevivedOnceByVideoAndTheNextLossGoesToTheResult()
+    {
+        using var game = Playing();
+        var user = game.UserService;
+        Engine.RunSeconds(2);
+        user.UserCityState.Treasury = 0;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<EndGameAnimationView>(), 60));
+        var end = game.View<EndGameAnimationView>();
+        Assert.True(end.LoseGameContainer.gameObject.activeSelf);
+        Assert.Equal("Bankrupt!", end.LoseGameContainer.TextTitle.text);
+
+        var revert = GoBankrupt(game);
+        Assert.Equal("Save the treasury?", revert.TextTitle.text);
+        WatchVideo(game, revert);
+        Assert.False(game.IsOpen<EndGameAnimationView>());
+        Assert.Equal(user.GeneralConfig.VideoBankruptCoinAdd, user.UserCityState.Treasury);
+        float time = user.UserCityState.ElapsedTime;
+        Engine.RunSeconds(2);
+        Assert.True(user.UserCityState.ElapsedTime > time);
+
+        user.UserCityState.Treasury = 0;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<GameResultView>(), 600));
+        Assert.False(game.IsOpen<RevertPopup>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheResultShowsTheCityPaysTheEndRewardsAndReturnsToTheMenu()
+    {
+        using var game = Playing();
+        game.Restart();
+        game.View<MenuPanelView>().OnStartNewGameClicked();
+        var user = game.UserService;
+        Assert.True(Engine.RunUntil(() => user.UserCityState.ElapsedMonths >= 1, 3000));
+        long gems = user.GetUserData().GetGem();
+        // Outlasting the best game (none yet) is a win: no revive is offered.
+        user.UserCityState.Treasury = 0;
+        Assert.True(Engine.RunUntil(() => game.View<EndGameAnimationView>().WinGameContainer.gameObject.activeSelf, 60));
+        Assert.True(Engine.RunUntil(() => game.IsOpen<GameResultView>(), 600));
+
+        var result = game.View<GameResultView>();
+        var city = user.UserCityState;
+        Assert.Equal(string.Format("{0:n0}", city.HighestPopulation), result.PopulationResultElement.TextValue.text);
+        Assert.Equal(string.Format("{0:0.0} years", city.ElapsedMonths / 12f), result.CivilizationResultElement.TextValue.text);
+        int earned = int.Parse(result.PopulationResultElement.TextRewardValue.text) + int.Parse(result.CivilizationResultElement.TextRewardValue.text);
+        Assert.True(earned > 0);
+        Assert.Equal(gems + earned, user.GetUserData().GetGem());
+        Assert.True(result.HighScoreMedal.gameObject.activeSelf && result.PopulationResultElement.ImageArrow.gameObject.activeSelf);
+        Assert.Equal(city.HighestPopulation, user.GetUserData().HighScorePopulation);
+        Assert.Equal(city.ElapsedMonths, user.GetUserData().HighScoreMonths);
+        Assert.True(user.HasTutorialFlag(TutorialFlag.EndFirstGame));
+
+        result.OnNewGameClicked();
+        Assert.True(game.IsOpen<MenuPanelView>() && !game.IsOpen<GameResultView>());
+        Assert.False(user.HasGameBackup);
+        Assert.Empty(Engine.Errors);
+    }
+}

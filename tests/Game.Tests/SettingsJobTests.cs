@@ -1,0 +1,286 @@
+using System;
+using System.IO;
+using System.Linq;
+using Melsatra;
+using RED.Models;
+using RED.Service;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// The settings list and its rows (volume, language, achievements, sign-in, restore, cloud save,
+/// other games, links, help) and the usage events, through host/'s scene.
+/// </summary>
+public class SettingsJobTests
+{
+    // The game on its second start, with the settings opened from the menu and shown.
+    static SettingView OpenSettings(TestGame game)
+    {
+        game.Restart();
+        game.View<StartMenuView>().OnSettingsCLicked();
+        var settings = game.View<SettingView>();
+        Assert.True(Engine.RunUntil(() => !settings.UIAnimation.IsPlaying, 300));
+        return settings;
+    }
+
+    static SettingElementView Row(SettingView settings, SettingElementView.SettingIndex index)
+    {
+        return settings.SettingElementViews.First(v => v.Index == index);
+    }
+
+    // What the stand-ins print (links opened, events sent, platform screens) while action runs.
+    static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return printed.ToString();
+    }
+
+    static void WaitShown(UIAnimation animation)
+    {
+        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
+    }
+
+    [Fact]
+    public void TheSettingsOpenFromTheMenuWithTheirRowsAndCloseBackToIt()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        Assert.True(game.IsOpen<SettingView>());
+        Assert.False(game.IsOpen<MenuPanelView>());
+        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Language"), Row(settings, SettingElementView.SettingIndex.Language).TextTitle.text);
+        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Connect"), Row(settings, SettingElementView.SettingIndex.GooglePlay).TextTitle.text);
+        Assert.True(Row(settings, SettingElementView.SettingIndex.GooglePlay).gameObject.activeSelf);
+
+        settings.OnBtnCloseClick();
+        Assert.False(game.IsOpen<SettingView>());
+        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.True(game.IsOpen<StartMenuView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheSoundRowStepsLowToMiddleToHighOnTheSoundSources()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        var sound = (SettingOnOffElement)Row(settings, SettingElementView.SettingIndex.Sound);
+        var soundManager = (SoundManager)game.ViewManager.SoundManager;
+        soundManager.SoundVolume = 0.3f;
+        sound.OnBtnClick();
+        Assert.Equal(0.7f, soundManager.SoundVolume);
+        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Sound") + " : " + game.UserService.GetTranslatedText("UI_Settings_Middle"), sound.TextTitle.text);
+        sound.OnBtnClick();
+        Assert.Equal(1f, PlayerPrefs.GetFloat(SoundManager.SoundVolumeKey));
+        Assert.Equal(1f, soundManager.SoundSource.volume);
+        Assert.True(sound.ImageOn.gameObject.activeSelf && !sound.ImageOff.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PickingALanguageSwitchesTheOpenTextsAndIsKeptForTheNextStart()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        var language = Row(settings, SettingElementView.SettingIndex.Language);
+        string english = language.TextTitle.text;
+        language.OnBtnClick();
+        var popup = game.View<TranslationPopup>();
+        Assert.True(game.IsOpen<TranslationPopup>());
+        WaitShown(popup.UIAnimation);
+        popup.OnBtnChineseCNClick();
+        Assert.False(popup.BtnChineseCN.BtnSelf.interactable);
+        Assert.True(popup.BtnEng.BtnSelf.interactable);
+
+        Assert.Equal("CH", PlayerPrefs.GetString("language"));
+        Assert.NotEqual(english, language.TextTitle.text);
+        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Language"), language.TextTitle.text);
+        popup.OnBtnCloseClick();
+        Assert.False(game.IsOpen<TranslationPopup>());
+
+        game.Restart();
+        Assert.Equal(language.TextTitle.text, game.UserService.GetTranslatedText("UI_Settings_Language"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheAchievementRowShowsThePlatformListAndACollectedStructureIsSubmitted()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        string shown = Printed(() => Row(settings, SettingElementView.SettingIndex.Leaderboard).OnBtnClick());
+        Assert.Contains("Social stand-in: achievements", shown);
+
+        // The starter pack holds the wind farm: collecting it completes its achievement, and the
+        // progress goes to the platform.
+        StandInStore.NextPurchasePaid = true;
+        bool? granted = null;
+        string submitted = Printed(() =>
+        {
+            game.ViewManager.IapManager.Purchase(game.UserService.GeneralConfig.StarterPackId, (id, ok) => granted = ok);
+            Assert.True(Engine.RunUntil(() => granted != null, 30));
+        });
+        Assert.True(granted);
+        Assert.Contains("Social stand-in: achievement ach_wind_farm 100%", submitted);
+        Assert.Contains("Social stand-in: achievement ach_collect_structures 33.3", submitted);
+        game.Restart();
+        Assert.Equal(100f, game.UserService.GetSocialAchievementProgress()["ach_wind_farm"]);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheSignInRowSignsInAndOutAndItsTitleFollows()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        var row = Row(settings, SettingElementView.SettingIndex.GooglePlay);
+        row.OnBtnClick();
+        Assert.True(game.ViewManager.SocialManager.IsSignedIn);
+        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Disconnect"), row.TextTitle.text);
+        row.OnBtnClick();
+        Assert.False(game.ViewManager.SocialManager.IsSignedIn);
+        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Connect"), row.TextTitle.text);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheRestoreRowIsHiddenOnAndroidAndThereReportsAFailure()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        var row = Row(settings, SettingElementView.SettingIndex.RestoreIap);
+        Assert.False(row.gameObject.activeSelf);
+        row.OnBtnClick();
+        Assert.True(game.IsOpen<RestoreResultPopup>());
+        Assert.Equal(game.UserService.GetTranslatedText("UI_RestoreResult_TitleFail"), game.View<RestoreResultPopup>().TextTitle.text);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void OnAppleTheRestoreRowRegrantsTheStarterPackOfAReinstallWithItsPopupsInTurn()
+    {
+        using var game = new TestGame();
+        int pack = game.UserService.GeneralConfig.StarterPackId;
+        StandInStore.NextPurchasePaid = true;
+        game.ViewManager.IapManager.Purchase(pack, (id, ok) => { });
+        Assert.True(Engine.RunUntil(() => game.UserService.IsBundlePurchased(pack), 30));
+        // The game is installed anew; the store account keeps the pack.
+        Engine.Quit();
+        Directory.Delete(game.DataPath, true);
+        game.Start();
+        var settings = OpenSettings(game);
+        Assert.False(game.UserService.IsBundlePurchased(pack));
+
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        try
+        {
+            Row(settings, SettingElementView.SettingIndex.RestoreIap).OnBtnClick();
+        }
+        finally
+        {
+            Application.platform = RuntimePlatform.Android;
+        }
+        Assert.True(game.UserService.IsBundlePurchased(pack));
+        Assert.True(game.UserService.GetUserDecoration(107).IsOwned);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(Engine.RunUntil(() => game.IsOpen<GainItemPopup>(), 30));
+            Engine.RunSeconds(2);
+            game.View<GainItemPopup>().OnBtnOKClick();
+            Engine.RunFrames(2);
+        }
+        Assert.True(Engine.RunUntil(() => game.IsOpen<PurchasePopup>(), 30));
+        Assert.False(game.IsOpen<GainItemPopup>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheCloudSaveRowUploadsAfterYesAndShowsTheResult()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        Row(settings, SettingElementView.SettingIndex.CloudSave).OnBtnClick();
+        var ask = game.View<PopupYesNo>();
+        Assert.True(game.IsOpen<PopupYesNo>());
+        Engine.RunSeconds(2);
+        ask.OnBtnYesClick();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<iCloudResultPopup>(), 100));
+        Assert.Equal(game.UserService.GetTranslatedText("UI_iCloudResult_TitleSuccess"), game.View<iCloudResultPopup>().TextTitle.text);
+        Assert.NotEmpty(CommonCloudFunction.GetLastiCloudUploadDateStr());
+
+        // The game goes on saving into the reopened database.
+        game.UserService.GainGem(7);
+        long gems = game.UserService.GetUserData().GetGem();
+        game.Restart();
+        Assert.Equal(gems, game.UserService.GetUserData().GetGem());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void OtherGamesOpenTheirStorePages()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        Row(settings, SettingElementView.SettingIndex.OtherGames).OnBtnClick();
+        var popup = game.View<OtherGamesPopup>();
+        Assert.True(game.IsOpen<OtherGamesPopup>());
+        WaitShown(popup.UIAnimation);
+        string opened = Printed(() => { popup.OnBtnDownloadEVLClick(); popup.OnBtnDownloadMTDClick(); popup.OnBtnDownloadTTBClick(); });
+        Assert.Equal(3, opened.Split('\n').Count(l => l.StartsWith("OpenURL: http")));
+        popup.OnBtnCloseClick();
+        Assert.False(game.IsOpen<OtherGamesPopup>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheLinkRowsOpenTheirPagesAndHelpOpensTheHelpPanel()
+    {
+        using var game = new TestGame();
+        var settings = OpenSettings(game);
+        string opened = Printed(() =>
+        {
+            foreach (var index in new[] { SettingElementView.SettingIndex.RateUs, SettingElementView.SettingIndex.EmailUs,
+                SettingElementView.SettingIndex.MelsatraWebsite, SettingElementView.SettingIndex.FAQ,
+                SettingElementView.SettingIndex.FollowUs, SettingElementView.SettingIndex.Notification })
+            {
+                Row(settings, index).OnBtnClick();
+            }
+        });
+        string[] urls = opened.Split('\n').Where(l => l.StartsWith("OpenURL: ")).ToArray();
+        Assert.Equal(5, urls.Length);
+        Assert.StartsWith("OpenURL: market://", urls[0]);
+        Assert.StartsWith("OpenURL: mailto:", urls[1]);
+        Assert.Contains("Version%3A" + ApplicationDetails.CurrentDetails.ApplicationVersion, urls[1]);
+
+        Row(settings, SettingElementView.SettingIndex.Help).OnBtnClick();
+        Assert.True(game.IsOpen<TutorialPanelPopup>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TutorialStepsSendUsageEventsUntilTheUserIsMarkedCheated()
+    {
+        using var game = new TestGame();
+        var tutorial = game.View<TutorialPopup>();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<TutorialPopup>(), 600));
+        WaitShown(tutorial.UIAnimation);
+        Assert.Contains("Tapjoy stand-in: nux_step_", Printed(() => tutorial.OnBtnNextClick()));
+
+        game.UserService.SetCheatUser();
+        WaitShown(tutorial.UIAnimation);
+        TutorialFlag flags = game.UserService.TutorialFlags;
+        Assert.DoesNotContain("Tapjoy", Printed(() => tutorial.OnBtnNextClick()));
+        Assert.NotEqual(flags, game.UserService.TutorialFlags);
+        Assert.Empty(Engine.Errors);
+    }
+}

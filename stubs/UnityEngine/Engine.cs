@@ -169,9 +169,8 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return go._transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && !go._components.Any(c => req.IsInstanceOfType(c)))
-                        AddComponent(go, req, mode);
+                if (!rc.m_Type0.IsAbstract && !go._components.Any(c => rc.m_Type0.IsInstanceOfType(c)))
+                    AddComponent(go, rc.m_Type0, mode);
             var comp = (Component)Activator.CreateInstance(type, true);
             comp._gameObject = go;
             go._components.Add(comp);
@@ -290,7 +289,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { _owner = owner, _root = routine };
+            var co = new Coroutine { _owner = owner };
             co._stack.Push(routine);
             _coroutines.Add(co);
             Step(co);
@@ -300,12 +299,6 @@ namespace UnityEngine
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
         {
             if (co != null && co._owner == owner) Finish(co, false);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in _coroutines.ToArray())
-                if (co._owner == owner && co._root == routine) Finish(co, false);
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -362,16 +355,6 @@ namespace UnityEngine
                         co._resumeFrame = Time.frameCount + 1;
                         co._resumeTime = Time._time + s.m_Seconds;
                         return;
-                    case WaitForSecondsRealtime r:
-                        co._wait = Coroutine.Wait.Realtime;
-                        co._resumeFrame = Time.frameCount + 1;
-                        co._resumeTime = Time._realtime + r.waitTime;
-                        return;
-                    case CustomYieldInstruction c:
-                        if (!c.keepWaiting) continue;
-                        co._wait = Coroutine.Wait.Custom;
-                        co._custom = c;
-                        return;
                     case IEnumerator nested:
                         co._stack.Push(nested);
                         continue;
@@ -394,19 +377,11 @@ namespace UnityEngine
                 {
                     case Coroutine.Wait.Frame: ready = Time.frameCount >= co._resumeFrame; break;
                     case Coroutine.Wait.Time: ready = Time.frameCount >= co._resumeFrame && Time._time >= co._resumeTime - 1e-6; break;
-                    case Coroutine.Wait.Realtime: ready = Time.frameCount >= co._resumeFrame && Time._realtime >= co._resumeTime - 1e-6; break;
                     case Coroutine.Wait.Child: ready = co._waitFor == null || co._waitFor._done; break;
-                    case Coroutine.Wait.Custom: ready = !KeepWaiting(co._custom); break;
                     default: ready = false; break;
                 }
                 if (ready) Step(co);
             }
-        }
-
-        static bool KeepWaiting(CustomYieldInstruction c)
-        {
-            try { return c.keepWaiting; }
-            catch (Exception e) { ReportError(e); return false; }
         }
 
         // ---- destruction ----
@@ -484,18 +459,18 @@ namespace UnityEngine
 
         // ---- scenes ----
 
+        /// <summary>SceneManager.LoadScene: the scene is rebuilt at the end of the current (or, between frames, the next) frame.</summary>
         internal static void RequestSceneReload()
         {
             if (_sceneBuilder == null) { Debug.LogError("SceneManager.LoadScene: no scene was built with Engine.LoadScene"); return; }
             _reloadPending = true;
-            if (!_inFrame) { } // processed at the end of the next frame
         }
 
         static void ReloadScene()
         {
             _reloadPending = false;
             foreach (var go in _objects.ToArray())
-                if (!go._destroyed && !go._dontDestroy && go._transform._parent == null) DestroyNow(go);
+                if (!go._destroyed && go._transform._parent == null) DestroyNow(go);
             _objects.RemoveAll(go => go._destroyed);
             _coroutines.RemoveAll(co => co._owner._destroyed);
             Filler.ResetScene();
@@ -505,17 +480,11 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double _time, _unscaledTime, _realtime;
+        internal static double _time;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time => (float)_time;
-        public static float unscaledTime => (float)_unscaledTime;
-        public static float realtimeSinceStartup => (float)_realtime;
-        public static float timeSinceLevelLoad => (float)_time;
         public static int frameCount { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime = 0.02f;
 
         internal static void Advance(float dt)
         {
@@ -523,13 +492,11 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             _time += deltaTime;
-            _unscaledTime += dt;
-            _realtime += dt;
         }
 
         internal static void ResetTime()
         {
-            _time = _unscaledTime = _realtime = 0;
+            _time = 0;
             deltaTime = unscaledDeltaTime = 0;
             frameCount = 0;
             timeScale = 1f;
@@ -540,64 +507,22 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { None, Frame, EndOfFrame, Time, Realtime, Child, Custom }
+        internal enum Wait { None, Frame, EndOfFrame, Time, Child }
         internal MonoBehaviour _owner;
-        internal IEnumerator _root;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal bool _done;
         internal Wait _wait;
         internal int _resumeFrame;
         internal double _resumeTime;
         internal Coroutine _waitFor;
-        internal CustomYieldInstruction _custom;
         internal Coroutine() { }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        double _until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0) _until = Time._realtime + waitTime;
-                if (Time._realtime < _until - 1e-6) return true;
-                _until = -1;
-                return false;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
     }
 }

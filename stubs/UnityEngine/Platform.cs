@@ -7,36 +7,16 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French,
-        German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese,
-        Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown, Hungarian = 18
-    }
+    public enum SystemLanguage { English = 10, ChineseSimplified = 40, ChineseTraditional = 41 }
 
     public static class Application
     {
@@ -50,15 +30,9 @@ namespace UnityEngine
             set => _persistentDataPath = value;
         }
         public static string streamingAssetsPath { get => _streamingAssetsPath; set => _streamingAssetsPath = value; }
-        public static string temporaryCachePath => Path.GetTempPath();
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static string version = "1.0";
-        public static string identifier = "com.example.game";
         public static int targetFrameRate = -1;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool isPlaying => true;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
         public static void Quit() => Engine.QuitRequested = true;
     }
@@ -78,27 +52,18 @@ namespace UnityEngine
             }
         }
         public static string deviceModel => "Headless";
-        public static string deviceName => "headless";
         public static string operatingSystem => "Android OS 13 / API-33 (headless)";
-        public static int systemMemorySize => 4096;
     }
 
     public static class Screen
     {
         public static int width = 640;
         public static int height = 1136;
-        public static float dpi = 320;
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate() => Console.WriteLine("Handheld.Vibrate");
     }
 
     public static class WWW
     {
         public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
     }
 
     public static class PlayerPrefs
@@ -145,24 +110,13 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { Escape = 27 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>No device input: keys are never down unless a test presses one with PressKey; no touches.</summary>
@@ -186,14 +140,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
-        public static bool GetKey(KeyCode key) => _down.Contains(key);
-        public static bool anyKeyDown => _down.Count > 0;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static Vector3 mousePosition => Vector3.zero;
         public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index), "Index out of bounds.");
     }
 
@@ -222,20 +169,9 @@ namespace UnityEngine
 
         /// <summary>A folder of art holds nothing headless: an empty array (the callers look sprites up by name and handle a miss).</summary>
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static Object[] LoadAll(string path) => new Object[0];
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1f;
-    }
-
-    public class TextAsset : Object
-    {
-        public string text { get; set; } = "";
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
-    }
+    public class AsyncOperation : YieldInstruction { }
 }

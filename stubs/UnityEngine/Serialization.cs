@@ -217,20 +217,23 @@ namespace UnityEngine
     /// <summary>Instantiate: a copy of a GameObject hierarchy with its components, references inside the copy pointing to the copy.</summary>
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, (Vector3 pos, Quaternion rot)? place, bool worldStays)
+        internal static Object Instantiate(Object original, (Vector3 pos, Quaternion rot)? place)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is Component comp)
-                return Copy(comp.gameObject, parent, place, worldStays, out var map) == null ? null : (Object)map[comp];
+            {
+                Copy(comp.gameObject, place, out var map);
+                return map[comp];
+            }
             if (original is GameObject go)
-                return Copy(go, parent, place, worldStays, out _);
+                return Copy(go, place, out _);
             var asset = (Object)Activator.CreateInstance(original.GetType(), true);
             CopyFields(original, asset, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance));
             asset.name = original.name + "(Clone)";
             return asset;
         }
 
-        static GameObject Copy(GameObject src, Transform parent, (Vector3 pos, Quaternion rot)? place, bool worldStays, out Dictionary<Object, Object> map)
+        static GameObject Copy(GameObject src, (Vector3 pos, Quaternion rot)? place, out Dictionary<Object, Object> map)
         {
             map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component src, Component dst)>();
@@ -239,7 +242,6 @@ namespace UnityEngine
             foreach (var (s, d) in pairs) CopyFields(s, d, map);
             root.name = src.name + "(Clone)";
             foreach (var go in created) Engine.Register(go);
-            if (parent != null) root.transform.SetParent(parent, worldStays && place == null);
             if (place != null) root.transform.SetPositionAndRotation(place.Value.pos, place.Value.rot);
             if (!Engine._building && root.activeInHierarchy) Engine.HierarchyActiveChanged(root, true);
             return root;

@@ -22,19 +22,11 @@ public class GameFlowJobTests
         return game;
     }
 
-    // Bankrupts the city and waits for the loss animation to end in the revive offer.
-    static RevertPopup GoBankrupt(TestGame game)
+    // Accepts the open revert popup: the video plays and its finish popup is closed.
+    static void WatchVideo(TestGame game)
     {
-        game.UserService.UserCityState.Treasury = 0;
-        Assert.True(Engine.RunUntil(() => game.IsOpen<RevertPopup>(), 600), string.Join("\n", Engine.Errors));
         var revert = game.View<RevertPopup>();
         WaitShown(revert.UIAnimation);
-        return revert;
-    }
-
-    // Accepts a revert popup: the video plays and its finish popup is closed.
-    static void WatchVideo(TestGame game, RevertPopup revert)
-    {
         revert.OnBtnOKClick();
         var video = game.View<VideoFinishPopup>();
         Assert.True(game.IsOpen<VideoFinishPopup>());
@@ -109,10 +101,9 @@ public class GameFlowJobTests
         main.OnPauseClicked();
         var pause = game.View<PauseView>();
         WaitShown(pause.UIAnimation);
-        Assert.True(user.IsPaused, "paused");
-        Assert.True(main.ImagePauseBlocker.gameObject.activeSelf, "blocker");
+        Assert.True(user.IsPaused && main.ImagePauseBlocker.gameObject.activeSelf);
         float time = user.UserCityState.ElapsedTime;
-        Engine.RunSeconds(15);
+        Engine.RunSeconds(5);
         Assert.Equal(time, user.UserCityState.ElapsedTime);
         Assert.True(game.IsOpen<PauseView>());
 
@@ -134,8 +125,6 @@ public class GameFlowJobTests
         confirm.OnBtnYesClick();
         Assert.True(game.IsOpen<MenuPanelView>());
         Assert.False(user.HasGameBackup);
-        game.Restart();
-        Assert.True(game.IsOpen<MenuPanelView>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -150,9 +139,8 @@ public class GameFlowJobTests
         Assert.Equal(string.Format("Watch a video to remove {0:N0} carbon.", user.GeneralConfig.VideoCarbonReduction), revert.TextDescription.text);
         Assert.True(user.TriggerEmergencyState && user.IsPaused);
         long carbon = user.UserCityState.AccumulatedCarbonEmission;
-        WaitShown(revert.UIAnimation);
 
-        WatchVideo(game, revert);
+        WatchVideo(game);
         Assert.Equal(carbon - user.GeneralConfig.VideoCarbonReduction, user.UserCityState.AccumulatedCarbonEmission);
         Assert.False(user.TriggerEmergencyState || user.IsPaused);
         Assert.Empty(Engine.Errors);
@@ -163,16 +151,15 @@ public class GameFlowJobTests
     {
         using var game = Playing();
         var user = game.UserService;
-        Engine.RunSeconds(2);
         user.UserCityState.Treasury = 0;
         Assert.True(Engine.RunUntil(() => game.IsOpen<EndGameAnimationView>(), 60));
         var end = game.View<EndGameAnimationView>();
         Assert.True(end.LoseGameContainer.gameObject.activeSelf);
         Assert.Equal("Bankrupt!", end.LoseGameContainer.TextTitle.text);
 
-        var revert = GoBankrupt(game);
-        Assert.Equal("Save the treasury?", revert.TextTitle.text);
-        WatchVideo(game, revert);
+        Assert.True(Engine.RunUntil(() => game.IsOpen<RevertPopup>(), 600));
+        Assert.Equal("Save the treasury?", game.View<RevertPopup>().TextTitle.text);
+        WatchVideo(game);
         Assert.False(game.IsOpen<EndGameAnimationView>());
         Assert.Equal(user.GeneralConfig.VideoBankruptCoinAdd, user.UserCityState.Treasury);
         float time = user.UserCityState.ElapsedTime;

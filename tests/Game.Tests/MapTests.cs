@@ -73,6 +73,8 @@ public class MapTests
         // Shadow, bottom, one floor per level, top.
         Assert.Equal(cell.ObjectLevel + 3, building.SpriteRenderers.Length);
 
+        // A million citizens' carbon would offer the emergency video, which holds the game until answered.
+        user.CanPlayVideoInCarbon = false;
         user.GetDebugManager().ChangePopulation(1000000);
         int raised = cell.ObjectLevel;
         Assert.True(raised > 1);

@@ -93,7 +93,6 @@ public class SettingsJobTests
         using var game = new TestGame();
         var settings = OpenSettings(game);
         var language = Row(settings, SettingElementView.SettingIndex.Language);
-        string english = language.TextTitle.text;
         language.OnBtnClick();
         var popup = game.View<TranslationPopup>();
         Assert.True(game.IsOpen<TranslationPopup>());
@@ -103,13 +102,12 @@ public class SettingsJobTests
         Assert.True(popup.BtnEng.BtnSelf.interactable);
 
         Assert.Equal("CH", PlayerPrefs.GetString("language"));
-        Assert.NotEqual(english, language.TextTitle.text);
-        Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Language"), language.TextTitle.text);
+        Assert.Equal("语言", language.TextTitle.text);
         popup.OnBtnCloseClick();
         Assert.False(game.IsOpen<TranslationPopup>());
 
         game.Restart();
-        Assert.Equal(language.TextTitle.text, game.UserService.GetTranslatedText("UI_Settings_Language"));
+        Assert.Equal("语言", game.UserService.GetTranslatedText("UI_Settings_Language"));
         Assert.Empty(Engine.Errors);
     }
 

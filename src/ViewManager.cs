@@ -567,9 +567,21 @@ public class ViewManager : MonoBehaviour, IViewManager
         ShowPopup(NoCoinWatchVideoPopup, null, cb, true);
     }
 
+    /// <summary>
+    /// The tip's caller grants it on Yes, so Yes plays the video here and is answered only once it was watched.
+    /// </summary>
     public void ShowWatchVideoPopup(Action<Popup.CallBackIndex> cb, bool showBlock)
     {
-        ShowPopup(WatchVideoPopup, null, cb, showBlock);
+        ShowPopup(WatchVideoPopup, null, ans => {
+            if (ans == Popup.CallBackIndex.Yes && AdsService.HasAds("InGame"))
+            {
+                AdsService.PlayAd("InGame", watched => cb(watched ? ans : Popup.CallBackIndex.No));
+            }
+            else
+            {
+                cb(ans == Popup.CallBackIndex.Yes ? Popup.CallBackIndex.No : ans);
+            }
+        }, showBlock);
     }
 
     public void ShowVideoFinishInGamePopup(AdStatus adStatus, Action<Popup.CallBackIndex> cb)

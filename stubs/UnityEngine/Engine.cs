@@ -472,7 +472,6 @@ namespace UnityEngine
             foreach (var go in _objects.ToArray())
                 if (!go._destroyed && go._transform._parent == null) DestroyNow(go);
             _objects.RemoveAll(go => go._destroyed);
-            _coroutines.RemoveAll(co => co._owner._destroyed);
             Filler.ResetScene();
             RunBuild();
         }

@@ -98,22 +98,8 @@ namespace UnityEngine
             if (before != after) Engine.HierarchyActiveChanged(this, after);
         }
 
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                var parts = name.Trim('/').Split('/');
-                foreach (var go in Engine.SceneObjects())
-                    if (go._transform._parent == null && go.name == parts[0] && go.activeInHierarchy)
-                    {
-                        var t = go._transform.Find(string.Join("/", parts.Skip(1)));
-                        if (parts.Length == 1) return go;
-                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                    }
-                return null;
-            }
-            return Engine.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
+        /// <summary>The first active object of that name.</summary>
+        public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type) => Engine.AddComponent(this, type, Engine.FillModeFor(this));

@@ -163,6 +163,8 @@ public class GameJobTests
         var prompt = game.ViewManager.WatchVideoPopup;
         WaitShown(prompt.UIAnimation);
         prompt.OnBtnOKClick();
+        Assert.False(view.TipsContainer.gameObject.activeSelf);
+        Engine.RunFrames(2);
         Assert.True(game.IsOpen<DecisionView>() && view.TipsContainer.gameObject.activeSelf);
         Assert.False(user.CanPlayVideoInTip);
         view.OnNoClicked();

@@ -68,7 +68,7 @@ namespace UnityEngine
         internal static void Fill(Component comp, Mode mode)
         {
             if (IsEngineType(comp.GetType())) return;
-            if (_filling.Count(t => t == comp.GetType()) > 1 || _depth > MaxDepth) mode = Mode.Basic;
+            if (_filling.Count(t => t == comp.GetType()) > 1) mode = Mode.Basic;
             _filling.Add(comp.GetType());
             try { FillObject(comp, comp.transform, mode, 0); }
             finally { _filling.RemoveAt(_filling.Count - 1); }
@@ -171,12 +171,8 @@ namespace UnityEngine
             return a;
         }
 
-        static Type ConcreteComponentType(Type t)
-        {
-            if (!t.IsAbstract) return t;
-            if (t.IsAssignableFrom(typeof(UI.Image))) return typeof(UI.Image);
-            return t.Assembly.GetTypes().Where(x => t.IsAssignableFrom(x) && !x.IsAbstract).OrderBy(x => x.FullName).FirstOrDefault();
-        }
+        /// <summary>The component a placeholder gets for a field type: the type itself, or an Image for an abstract Graphic.</summary>
+        static Type ConcreteComponentType(Type t) => !t.IsAbstract ? t : t.IsAssignableFrom(typeof(UI.Image)) ? typeof(UI.Image) : null;
 
         /// <summary>Views (DefaultView subclasses) and *Manager types exist once in the scene; a field of such a type gets that object.</summary>
         internal static bool IsSingletonType(Type t)
@@ -225,12 +221,7 @@ namespace UnityEngine
                 Copy(comp.gameObject, place, out var map);
                 return map[comp];
             }
-            if (original is GameObject go)
-                return Copy(go, place, out _);
-            var asset = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, asset, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance));
-            asset.name = original.name + "(Clone)";
-            return asset;
+            return Copy((GameObject)original, place, out _);
         }
 
         static GameObject Copy(GameObject src, (Vector3 pos, Quaternion rot)? place, out Dictionary<Object, Object> map)
@@ -300,7 +291,7 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var m) ? m : o;
                 case string _: return v;
-                case Array a when !shallow || a.GetType().GetElementType().IsSubclassOf(typeof(Object)):
+                case Array a when !shallow:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) arr.SetValue(CopyValue(a.GetValue(i), map, shallow, depth), i);
                     return arr;

@@ -153,14 +153,14 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(GameObject));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             if (_cache.TryGetValue((path, type), out var o) && o != null) return o;
             var name = path.Split('/').Last();
-            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = new GameObject(name, true) { _placeholder = true };
-                o = type == typeof(GameObject) || type == typeof(Object) ? go : go.GetComponent(type);
+                o = type == typeof(GameObject) ? go : go.GetComponent(type);
             }
             else o = Filler.CreateAsset(type, name);
             _cache[(path, type)] = o;

@@ -171,8 +171,14 @@ namespace UnityEngine
             return a;
         }
 
-        /// <summary>The component a placeholder gets for a field type: the type itself, or an Image for an abstract Graphic.</summary>
-        static Type ConcreteComponentType(Type t) => !t.IsAbstract ? t : t.IsAssignableFrom(typeof(UI.Image)) ? typeof(UI.Image) : null;
+        /// <summary>The component a placeholder gets for a field type: the type itself; for an abstract one (Graphic, LayoutGroup...) an Image
+        /// where that fits, else its first concrete subclass by name.</summary>
+        static Type ConcreteComponentType(Type t)
+        {
+            if (!t.IsAbstract) return t;
+            if (t.IsAssignableFrom(typeof(UI.Image))) return typeof(UI.Image);
+            return t.Assembly.GetTypes().Where(x => t.IsAssignableFrom(x) && !x.IsAbstract).OrderBy(x => x.FullName).FirstOrDefault();
+        }
 
         /// <summary>Views (DefaultView subclasses) and *Manager types exist once in the scene; a field of such a type gets that object.</summary>
         internal static bool IsSingletonType(Type t)

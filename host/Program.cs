@@ -67,26 +67,32 @@ public static class MainScene
 
             GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
             gameManager.ApplicationSkin = ApplicationSkin.Default;
-            gameManager.ApplicationDetailsSettings = new REDApplicationDetails[] {
-                new REDApplicationDetails {
-                    ApplicationVersion = "1.0.0",
-                    SkinName = "Default",
-                    EnableCheat = false,
-                    LogLevel = 2,
-                    AndroidInfo = new AndroidInfo { LeaderboardId = "leaderboard_population" },
-                    AndroidIapKey = "store-public-key",
-                    AndroidPluginInfo = new PluginInfo {
-                        IronSourceInfo = new IronSourceInfo {
-                            AppId = "ironsource-app",
-                            ZoneInfo = new IronSourceZoneInfo[] {
-                                new IronSourceZoneInfo { Name = "InGame", ZoneID = "InGame" },
-                                new IronSourceZoneInfo { Name = "FreeSpin", ZoneID = "FreeSpin" }
-                            }
+            gameManager.ApplicationDetailsSettings = Details();
+        });
+    }
+
+    /// <summary>The details of this build, as the GameManager of the scene holds them.</summary>
+    public static REDApplicationDetails[] Details()
+    {
+        return new REDApplicationDetails[] {
+            new REDApplicationDetails {
+                ApplicationVersion = "1.0.0",
+                SkinName = "Default",
+                EnableCheat = false,
+                LogLevel = 2,
+                AndroidInfo = new AndroidInfo { LeaderboardId = "leaderboard_population" },
+                AndroidIapKey = "store-public-key",
+                AndroidPluginInfo = new PluginInfo {
+                    IronSourceInfo = new IronSourceInfo {
+                        AppId = "ironsource-app",
+                        ZoneInfo = new IronSourceZoneInfo[] {
+                            new IronSourceZoneInfo { Name = "InGame", ZoneID = "InGame" },
+                            new IronSourceZoneInfo { Name = "FreeSpin", ZoneID = "FreeSpin" }
                         }
                     }
                 }
-            };
-        });
+            }
+        };
     }
 }
 

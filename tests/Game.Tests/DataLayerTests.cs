@@ -28,7 +28,7 @@ public class DataLayerTests
     {
         if (!ApplicationDetails.Has(ApplicationSkin.Default))
         {
-            ApplicationDetails.Add(ApplicationSkin.Default, new REDApplicationDetails { ApplicationVersion = "1.0.0", LogLevel = 1 });
+            ApplicationDetails.Add(ApplicationSkin.Default, MainScene.Details()[0]);
         }
         ApplicationDetails.CurrentSkin = ApplicationSkin.Default;
         var db = new REDSQLiteDatabaseService();

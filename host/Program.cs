@@ -62,6 +62,8 @@ public static class MainScene
                 headline.Text = headline.GetComponent<UnityEngine.UI.Text>();
             }
 
+            // The map's prop prefab holds the prop tile type.
+            ((GameObject)Resources.Load("Prefabs/Tile/PropPrefab")).GetComponent<Melsatra.ISOMap.REDISOPropMapObject>().TileType = Melsatra.ISOMap.TileMapObjectType.Prop;
             new GameObject("MapManager").AddComponent<MapManager>();
             new GameObject("HighScoreMapManager").AddComponent<HighScoreMapManager>();
 

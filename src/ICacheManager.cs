@@ -7,6 +7,4 @@ public interface ICacheManager
 {
     GameObject GetGameObject(string key);
     void CacheGameObject(string key, GameObject obj);
-    void ClearObjectByKey(string key);
-    void ClearAll();
 }

@@ -579,7 +579,6 @@ public class MainGameView : DefaultView
 
     public void OnNewsClicked()
     {
-        SoundManager.PlayButtonYes();
         ViewManager.GoToNewsView();
     }
 

@@ -34,7 +34,6 @@ public class NewsHeadlineContainer : DisposableMono
         _centipedeList = new List<NewsHeadlineElementView>();
         NewsService = newsService;
         TranslationService = translationService;
-        ClearDisposables();
         AddDisposable(PropertyWeakSubscription.Subscribe<INewsService, string>(NewsService, () => NewsService.TriggerNewsHeadlineUpdate, OnNewsHeadlineUpdated));
         _isInit = false;
         foreach(var text in TextList){

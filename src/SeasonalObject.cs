@@ -1,12 +1,11 @@
 using DG.Tweening;
-using Melsatra.ISOMap;
 using RED.Models;
 using UnityEngine;
 
 /// <summary>
 /// A scenery sprite with one sprite per season, indexed by the season enum value.
 /// </summary>
-public class SeasonalObject : MonoBehaviour, ISeasonalObject
+public class SeasonalObject : MonoBehaviour
 {
     public const float FRAME_SEC = 0.031666666f;
 

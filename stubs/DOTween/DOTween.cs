@@ -25,7 +25,7 @@ namespace DG.Tweening
     public static class DOTween
     {
         static readonly List<Tween> tweens = new List<Tween>();
-        // Set while Kill(true) completes a tween: like DOTween, that skips OnStart and a sequence's own callbacks.
+        // Set while Kill(true) completes a tween: like DOTween, that skips a sequence's own callbacks.
         internal static bool completing;
 
         static DOTween()
@@ -68,7 +68,7 @@ namespace DG.Tweening
         internal int loops = 1, increments;       // increments: loops added by an Incremental parent sequence
         internal LoopType loopType;
         internal Ease ease;
-        internal TweenCallback onStart, onUpdate, onComplete, onKill;
+        internal TweenCallback onComplete;
         internal bool active = true, isPlaying = true, started, isComplete;
         internal Sequence parent;
 
@@ -91,7 +91,6 @@ namespace DG.Tweening
                 if (to < delay) { position = to; return; }
                 started = true;
                 Startup();
-                if (!DOTween.completing) onStart?.Invoke();
             }
             position = to;
             float t = to - delay;
@@ -100,7 +99,6 @@ namespace DG.Tweening
             if (duration <= 0 || to >= FullDuration) { loop = Math.Max(loops, 1) - 1; local = duration; }
             else if (t > 0) { loop = (int)(t / duration); local = t - loop * duration; }
             ApplyLoop(loop, local);
-            onUpdate?.Invoke();
             bool wasComplete = isComplete;
             isComplete = to >= FullDuration;
             if (isComplete && !wasComplete) onComplete?.Invoke();
@@ -114,16 +112,15 @@ namespace DG.Tweening
         readonly Func<float[]> getter;
         readonly Action<float[]> setter;
         readonly float[] endValue;
-        readonly bool snapping, angles;
+        readonly bool angles;
         float[] startValue;
 
-        internal Tweener(Func<float[]> getter, Action<float[]> setter, float[] endValue, float duration, bool snapping = false, bool angles = false)
+        internal Tweener(Func<float[]> getter, Action<float[]> setter, float[] endValue, float duration, bool angles = false)
         {
             this.getter = getter;
             this.setter = setter;
             this.endValue = endValue;
             this.duration = duration;
-            this.snapping = snapping;
             this.angles = angles;
             ease = Ease.OutQuad;
             DOTween.Add(this);
@@ -154,10 +151,7 @@ namespace DG.Tweening
         {
             var v = new float[endValue.Length];
             for (int i = 0; i < v.Length; i++)
-            {
                 v[i] = startValue[i] + (endValue[i] - startValue[i]) * (e + n);
-                if (snapping) v[i] = (float)Math.Round(v[i]);
-            }
             setter(v);
         }
     }
@@ -283,10 +277,7 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class TweenExtensions
@@ -315,7 +306,6 @@ namespace DG.Tweening
             t.isPlaying = false;
             DOTween.Remove(t);
             (t as Sequence)?.KillChildren();
-            t.onKill?.Invoke();
         }
     }
 
@@ -324,23 +314,23 @@ namespace DG.Tweening
         static float[] F(Vector3 v) => new[] { v.x, v.y, v.z };
         static Vector3 V(float[] a) => new Vector3(a[0], a[1], a[2]);
 
-        static Tweener Axis(Func<Vector3> get, Action<Vector3> set, int axis, float endValue, float duration, bool snapping = false)
-            => new Tweener(() => new[] { F(get())[axis] }, v => { var a = F(get()); a[axis] = v[0]; set(V(a)); }, new[] { endValue }, duration, snapping);
+        static Tweener Axis(Func<Vector3> get, Action<Vector3> set, int axis, float endValue, float duration)
+            => new Tweener(() => new[] { F(get())[axis] }, v => { var a = F(get()); a[axis] = v[0]; set(V(a)); }, new[] { endValue }, duration);
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-            => new Tweener(() => F(target.position), v => target.position = V(v), F(endValue), duration, snapping);
+            => new Tweener(() => F(target.position), v => target.position = V(v), F(endValue), duration);
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-            => new Tweener(() => F(target.localPosition), v => target.localPosition = V(v), F(endValue), duration, snapping);
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
+            => new Tweener(() => F(target.localPosition), v => target.localPosition = V(v), F(endValue), duration);
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-            => Axis(() => target.localPosition, v => target.localPosition = v, 0, endValue, duration, snapping);
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
+            => Axis(() => target.localPosition, v => target.localPosition = v, 0, endValue, duration);
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
-            => Axis(() => target.localPosition, v => target.localPosition = v, 1, endValue, duration, snapping);
+            => Axis(() => target.localPosition, v => target.localPosition = v, 1, endValue, duration);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => new Tweener(() => F(target.localEulerAngles), v => target.localEulerAngles = V(v), F(endValue), duration, false, true);
+            => new Tweener(() => F(target.localEulerAngles), v => target.localEulerAngles = V(v), F(endValue), duration, true);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => new Tweener(() => F(target.localScale), v => target.localScale = V(v), F(endValue), duration);

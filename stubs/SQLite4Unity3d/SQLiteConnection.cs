@@ -10,10 +10,7 @@ namespace SQLite4Unity3d
 {
     public class SQLiteConnection : SQLite.SQLiteConnection
     {
-        public SQLiteConnection(string databasePath, bool storeDateTimeAsTicks = false)
-            : base(databasePath, storeDateTimeAsTicks) { }
-
-        public SQLiteConnection(string databasePath, SQLiteOpenFlags openFlags, bool storeDateTimeAsTicks = false)
-            : base(databasePath, (SQLite.SQLiteOpenFlags)(int)openFlags, storeDateTimeAsTicks) { }
+        public SQLiteConnection(string databasePath)
+            : base(databasePath, storeDateTimeAsTicks: false) { }
     }
 }

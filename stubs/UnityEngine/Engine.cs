@@ -482,13 +482,11 @@ namespace UnityEngine
         internal static double _time;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             _time += deltaTime;
         }
@@ -496,7 +494,7 @@ namespace UnityEngine
         internal static void ResetTime()
         {
             _time = 0;
-            deltaTime = unscaledDeltaTime = 0;
+            deltaTime = 0;
             frameCount = 0;
             timeScale = 1f;
         }

@@ -16,7 +16,4 @@ namespace UnityEngine.EventSystems
     }
 
     public class EventTrigger : MonoBehaviour { }
-
-    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 }

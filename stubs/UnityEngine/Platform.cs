@@ -21,7 +21,6 @@ namespace UnityEngine
     public static class Application
     {
         static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
-        static string _streamingAssetsPath = Path.Combine(Path.GetTempPath(), "game-data", "StreamingAssets");
 
         /// <summary>Settable by host/ and tests; the folder is created when read.</summary>
         public static string persistentDataPath
@@ -29,7 +28,6 @@ namespace UnityEngine
             get { Directory.CreateDirectory(_persistentDataPath); return _persistentDataPath; }
             set => _persistentDataPath = value;
         }
-        public static string streamingAssetsPath { get => _streamingAssetsPath; set => _streamingAssetsPath = value; }
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static int targetFrameRate = -1;
@@ -112,7 +110,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape = 27 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Ended, Canceled }
 
     public struct Touch
     {

@@ -6,7 +6,7 @@ namespace UnityEngine
     /// <summary>A blank 100x100 sprite with its pivot in the centre.</summary>
     public class Sprite : Object
     {
-        public Rect rect => new Rect(0, 0, 100, 100);
+        public Rect rect => new Rect(100, 100);
         public Rect textureRect => rect;
         public Vector2 pivot => new Vector2(50, 50);
     }

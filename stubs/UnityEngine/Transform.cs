@@ -105,7 +105,7 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Rect rect => new Rect(-_pivot.x * _sizeDelta.x, -_pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y);
+        public Rect rect => new Rect(_sizeDelta.x, _sizeDelta.y);
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {

@@ -2,6 +2,7 @@ using System.Linq;
 using RED.Service;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The running game's flow: news, population milestone, pause, carbon revert, end of game and
@@ -9,19 +10,6 @@ using Xunit;
 /// </summary>
 public class GameFlowJobTests
 {
-    static void WaitShown(UIAnimation animation)
-    {
-        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
-    }
-
-    // The first game with its tutorial done, so the clock runs.
-    static TestGame Playing()
-    {
-        var game = new TestGame();
-        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        return game;
-    }
-
     // Accepts the open revert popup: the video plays and its finish popup is closed.
     static void WatchVideo(TestGame game)
     {
@@ -49,7 +37,7 @@ public class GameFlowJobTests
     [Fact]
     public void TheTickerCyclesTheHeadlinesAndTheNewsListDatesThePopulationNews()
     {
-        using var game = Playing();
+        using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
         Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 600));
         AssertTicker(game);
@@ -68,13 +56,15 @@ public class GameFlowJobTests
         Assert.NotEmpty(rows);
         Assert.All(rows, row => Assert.Equal(user.UserCityState.ElapsedMonths + " months ago", row.TextPublishTime.text));
         Assert.All(rows, row => Assert.Contains(string.Format(" {0:n0} citizens", user.UserNewsHeadlineDictionary["Population"].Amount), row.TextNews.text));
+        game.View<NewsView>().OnCloseClicked();
+        Assert.True(game.IsOpen<MainGameView>() && !game.IsOpen<NewsView>());
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void PassingAPopulationMilestoneShowsTheNextTarget()
     {
-        using var game = Playing();
+        using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
         var notice = game.View<MainGameView>().RewardInfoNotifyContainer;
         long target = user.NextRewardTargetPopulation;
@@ -89,9 +79,9 @@ public class GameFlowJobTests
     }
 
     [Fact]
-    public void PauseStopsTheClockOffersHelpAndQuittingToTheMenuDropsTheBackup()
+    public void PauseStopsTheClockOffersHelpAndQuittingToTheMenuDropsTheBackupForANewGame()
     {
-        using var game = Playing();
+        using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
         var main = game.View<MainGameView>();
         // The phone puts the app in the background and back: the game is backed up.
@@ -123,15 +113,19 @@ public class GameFlowJobTests
         var confirm = game.View<PopupYesNo>();
         WaitShown(confirm.UIAnimation);
         confirm.OnBtnYesClick();
-        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.True(game.IsOpen<MenuPanelView>() && !game.IsOpen<MainGameView>() && !game.IsOpen<PauseView>());
         Assert.False(user.HasGameBackup);
+
+        // The next game's view follows the game again: the build panel opens by itself.
+        game.View<MenuPanelView>().OnStartNewGameClicked();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 3000));
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void ACarbonEmergencyOffersAVideoThatCutsTheCarbonAndResumesPlay()
     {
-        using var game = Playing();
+        using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
         user.UserCityState.AccumulatedCarbonEmission = user.GeneralConfig.EmergencyActivateValue;
         Assert.True(Engine.RunUntil(() => game.IsOpen<RevertPopup>(), 300));
@@ -149,7 +143,7 @@ public class GameFlowJobTests
     [Fact]
     public void ABankruptCityIsRevivedOnceByVideoAndTheNextLossGoesToTheResult()
     {
-        using var game = Playing();
+        using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
         user.UserCityState.Treasury = 0;
         Assert.True(Engine.RunUntil(() => game.IsOpen<EndGameAnimationView>(), 60));
@@ -175,12 +169,10 @@ public class GameFlowJobTests
     [Fact]
     public void TheResultShowsTheCityPaysTheEndRewardsAndReturnsToTheMenu()
     {
-        using var game = Playing();
-        game.Restart();
-        game.View<MenuPanelView>().OnStartNewGameClicked();
+        using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
         Assert.True(Engine.RunUntil(() => user.UserCityState.ElapsedMonths >= 1, 3000));
-        long gems = user.GetUserData().GetGem();
+        long gems = game.Gems;
         // Outlasting the best game (none yet) is a win: no revive is offered.
         user.UserCityState.Treasury = 0;
         Assert.True(Engine.RunUntil(() => game.View<EndGameAnimationView>().WinGameContainer.gameObject.activeSelf, 60));
@@ -192,7 +184,7 @@ public class GameFlowJobTests
         Assert.Equal(string.Format("{0:0.0} years", city.ElapsedMonths / 12f), result.CivilizationResultElement.TextValue.text);
         int earned = int.Parse(result.PopulationResultElement.TextRewardValue.text) + int.Parse(result.CivilizationResultElement.TextRewardValue.text);
         Assert.True(earned > 0);
-        Assert.Equal(gems + earned, user.GetUserData().GetGem());
+        Assert.Equal(gems + earned, game.Gems);
         Assert.True(result.HighScoreMedal.gameObject.activeSelf && result.PopulationResultElement.ImageArrow.gameObject.activeSelf);
         Assert.Equal(city.HighestPopulation, user.GetUserData().HighScorePopulation);
         Assert.Equal(city.ElapsedMonths, user.GetUserData().HighScoreMonths);

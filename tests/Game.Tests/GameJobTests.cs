@@ -4,29 +4,14 @@ using RED.Service;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The player's jobs in a running city (JOBS.md 19-26): the game clock and HUD, the advisers'
-/// decisions with their tips, videos and results, building, and tapping the pet or decoration.
+/// decisions with their tips, videos, results and rules, building, and tapping the pet or decoration.
 /// </summary>
 public class GameJobTests
 {
-    static void WaitShown(UIAnimation animation)
-    {
-        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
-    }
-
-    // A later game: every tutorial step is done, the game is started from the menu.
-    static TestGame InCity()
-    {
-        var game = new TestGame();
-        game.UserService.SetTutorialFlag(System.Enum.GetValues<TutorialFlag>().Aggregate((all, flag) => all | flag));
-        game.Restart();
-        game.View<MenuPanelView>().OnStartNewGameClicked();
-        Assert.True(game.IsOpen<MainGameView>());
-        return game;
-    }
-
     // The adviser's decision comes due and the player taps the adviser (1 scientist, 2 capitalist,
     // 3 citizen; the content gives each one decision: 2 YesNo for 800, 3 A/B for 1,000, 1 YesNo for 500).
     static DecisionView Ask(TestGame game, int characterTypeId)
@@ -156,7 +141,7 @@ public class GameJobTests
     {
         using var game = InCity();
         var user = game.UserService;
-        long gems = user.GetUserData().GetGem();
+        long gems = game.Gems;
         var view = Ask(game, CharacterType.ScientistId);
         Assert.False(view.ButtonTip.gameObject.activeSelf);
         view.OnAdsTipClick();
@@ -182,7 +167,7 @@ public class GameJobTests
         WaitShown(tip.UIAnimation);
         tip.OnBtnYesClick();
         Assert.False(game.IsOpen<TipPopup>());
-        Assert.Equal(gems - user.GetTipGemCost(), user.GetUserData().GetGem());
+        Assert.Equal(gems - user.GetTipGemCost(), game.Gems);
         Assert.True(view.TipsContainer.gameObject.activeSelf && view.ImageTipBought.gameObject.activeSelf);
         Assert.Equal(new[] { "green_down", "green_up", "red_down", "hidden" }, Arrows(view.YesEffectList));
         Assert.Equal(new[] { "red_up", "red_down", "green_up", "hidden" }, Arrows(view.NoEffectList));
@@ -211,14 +196,19 @@ public class GameJobTests
     }
 
     [Fact]
-    public void AVideoBuildsTheEcoStructureTheTreasuryCannotAfford()
+    public void TheExactCostBuildsAndAVideoBuildsTheEcoStructureTheTreasuryCannotAfford()
     {
         using var game = InCity();
         var user = game.UserService;
         var candidate = user.NextEcoCandidate;
+        var build = game.View<BuildStructureView>();
+        user.UserCityState.Treasury = candidate.TreasuryCost;
+        game.View<MainGameView>().OnBuildStructureClicked();
+        Assert.True(build.EcoStructureCardView.BtnBuild.interactable && build.BtnEcoBuild.gameObject.activeSelf);
+        game.ViewManager.BackToFrontView();
+
         user.UserCityState.Treasury = candidate.TreasuryCost - 1;
         game.View<MainGameView>().OnBuildStructureClicked();
-        var build = game.View<BuildStructureView>();
         Assert.False(build.EcoStructureCardView.BtnBuild.interactable);
         Assert.True(build.BtnAdsBuild.gameObject.activeSelf);
         Assert.False(build.BtnEcoBuild.gameObject.activeSelf);
@@ -254,6 +244,37 @@ public class GameJobTests
         var texts = Object.FindObjectsOfType<TextAnimation>().Select(t => t.TextElement.text).ToList();
         Assert.Contains("+20" + user.GetTranslatedText(DefaultView.UITreasuryUnitKey), texts);
         Assert.Contains("-10", texts);
+        Assert.Empty(Engine.Errors);
+    }
+
+    static void AnswerAndCheck(UserService userService, DecisionData data, string answer)
+    {
+        var city = userService.UserCityState;
+        long treasury = city.Treasury, carbon = city.CarbonEmission;
+        float growth = city.Growth;
+        userService.AnswerDecision(data, answer, false);
+        var effects = (answer == "OK" ? data.YesResultEffects : data.NoResultEffects).Values.ToDictionary(e => e.EffectType);
+        Assert.Equal(3, effects.Count);
+        long cost = answer == "OK" ? data.YesTreasuryCost : 0;
+        Assert.Equal(treasury - cost + effects["Treasury"].AmountLong, city.Treasury);
+        Assert.Equal(carbon + effects["Carbon"].AmountLong, city.CarbonEmission);
+        Assert.Equal(growth + effects["Growth"].AmountFloat, city.Growth, 5);
+        Assert.Equal(effects["Carbon"].EffectDirection == "Positive", effects["Carbon"].AmountLong < 0);
+    }
+
+    [Fact]
+    public void UntilTheDecisionTutorialEveryAdviserAsksFromGroupOne_AnswersApplyTheirEffects()
+    {
+        using var game = new TestGame();
+        var user = game.UserService;
+        var first = user.GenerateDecision(CharacterType.CitizenId);
+        Assert.Equal(1, user.GetDecision(first.DecisionId).GroupId);
+        AnswerAndCheck(user, first, "OK");
+        user.SetTutorialFlag(TutorialFlag.Decision);
+        var second = user.GenerateDecision(CharacterType.ScientistId);
+        Assert.Equal(CharacterType.ScientistId, user.GetDecision(second.DecisionId).CharacterTypeId);
+        AnswerAndCheck(user, second, "NO");
+        Assert.Equal(2, user.GetDecisionsMadeCount());
         Assert.Empty(Engine.Errors);
     }
 }

@@ -177,4 +177,21 @@ public class MapTests
         Assert.Equal("idle", animator.CurrentAnimation);
         Assert.Empty(Engine.Errors);
     }
+
+    // The map follows UserService's trigger properties, whose getters return a constant: a
+    // subscription must fire on every notification of its property, and no more once disposed.
+    [Fact]
+    public void SubscriptionFiresOnEveryNotificationUntilDisposed()
+    {
+        var user = new UserService();
+        int calls = 0;
+        var subscription = Melsatra.PropertyWeakSubscription.Subscribe(user, () => user.TriggerMapChange, () => calls++);
+        user.TriggerMapChange = true;
+        user.TriggerMapChange = true;
+        user.TriggerHighScoreMapChange = true;
+        Assert.Equal(2, calls);
+        subscription.Dispose();
+        user.TriggerMapChange = true;
+        Assert.Equal(2, calls);
+    }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Melsatra.Data;
 using Melsatra.iCloudService;
@@ -7,43 +6,14 @@ using RED.Models;
 using RED.Service;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
-/// The menu's jobs (JOBS.md 9-17) and the start-up ones no other test drives (3, 7), through
+/// The menu's jobs (JOBS.md 9-16) and the start-up ones no other test drives (3, 7), through
 /// host/'s scene and the menu's own buttons.
 /// </summary>
 public class MenuJobTests
 {
-    // The game on its second start, in the menu (What's New on top of it).
-    static TestGame InMenu()
-    {
-        var game = new TestGame();
-        game.Restart();
-        return game;
-    }
-
-    static void WaitShown(UIAnimation animation)
-    {
-        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
-    }
-
-    // What the game prints (the platform stand-ins print the screens they would show).
-    static string Printed(Action action)
-    {
-        TextWriter console = Console.Out;
-        var printed = new StringWriter();
-        Console.SetOut(printed);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return printed.ToString();
-    }
-
     [Fact]
     public void AnUploadedBackupIsRefreshedAtTheNextStart()
     {
@@ -151,32 +121,35 @@ public class MenuJobTests
         return cell.ImageBg.gameObject.activeSelf && !cell.ImageGrayout.gameObject.activeSelf;
     }
 
-    // A pet won after the first game: owned, not in use, marked new.
-    static TestGame WithASecondPet()
-    {
-        var game = InMenu();
-        game.UserService.GainGem(30);
-        Assert.True(game.UserService.UnlockDecortaion(103));
-        return game;
-    }
-
     [Fact]
-    public void TheCollectionListsTheDecorationsAndOpensTheDetailOfOne()
+    public void TheCollectionListsTheDecorationsAndAnEquippedPetComesWithTheNextGame()
     {
-        using var game = WithASecondPet();
+        using var game = InMenu();
+        var user = game.UserService;
+        // A pet won after the first game: owned, not in use, marked new.
+        user.GainGem(30);
+        Assert.True(user.UnlockDecortaion(103));
         // Pets 101 and 103, deco pieces 102 and 107, floor 104, each group padded to a row of 3.
         var cells = CollectionPage(game, c => c.OnBtnDecorationClick());
         Assert.Equal(9, cells.Length);
         Assert.Equal(new[] { 0, 1, 3, 6 }, Enumerable.Range(0, 9).Where(i => Owned(cells[i])));
         Assert.True(cells[1].ImageNew.gameObject.activeSelf);
-        Assert.False(game.UserService.GetUserDecoration(103).IsNew());
+        Assert.False(user.GetUserDecoration(103).IsNew());
 
-        cells[0].OnBtnSelfClick();
+        cells[1].OnBtnSelfClick();
         var detail = game.View<CollectionDetailsView>();
         Assert.True(game.IsOpen<CollectionDetailsView>());
-        Assert.Equal(game.UserService.GetTranslatedText("Decoration_DecorationName_101"), detail.TextName.text);
-        Assert.Equal(2, detail.DetailEffectComponents.Count(e => e.gameObject.activeSelf));
-        Assert.True(detail.DecorationContainer.gameObject.activeSelf);
+        Assert.Equal(user.GetTranslatedText("Decoration_DecorationName_103"), detail.TextName.text);
+        Assert.Contains(detail.DetailEffectComponents, e => e.gameObject.activeSelf);
+        Assert.True(detail.DecorationContainer.gameObject.activeSelf && detail.BtnUse.gameObject.activeSelf);
+        WaitShown(detail.UIAnimation);
+        detail.OnBtnUseClick();
+
+        Assert.False(detail.BtnUse.gameObject.activeSelf);
+        Assert.Equal(user.GetTranslatedText("UI_CollectionDetail_InUse"), detail.TextUsedOwned.text);
+        Assert.False(user.GetUserDecoration(101).IsSelected);
+        game.View<MenuPanelView>().OnStartNewGameClicked();
+        Assert.Equal(103, user.PetSelected.DecorationId);
         Assert.Empty(Engine.Errors);
     }
 
@@ -196,25 +169,6 @@ public class MenuJobTests
         Assert.Equal(user.GetTranslatedText("Structure_StructureName_" + structure), detail.TextName.text);
         Assert.True(detail.ImageMaxBlockBg.gameObject.activeSelf);
         Assert.Equal(user.GetStructureData(structure).IsOwned, !detail.ImageLocked.gameObject.activeSelf);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void AnEquippedPetIsInUseAndComesWithTheNextGame()
-    {
-        using var game = WithASecondPet();
-        var user = game.UserService;
-        CollectionPage(game, c => c.OnBtnDecorationClick())[1].OnBtnSelfClick();
-        var detail = game.View<CollectionDetailsView>();
-        Assert.True(detail.BtnUse.gameObject.activeSelf);
-        WaitShown(detail.UIAnimation);
-        detail.OnBtnUseClick();
-
-        Assert.False(detail.BtnUse.gameObject.activeSelf);
-        Assert.Equal(user.GetTranslatedText("UI_CollectionDetail_InUse"), detail.TextUsedOwned.text);
-        Assert.False(user.GetUserDecoration(101).IsSelected);
-        game.View<MenuPanelView>().OnStartNewGameClicked();
-        Assert.Equal(103, user.PetSelected.DecorationId);
         Assert.Empty(Engine.Errors);
     }
 
@@ -282,20 +236,6 @@ public class MenuJobTests
             game.ViewManager.GoToMenuView();
         });
         Assert.Single(printed.Split('\n'), l => l.StartsWith("Chartboost: interstitial"));
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void BackOnTheMenuAsksBeforeQuitting()
-    {
-        using var game = InMenu();
-        game.ViewManager.BackBtnClicked(); // What's New
-        game.ViewManager.BackBtnClicked();
-        var exit = game.View<ExitPopup>();
-        Assert.True(game.IsOpen<ExitPopup>());
-        WaitShown(exit.UIAnimation);
-        exit.OnBtnQuitClick();
-        Assert.True(Engine.QuitRequested);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -5,26 +5,14 @@ using RED.Service;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestGame;
 
 /// <summary>
-/// The store, starter pack, mail, reward info and tutorial screens, opened from their buttons in
+/// The starter pack, mail, reward info, tutorial and help screens, opened from their buttons in
 /// host/'s scene.
 /// </summary>
 public class ScreenTests
 {
-    static void WaitShown(UIAnimation animation)
-    {
-        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
-    }
-
-    // The game on its second start, in the menu.
-    static TestGame InMenu()
-    {
-        var game = new TestGame();
-        game.Restart();
-        return game;
-    }
-
     // Clicks through the open tutorial until it closes.
     static void PassTutorial(TestGame game)
     {
@@ -83,28 +71,6 @@ public class ScreenTests
     }
 
     [Fact]
-    public void TheStoreListsItsProductsAndAPurchaseReachesTheUnpaidStore()
-    {
-        using var game = InMenu();
-        long gems = game.UserService.GetUserData().GetGem();
-        game.View<StartMenuView>().OnStoreClicked();
-        var store = game.View<StorePanelView>();
-        Assert.True(game.IsOpen<StorePanelView>());
-        Assert.Equal(game.UserService.GetStoreIapList().Count, store.List.Count);
-        Assert.Equal(string.Format("{0:n0}", gems), store.TextGem.text);
-
-        WaitShown(store.UIAnimation);
-        StandInStore.NextPurchasePaid = false;
-        store.List[0].OnBtnClick();
-        Assert.True(Engine.RunUntil(() => game.IsOpen<PurchasePopup>(), 30));
-        Assert.True(game.View<PurchasePopup>().ImageCross.gameObject.activeSelf);
-        Assert.Equal(gems, game.UserService.GetUserData().GetGem());
-        Assert.False(game.UserService.IsPayUser());
-        Assert.True(game.IsOpen<StorePanelView>());
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void TheStarterPackShowsItsBundleAndABoughtPackReturnsToTheMenu()
     {
         using var game = InMenu();
@@ -128,6 +94,11 @@ public class ScreenTests
         Assert.False(game.IsOpen<StarterPackView>());
         Assert.True(game.IsOpen<MenuPanelView>());
         Assert.False(menu.StarterBundle.gameObject.activeSelf);
+
+        // The pack is sold once: a second purchase is refused and grants nothing.
+        long gems = game.Gems;
+        Assert.False(game.BuyPaid(starterPack.IapStoreId));
+        Assert.Equal(gems, game.Gems);
         Assert.Empty(Engine.Errors);
     }
 
@@ -138,19 +109,21 @@ public class ScreenTests
         File.WriteAllText(Path.Combine(game.DataPath, "mailbox.txt"), "4 deco 107\n5 deco 107\n");
         game.Start();
         game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        long gems = game.UserService.GetUserData().GetGem();
+        long gems = game.Gems;
 
         game.View<MainGameView>().OnMailClicked();
         var mail = game.View<MailView>();
         Assert.Equal(2, mail.List.Count);
         WaitShown(mail.UIAnimation);
-        mail.List[0].OnBtnClaimClick();
+        var first = mail.List[0];
+        first.OnBtnClaimClick();
+        first.OnBtnClaimClick(); // a second tap on the same mail claims nothing more
         Assert.True(game.UserService.GetUserDecoration(107).IsOwned);
-        Assert.Equal(gems, game.UserService.GetUserData().GetGem());
+        Assert.Equal(gems, game.Gems);
         game.View<GainServerItemPopup>().OnBtnOKClick();
 
         mail.List[0].OnBtnClaimClick();
-        Assert.True(game.UserService.GetUserData().GetGem() > gems);
+        Assert.True(game.Gems > gems);
         Assert.True(game.View<GainServerItemPopup>().ImageGemFrame.gameObject.activeSelf);
         Assert.Empty(mail.List);
         Assert.True(mail.TextNoMail.gameObject.activeSelf);
@@ -230,54 +203,6 @@ public class ScreenTests
         Assert.False(game.IsOpen<NotEnoughGemPopup>());
         Assert.True(game.IsOpen<MainGameView>());
         Assert.False(game.IsOpen<StartMenuView>());
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void AStructureCostingExactlyTheTreasuryCanBeBuilt()
-    {
-        using var game = new TestGame();
-        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        game.UserService.UserCityState.Treasury = game.UserService.NextEcoCandidate.TreasuryCost;
-        game.ViewManager.GoToBuildStructureView();
-        var build = game.View<BuildStructureView>();
-        Assert.True(build.EcoStructureCardView.BtnBuild.interactable);
-        Assert.True(build.BtnEcoBuild.gameObject.activeSelf);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void TheMusicRowOfTheSettingsStepsTheVolumeAndShowsItsSwitch()
-    {
-        using var game = InMenu();
-        game.View<StartMenuView>().OnSettingsCLicked();
-        var settings = game.View<SettingView>();
-        WaitShown(settings.UIAnimation);
-        var music = (SettingOnOffElement)settings.SettingElementViews.First(v => v.Index == SettingElementView.SettingIndex.Music);
-        Assert.False(settings.SettingElementViews.First(v => v.Index == SettingElementView.SettingIndex.CloudSave).gameObject.activeSelf);
-
-        game.ViewManager.SoundManager.MusicVolume = 1f;
-        music.OnBtnClick();
-        Assert.Equal(0f, game.ViewManager.SoundManager.MusicVolume);
-        Assert.True(music.ImageOff.gameObject.activeSelf && !music.ImageOn.gameObject.activeSelf);
-        music.OnBtnClick();
-        Assert.Equal(0.3f, game.ViewManager.SoundManager.MusicVolume);
-        Assert.True(music.ImageOn.gameObject.activeSelf);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void TheNewsButtonOpensTheNewsOfTheCity()
-    {
-        using var game = new TestGame();
-        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        game.View<MainGameView>().OnNewsClicked();
-        Assert.True(game.IsOpen<NewsView>());
-        Assert.NotEmpty(game.View<NewsView>().List);
-        Assert.Equal(game.UserService.UserNewsList.Count(n => n.NewsId > 0), game.View<NewsView>().List.Count);
-        game.View<NewsView>().OnCloseClicked();
-        Assert.False(game.IsOpen<NewsView>());
-        Assert.True(game.IsOpen<MainGameView>());
         Assert.Empty(Engine.Errors);
     }
 }

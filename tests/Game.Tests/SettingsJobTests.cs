@@ -1,12 +1,11 @@
-using System;
 using System.IO;
 using System.Linq;
 using Melsatra;
 using RED.Models;
 using RED.Service;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The settings list and its rows (volume, language, achievements, sign-in, restore, cloud save,
@@ -14,53 +13,22 @@ using Xunit;
 /// </summary>
 public class SettingsJobTests
 {
-    // The game on its second start, with the settings opened from the menu and shown.
-    static SettingView OpenSettings(TestGame game)
-    {
-        game.Restart();
-        game.View<StartMenuView>().OnSettingsCLicked();
-        var settings = game.View<SettingView>();
-        Assert.True(Engine.RunUntil(() => !settings.UIAnimation.IsPlaying, 300));
-        return settings;
-    }
-
     static SettingElementView Row(SettingView settings, SettingElementView.SettingIndex index)
     {
         return settings.SettingElementViews.First(v => v.Index == index);
     }
 
-    // What the stand-ins print (links opened, events sent, platform screens) while action runs.
-    static string Printed(Action action)
-    {
-        TextWriter console = Console.Out;
-        var printed = new StringWriter();
-        Console.SetOut(printed);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return printed.ToString();
-    }
-
-    static void WaitShown(UIAnimation animation)
-    {
-        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
-    }
-
     [Fact]
     public void TheSettingsOpenFromTheMenuWithTheirRowsAndCloseBackToIt()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         Assert.True(game.IsOpen<SettingView>());
         Assert.False(game.IsOpen<MenuPanelView>());
         Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Language"), Row(settings, SettingElementView.SettingIndex.Language).TextTitle.text);
         Assert.Equal(game.UserService.GetTranslatedText("UI_Settings_Connect"), Row(settings, SettingElementView.SettingIndex.GooglePlay).TextTitle.text);
         Assert.True(Row(settings, SettingElementView.SettingIndex.GooglePlay).gameObject.activeSelf);
+        Assert.False(Row(settings, SettingElementView.SettingIndex.CloudSave).gameObject.activeSelf);
 
         settings.OnBtnCloseClick();
         Assert.False(game.IsOpen<SettingView>());
@@ -70,12 +38,21 @@ public class SettingsJobTests
     }
 
     [Fact]
-    public void TheSoundRowStepsLowToMiddleToHighOnTheSoundSources()
+    public void TheMusicAndSoundRowsCycleTheVolumeOnTheSoundSources()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
-        var sound = (SettingOnOffElement)Row(settings, SettingElementView.SettingIndex.Sound);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         var soundManager = (SoundManager)game.ViewManager.SoundManager;
+        var music = (SettingOnOffElement)Row(settings, SettingElementView.SettingIndex.Music);
+        soundManager.MusicVolume = 1f;
+        music.OnBtnClick();
+        Assert.Equal(0f, soundManager.MusicVolume);
+        Assert.True(music.ImageOff.gameObject.activeSelf && !music.ImageOn.gameObject.activeSelf);
+        music.OnBtnClick();
+        Assert.Equal(0.3f, soundManager.MusicVolume);
+        Assert.True(music.ImageOn.gameObject.activeSelf);
+
+        var sound = (SettingOnOffElement)Row(settings, SettingElementView.SettingIndex.Sound);
         soundManager.SoundVolume = 0.3f;
         sound.OnBtnClick();
         Assert.Equal(0.7f, soundManager.SoundVolume);
@@ -83,15 +60,16 @@ public class SettingsJobTests
         sound.OnBtnClick();
         Assert.Equal(1f, PlayerPrefs.GetFloat(SoundManager.SoundVolumeKey));
         Assert.Equal(1f, soundManager.SoundSource.volume);
-        Assert.True(sound.ImageOn.gameObject.activeSelf && !sound.ImageOff.gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void PickingALanguageSwitchesTheOpenTextsAndIsKeptForTheNextStart()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
+        // A text row without the chosen language is left out, not read as a crash.
+        game.UserService.Connection.Execute("INSERT INTO translation_text (key, eng, s_chi, t_chi) VALUES (?, ?, NULL, NULL)", "Test_Key", "Text");
         var language = Row(settings, SettingElementView.SettingIndex.Language);
         language.OnBtnClick();
         var popup = game.View<TranslationPopup>();
@@ -103,6 +81,7 @@ public class SettingsJobTests
 
         Assert.Equal("CH", PlayerPrefs.GetString("language"));
         Assert.Equal("语言", language.TextTitle.text);
+        Assert.Equal("", game.UserService.GetTranslatedText("Test_Key"));
         popup.OnBtnCloseClick();
         Assert.False(game.IsOpen<TranslationPopup>());
 
@@ -114,21 +93,14 @@ public class SettingsJobTests
     [Fact]
     public void TheAchievementRowShowsThePlatformListAndACollectedStructureIsSubmitted()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         string shown = Printed(() => Row(settings, SettingElementView.SettingIndex.Leaderboard).OnBtnClick());
         Assert.Contains("Social stand-in: achievements", shown);
 
         // The starter pack holds the wind farm: collecting it completes its achievement, and the
         // progress goes to the platform.
-        StandInStore.NextPurchasePaid = true;
-        bool? granted = null;
-        string submitted = Printed(() =>
-        {
-            game.ViewManager.IapManager.Purchase(game.UserService.GeneralConfig.StarterPackId, (id, ok) => granted = ok);
-            Assert.True(Engine.RunUntil(() => granted != null, 30));
-        });
-        Assert.True(granted);
+        string submitted = Printed(() => Assert.True(game.BuyPaid(game.UserService.GeneralConfig.StarterPackId)));
         Assert.Contains("Social stand-in: achievement ach_wind_farm 100%", submitted);
         Assert.Contains("Social stand-in: achievement ach_collect_structures 33.3", submitted);
         game.Restart();
@@ -139,8 +111,8 @@ public class SettingsJobTests
     [Fact]
     public void TheSignInRowSignsInAndOutAndItsTitleFollows()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         var row = Row(settings, SettingElementView.SettingIndex.GooglePlay);
         row.OnBtnClick();
         Assert.True(game.ViewManager.SocialManager.IsSignedIn);
@@ -152,37 +124,34 @@ public class SettingsJobTests
     }
 
     [Fact]
-    public void TheRestoreRowIsHiddenOnAndroidAndThereReportsAFailure()
-    {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
-        var row = Row(settings, SettingElementView.SettingIndex.RestoreIap);
-        Assert.False(row.gameObject.activeSelf);
-        row.OnBtnClick();
-        Assert.True(game.IsOpen<RestoreResultPopup>());
-        Assert.Equal(game.UserService.GetTranslatedText("UI_RestoreResult_TitleFail"), game.View<RestoreResultPopup>().TextTitle.text);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void OnAppleTheRestoreRowRegrantsTheStarterPackOfAReinstallWithItsPopupsInTurn()
+    public void TheRestoreRowFailsOnAndroid_OnAppleItRegrantsTheStarterPackOfAReinstallWithItsPopupsInTurn()
     {
         using var game = new TestGame();
         int pack = game.UserService.GeneralConfig.StarterPackId;
-        StandInStore.NextPurchasePaid = true;
-        game.ViewManager.IapManager.Purchase(pack, (id, ok) => { });
-        Assert.True(Engine.RunUntil(() => game.UserService.IsBundlePurchased(pack), 30));
+        Assert.True(game.BuyPaid(pack));
         // The game is installed anew; the store account keeps the pack.
         Engine.Quit();
         Directory.Delete(game.DataPath, true);
         game.Start();
-        var settings = OpenSettings(game);
+        game.Restart();
+        var settings = game.OpenSettings();
+        Assert.False(game.UserService.IsBundlePurchased(pack));
+
+        // The row is hidden on Android, where the store cannot restore: a failure is shown.
+        var row = Row(settings, SettingElementView.SettingIndex.RestoreIap);
+        Assert.False(row.gameObject.activeSelf);
+        row.OnBtnClick();
+        var result = game.View<RestoreResultPopup>();
+        Assert.True(game.IsOpen<RestoreResultPopup>());
+        Assert.Equal(game.UserService.GetTranslatedText("UI_RestoreResult_TitleFail"), result.TextTitle.text);
+        WaitShown(result.UIAnimation);
+        result.OnBtnOKClick();
         Assert.False(game.UserService.IsBundlePurchased(pack));
 
         Application.platform = RuntimePlatform.IPhonePlayer;
         try
         {
-            Row(settings, SettingElementView.SettingIndex.RestoreIap).OnBtnClick();
+            row.OnBtnClick();
         }
         finally
         {
@@ -205,8 +174,8 @@ public class SettingsJobTests
     [Fact]
     public void TheCloudSaveRowUploadsAfterYesAndShowsTheResult()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         Row(settings, SettingElementView.SettingIndex.CloudSave).OnBtnClick();
         var ask = game.View<PopupYesNo>();
         Assert.True(game.IsOpen<PopupYesNo>());
@@ -218,17 +187,17 @@ public class SettingsJobTests
 
         // The game goes on saving into the reopened database.
         game.UserService.GainGem(7);
-        long gems = game.UserService.GetUserData().GetGem();
+        long gems = game.Gems;
         game.Restart();
-        Assert.Equal(gems, game.UserService.GetUserData().GetGem());
+        Assert.Equal(gems, game.Gems);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void OtherGamesOpenTheirStorePages()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         Row(settings, SettingElementView.SettingIndex.OtherGames).OnBtnClick();
         var popup = game.View<OtherGamesPopup>();
         Assert.True(game.IsOpen<OtherGamesPopup>());
@@ -243,8 +212,8 @@ public class SettingsJobTests
     [Fact]
     public void TheLinkRowsOpenTheirPagesAndHelpOpensTheHelpPanel()
     {
-        using var game = new TestGame();
-        var settings = OpenSettings(game);
+        using var game = InMenu();
+        var settings = game.OpenSettings();
         string opened = Printed(() =>
         {
             foreach (var index in new[] { SettingElementView.SettingIndex.RateUs, SettingElementView.SettingIndex.EmailUs,

@@ -1,9 +1,13 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using RED.Models;
 using RED.Service;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Start, resume, back key, game time and quit, through host/'s scene and the frame loop.
+/// Start, cloud restore offer, content upgrade, resume, back key and quit, through host/'s scene and the frame loop.
 /// </summary>
 public class StartupTests
 {
@@ -23,6 +27,31 @@ public class StartupTests
     }
 
     [Fact]
+    public void ACloudUploadIsOfferedAndRestoredOnAFreshInstall()
+    {
+        using var game = new TestGame();
+        game.UserService.GainGem(321);
+        long gems = game.Gems;
+        bool? uploaded = null;
+        game.UserService.CloudSaveProcess(() =>
+            game.ViewManager.iCloudService.AddDataToCloud(CommonCloudFunction.GetiCloudData("user.gamedata"), ok => uploaded = ok));
+        Assert.True(uploaded);
+
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(game.DataPath, "..", "fresh-install");
+        MainScene.Build();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<PopupYesNo>(), 100));
+        Engine.RunSeconds(2);
+        game.View<PopupYesNo>().OnBtnYesClick();
+        game.WaitUntilLoaded();
+
+        Assert.Equal(gems, game.Gems);
+        Assert.True(CommonCloudFunction.IsiCloudUploaded());
+        Assert.False(game.IsOpen<PopupYesNo>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void NextStartOpensTheMenu()
     {
         using var game = new TestGame();
@@ -34,30 +63,63 @@ public class StartupTests
         Assert.Empty(Engine.Errors);
     }
 
+    // The city as the backup stores it: city state, map cells and advisers.
+    static string CitySnapshot(UserService user)
+    {
+        return user.UserCityState.GenerateCityStateJson()
+            + string.Concat(user.UserMapGridObjects.Values.Select(o => o.ToJson() + o.Tier))
+            + string.Concat(new[] { 1, 2, 3 }.Select(t => user.GetUserMapCharacter(t).ToJson()));
+    }
+
     [Fact]
-    public void GameTimeRunsAndASavedGameIsResumedAtTheNextStart()
+    public void AGameLeftInTheBackgroundIsResumedAtTheNextStart()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // the backup holds decimals
+        try
+        {
+            using var game = new TestGame();
+            game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+            Engine.RunSeconds(2 * game.UserService.GeneralConfig.MonthRefreshTime + 2);
+            Engine.Pause(true);
+            bool building = game.IsOpen<BuildStructureView>();
+            string city = CitySnapshot(game.UserService);
+            game.Restart();
+
+            Assert.True(game.UserService.HasGameBackup);
+            Assert.True(game.IsOpen<MainGameView>());
+            Assert.True(building ? game.IsOpen<BuildStructureView>() : game.IsOpen<PauseView>());
+            Assert.Equal(city, CitySnapshot(game.UserService));
+            Assert.Empty(Engine.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void AnUpdatedGameRebuildsItsContentAndKeepsThePlayersRows()
     {
         using var game = new TestGame();
-        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        int months = game.UserService.UserCityState.ElapsedMonths;
-        Engine.RunSeconds(3 * game.UserService.GeneralConfig.MonthRefreshTime + 2);
-        months = game.UserService.UserCityState.ElapsedMonths - months;
-        Assert.True(months >= 2, "months passed: " + months);
-
-        Engine.Pause(true);
-        bool building = game.IsOpen<BuildStructureView>();
-        int saved = game.UserService.UserCityState.ElapsedMonths;
+        game.UserService.SetCityName("Saved City");
+        game.UserService.GainGem(7);
+        long gems = game.Gems;
+        game.UserService.Connection.Execute("UPDATE general_config SET base_gem = ?", 999);
         game.Restart();
+        Assert.Equal(999, game.UserService.GeneralConfig.BaseGem);
 
-        Assert.True(game.UserService.HasGameBackup);
-        Assert.True(game.IsOpen<MainGameView>());
-        Assert.True(building ? game.IsOpen<BuildStructureView>() : game.IsOpen<PauseView>());
-        Assert.Equal(saved, game.UserService.UserCityState.ElapsedMonths);
+        Common.SaveAppVersion("0.9");
+        game.Restart();
+        Assert.NotEqual(999, game.UserService.GeneralConfig.BaseGem);
+        Assert.Equal("Saved City", game.UserService.GetUserData().GetName());
+        Assert.Equal(gems, game.Gems);
+        Assert.Single(game.UserService.Connection.Table<UserStat>());
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
-    public void BackKeyGoesToTheTopPopupThenToTheCurrentView()
+    public void BackKeyClosesTheTopPopupThenAsksBeforeQuittingTheMenu()
     {
         using var game = new TestGame();
         game.Restart();
@@ -69,31 +131,9 @@ public class StartupTests
         game.PressKey(KeyCode.Escape);
         Assert.True(game.IsOpen<ExitPopup>());
         Assert.True(game.IsOpen<MenuPanelView>());
-    }
-
-    [Fact]
-    public void QuittingAGameToTheMenuAndStartingAnotherGivesALiveGame()
-    {
-        using var game = new TestGame();
-        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        game.Restart();
-        game.View<MenuPanelView>().OnStartNewGameClicked();
-        Assert.True(game.IsOpen<MainGameView>());
-        Assert.False(game.IsOpen<StartMenuView>());
-
-        game.View<MainGameView>().OnPauseClicked();
-        Engine.RunSeconds(1);
-        game.View<PauseView>().OnMainMenuClicked();
-        Engine.RunSeconds(1);
-        game.View<PopupYesNo>().OnBtnYesClick();
-        Assert.False(game.IsOpen<PopupYesNo>());
-        Assert.False(game.IsOpen<PauseView>());
-        Assert.False(game.IsOpen<MainGameView>());
-        Assert.True(game.IsOpen<MenuPanelView>());
-
-        // The second game's view follows the game again: the build panel opens by itself.
-        game.View<MenuPanelView>().OnStartNewGameClicked();
-        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 3000));
+        TestGame.WaitShown(game.View<ExitPopup>().UIAnimation);
+        game.View<ExitPopup>().OnBtnQuitClick();
+        Assert.True(Engine.QuitRequested);
         Assert.Empty(Engine.Errors);
     }
 

@@ -1,35 +1,19 @@
 using System;
 using System.Linq;
+using Melsatra.AdsService;
 using RED.Models;
 using RED.Service;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestGame;
 
 /// <summary>
-/// Jobs 34-36 and 49-50: a paid gem purchase, the not-enough-gem route to the store, gacha draws
-/// by gems and by the free-spin timer, and the cheat build's debug view and settings buttons.
+/// Jobs 34-36 and 49-50: gem purchases, the not-enough-gem route to the store, gacha draws
+/// by gems, video and the free-spin timer, and the cheat build's debug view and settings buttons.
 /// </summary>
 public class StoreAndCheatJobTests
 {
-    static void WaitShown(UIAnimation animation)
-    {
-        Assert.True(Engine.RunUntil(() => !animation.IsPlaying, 300));
-    }
-
-    static long Gems(TestGame game)
-    {
-        return game.UserService.GetUserData().GetGem();
-    }
-
-    // The game on its second start, in the menu.
-    static TestGame InMenu()
-    {
-        var game = new TestGame();
-        game.Restart();
-        return game;
-    }
-
     // The game with EnableCheat on, set after the scene is built and before its first frame on the
     // details the game reads (those GameManager.Awake registered first in this process, kept across
     // scenes); `run` gets the loaded game, and the flag is switched off again afterwards.
@@ -49,11 +33,11 @@ public class StoreAndCheatJobTests
         }
     }
 
-    // Buys the first product of the open store view (or not-enough-gem popup) as paid.
-    static void BuyFirstProduct(TestGame game, StorePanelView store)
+    // Buys the first product of the open store view (or not-enough-gem popup), paid by default.
+    static void BuyFirstProduct(TestGame game, StorePanelView store, bool paid = true)
     {
         WaitShown(store.UIAnimation);
-        StandInStore.NextPurchasePaid = true;
+        StandInStore.NextPurchasePaid = paid;
         store.List[0].OnBtnClick();
         Assert.True(Engine.RunUntil(() => game.IsOpen<PurchasePopup>(), 30));
     }
@@ -61,7 +45,7 @@ public class StoreAndCheatJobTests
     // Opens the gacha from the menu with `gems` gems and waits for its show animation.
     static GachaView OpenGacha(TestGame game, long gems)
     {
-        game.UserService.Spend(Currency.Gem, Gems(game));
+        game.UserService.Spend(Currency.Gem, game.Gems);
         game.UserService.GainGem(gems);
         game.View<StartMenuView>().OnBoxesClicked();
         var gacha = game.View<GachaView>();
@@ -70,16 +54,26 @@ public class StoreAndCheatJobTests
     }
 
     [Fact]
-    public void APaidGemPurchaseGrantsTheGemsAndShowsTheSuccessPopup()
+    public void TheStoreListsItsProductsAndOnlyAPaidPurchaseGrantsTheGems()
     {
         using var game = InMenu();
-        long gems = Gems(game);
+        long gems = game.Gems;
         game.View<StartMenuView>().OnStoreClicked();
         var store = game.View<StorePanelView>();
+        Assert.Equal(game.UserService.GetStoreIapList().Count, store.List.Count);
+        Assert.Equal(string.Format("{0:n0}", gems), store.TextGem.text);
         IapStore product = game.UserService.GetIapStore(game.UserService.GetStoreIapList()[0]);
+        BuyFirstProduct(game, store, paid: false);
+        Assert.True(game.View<PurchasePopup>().ImageCross.gameObject.activeSelf);
+        Assert.Equal(gems, game.Gems);
+        Assert.False(game.UserService.IsPayUser());
+        WaitShown(game.View<PurchasePopup>().UIAnimationFailure);
+        game.View<PurchasePopup>().OnBtnOKClick();
+        Assert.True(Engine.RunUntil(() => !game.IsOpen<PurchasePopup>(), 300));
+
         BuyFirstProduct(game, store);
 
-        Assert.Equal(gems + product.Amount, Gems(game));
+        Assert.Equal(gems + product.Amount, game.Gems);
         Assert.True(game.UserService.IsPayUser());
         Assert.Equal(string.Format("{0:n0}", gems + product.Amount), store.TextGem.text);
         var popup = game.View<PurchasePopup>();
@@ -103,7 +97,7 @@ public class StoreAndCheatJobTests
         BuyFirstProduct(game, game.View<NotEnoughGemPopup>());
         Assert.False(game.IsOpen<NotEnoughGemPopup>());
         Assert.True(game.IsOpen<GachaView>());
-        Assert.Equal(string.Format("{0:n0}", Gems(game)), gacha.TextGem.text);
+        Assert.Equal(string.Format("{0:n0}", game.Gems), gacha.TextGem.text);
 
         WaitShown(game.View<PurchasePopup>().UIAnimationSuccess);
         game.View<PurchasePopup>().OnBtnOKClick();
@@ -117,7 +111,7 @@ public class StoreAndCheatJobTests
     public void ShortOfGemsTheTipPopupOffersTheGemStoreAndAfterBuyingYesCloses()
     {
         using var game = new TestGame();
-        game.UserService.Spend(Currency.Gem, Gems(game));
+        game.UserService.Spend(Currency.Gem, game.Gems);
         Popup.CallBackIndex? answer = null;
         game.ViewManager.ShowBuyTipPopup(ans => answer = ans, false);
         var tip = game.View<TipPopup>();
@@ -128,7 +122,7 @@ public class StoreAndCheatJobTests
 
         BuyFirstProduct(game, game.View<NotEnoughGemPopup>());
         Assert.False(game.IsOpen<NotEnoughGemPopup>());
-        Assert.Equal(string.Format("{0:n0}", Gems(game)), tip.TextUserGems.text);
+        Assert.Equal(string.Format("{0:n0}", game.Gems), tip.TextUserGems.text);
         tip.OnBtnYesClick();
         Assert.Equal(Popup.CallBackIndex.Yes, answer);
         Assert.False(game.IsOpen<TipPopup>());
@@ -157,7 +151,7 @@ public class StoreAndCheatJobTests
         var gacha = OpenGacha(game, cost);
         // The first spin of a player never repeats an owned item.
         Assert.True(Spin(game, gacha.OnBtnGachaClick));
-        Assert.Equal(0, Gems(game));
+        Assert.Equal(0, game.Gems);
         Assert.True(gacha.BtnGacha.interactable);
 
         // A paying player spins for free without a video; the free button then counts down.
@@ -180,6 +174,34 @@ public class StoreAndCheatJobTests
     }
 
     [Fact]
+    public void AFreeSpinPlaysItsVideoFirst_WithoutAdsTheNoVideoPopupShows()
+    {
+        using var game = InMenu();
+        OpenGacha(game, 0).OnBtnFreeGachaClick();
+        var videoFinish = game.ViewManager.VideoFinishPopup;
+        Assert.True(Engine.RunUntil(() => videoFinish.gameObject.activeSelf, 30));
+        Engine.RunSeconds(2);
+        videoFinish.OnBtnOKClick();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<GainItemPopup>(), 600));
+        Assert.Empty(Engine.Errors);
+
+        IronSourceService.NoAds = true;
+        try
+        {
+            using var noAds = InMenu();
+            OpenGacha(noAds, 0).OnBtnFreeGachaClick();
+            Engine.RunFrames(2);
+            Assert.True(noAds.IsOpen<NoVideoPopup>());
+            Assert.False(noAds.ViewManager.VideoFinishPopup.gameObject.activeSelf);
+            Assert.Empty(Engine.Errors);
+        }
+        finally
+        {
+            IronSourceService.NoAds = false;
+        }
+    }
+
+    [Fact]
     public void TheDebugViewOfACheatBuildChangesTheCityAtOnce()
     {
         WithCheats(game =>
@@ -193,7 +215,7 @@ public class StoreAndCheatJobTests
             var debug = game.View<DebugView>();
             Assert.True(game.IsOpen<DebugView>());
 
-            long population = user.UserCityState.Population, treasury = user.UserCityState.Treasury, gems = Gems(game);
+            long population = user.UserCityState.Population, treasury = user.UserCityState.Treasury, gems = game.Gems;
             long carbon = user.UserCityState.AccumulatedCarbonEmission;
             debug.OnChangePopulationClicked(1000);
             debug.OnChangeCarbonEmissionClicked(500);
@@ -203,7 +225,7 @@ public class StoreAndCheatJobTests
             Assert.Equal(population + 1000, user.UserCityState.Population);
             Assert.Equal(carbon + 500, user.UserCityState.AccumulatedCarbonEmission);
             Assert.Equal(treasury + 300, user.UserCityState.Treasury);
-            Assert.Equal(gems + 50, Gems(game));
+            Assert.Equal(gems + 50, game.Gems);
             Assert.Equal(0f, user.GetUserMapCharacter(CharacterType.CitizenId).Happiness);
             debug.OnReachEndGameClicked(false);
             Assert.Equal(UserService.MAX_STRUCTURE_COUNT, user.UserMapGridObjects.Values.Count(x => x.ObjectType == MapObjectType.Structure));
@@ -223,9 +245,7 @@ public class StoreAndCheatJobTests
         {
             game.Restart();
             var user = game.UserService;
-            game.View<StartMenuView>().OnSettingsCLicked();
-            var settings = game.View<SettingView>();
-            WaitShown(settings.UIAnimation);
+            var settings = game.OpenSettings();
 
             settings.OnBtnCheat(0);
             Assert.True(game.IsOpen<ShareAndReviewPopup>());

@@ -12,22 +12,13 @@ namespace Melsatra.Animation {
         public float FPS = 30f;
 
         private float _timer;
-        private int _currentFrame;
         private bool _isEnd;
-
-        /// <summary>
-        /// The frame to show now; null when the animation has no frames.
-        /// </summary>
-        public Sprite CurrentSprite {
-            get { return Frames.Length > 0 ? Frames[_currentFrame] : null; }
-        }
 
         /// <summary>
         /// Rewinds to the first frame.
         /// </summary>
         public void Init() {
             _timer = 0f;
-            _currentFrame = 0;
             _isEnd = false;
         }
 
@@ -44,17 +35,13 @@ namespace Melsatra.Animation {
                 return;
             }
             _timer += dt * FPS * fpsMultiplier;
-            var frame = (int)_timer;
-            if (frame >= Frames.Length) {
+            if ((int)_timer >= Frames.Length) {
                 if (loop) {
                     _timer %= Frames.Length;
-                    frame = (int)_timer;
                 } else {
-                    frame = Frames.Length - 1;
                     _isEnd = true;
                 }
             }
-            _currentFrame = frame;
         }
     }
 }

@@ -22,14 +22,6 @@ namespace Melsatra.ISOMap
 
         private bool _isFadeAnimation;
 
-        /// <summary>
-        /// The map manager pools, removes and changes the season of objects by tile type.
-        /// </summary>
-        private void Awake()
-        {
-            TileType = TileMapObjectType.Prop;
-        }
-
         public void SetSeason(Season.SeasonEnum season, float delay, bool isAnimate = true)
         {
             var spriteRenderer1 = SpriteRenderers[0];

@@ -1,4 +1,4 @@
-// Stands in for the Spine 3.x runtime classes (spine-csharp, spine-unity) that src/Spine and GachaView name. Nothing is drawn,
+// Stands in for the Spine 3.x runtime classes (spine-csharp, spine-unity) that src/Spine, GachaView and SpineAnimator name. Nothing is drawn,
 // but AnimationState plays its tracks on the frame time: Start when an entry starts, Complete at the end of each pass, End when
 // the entry is replaced or reaches its TrackEnd (a non-looping entry's TrackEnd defaults to its duration, 1 s for every animation).
 using System.Collections.Generic;

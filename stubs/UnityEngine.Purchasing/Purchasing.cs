@@ -1,8 +1,9 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a store that lists the products it is given and answers every purchase
 // unpaid (OnPurchaseFailed with PaymentDeclined, on the next frame). Only a test may make one purchase succeed:
 // `StandInStore.NextPurchasePaid = true;` answers the next purchase paid (ProcessPurchase with a transaction id and receipt),
-// then the store is back to unpaid. No game code sets it. Paid non-consumables are kept in a file beside the data folder
-// (the store account outlives an install); restore hands them back through ProcessPurchase, then reports success.
+// then the store is back to unpaid. No game code sets it. Paid non-consumables are kept in memory only, for the account of
+// the folder that holds the data folder (the store account outlives an install, and nothing on disk can add to it);
+// restore hands them back through ProcessPurchase, then reports success.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -178,7 +179,7 @@ namespace UnityEngine.Purchasing
                         return;
                     }
                     if (product.definition.type == ProductType.NonConsumable)
-                        System.IO.File.AppendAllText(OwnedFile, product.definition.id + "\n");
+                        Owned.Add(product.definition.id);
                     Deliver(product);
                 };
                 Engine.Updated += answer;
@@ -187,7 +188,18 @@ namespace UnityEngine.Purchasing
 
             public T GetExtension<T>() where T : IStoreExtension => (T)(IStoreExtension)this;
 
-            static string OwnedFile => System.IO.Path.Combine(Application.persistentDataPath, "..", "store-standin-owned.txt");
+            static readonly Dictionary<string, HashSet<string>> _accounts = new Dictionary<string, HashSet<string>>();
+
+            static HashSet<string> Owned
+            {
+                get
+                {
+                    string account = System.IO.Path.GetFullPath(System.IO.Path.Combine(Application.persistentDataPath, ".."));
+                    if (!_accounts.ContainsKey(account))
+                        _accounts[account] = new HashSet<string>();
+                    return _accounts[account];
+                }
+            }
 
             void Deliver(Product product)
             {
@@ -198,9 +210,8 @@ namespace UnityEngine.Purchasing
 
             public void RestoreTransactions(Action<bool> callback)
             {
-                if (System.IO.File.Exists(OwnedFile))
-                    foreach (var id in System.IO.File.ReadAllLines(OwnedFile).Distinct())
-                        Deliver(products.WithID(id));
+                foreach (var id in Owned.ToList())
+                    Deliver(products.WithID(id));
                 callback(true);
             }
         }

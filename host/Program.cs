@@ -64,8 +64,11 @@ public static class MainScene
 
             // The map's prop prefab holds the prop tile type.
             ((GameObject)Resources.Load("Prefabs/Tile/PropPrefab")).GetComponent<Melsatra.ISOMap.REDISOPropMapObject>().TileType = Melsatra.ISOMap.TileMapObjectType.Prop;
-            new GameObject("MapManager").AddComponent<MapManager>();
-            new GameObject("HighScoreMapManager").AddComponent<HighScoreMapManager>();
+            // Each map has its own scenery (the outer ring of props).
+            foreach (MapManager map in new MapManager[] { new GameObject("MapManager").AddComponent<MapManager>(), new GameObject("HighScoreMapManager").AddComponent<HighScoreMapManager>() })
+            {
+                map.SceneryManager = new GameObject(map.name + "Scenery").AddComponent<SceneryManager>();
+            }
 
             GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
             gameManager.ApplicationSkin = ApplicationSkin.Default;

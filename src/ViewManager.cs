@@ -495,7 +495,7 @@ public class ViewManager : MonoBehaviour, IViewManager
 
     public void ShowiCloudUploadPopup(Action<Popup.CallBackIndex> cb, bool showBlock)
     {
-        string desc = "Save your game to iCloud?";
+        string desc = UserDataService.GetTranslatedText("UI_iCloudUpload_Desc");
         if (CommonCloudFunction.IsiCloudUploaded())
         {
             desc += "\n" + CommonCloudFunction.GetLastiCloudUploadDateStr();
@@ -506,8 +506,8 @@ public class ViewManager : MonoBehaviour, IViewManager
     public void ShowWhatsNew(Action<Popup.CallBackIndex> cb, bool showBlock)
     {
         ShowPopup(PopupOK, new Dictionary<string, object> {
-            { Popup.TitleKey, "What's New" },
-            { Popup.DescKey, "Version " + ApplicationDetails.CurrentDetails.ApplicationVersion }
+            { Popup.TitleKey, UserDataService.GetTranslatedText("UI_WhatsNew_Title") },
+            { Popup.DescKey, string.Format(UserDataService.GetTranslatedText("UI_WhatsNew_Desc"), ApplicationDetails.CurrentDetails.ApplicationVersion) }
         }, cb, showBlock);
     }
 

@@ -42,7 +42,9 @@ namespace UnityEngine
         public void Stop() => _playing = false;
         public void Pause() => _playing = false;
         public void UnPause() => _playing = clip != null;
-        public void PlayOneShot(AudioClip clip) { }
+        /// <summary>The clip PlayOneShot played last: the stand-in makes no sound, so a run can see what would have sounded.</summary>
+        public AudioClip lastOneShot { get; private set; }
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
     }
 
     public struct Ray

@@ -1,4 +1,6 @@
 using System.Linq;
+using Melsatra.AdsService;
+using RED.Models;
 using RED.Service;
 using UnityEngine;
 using Xunit;
@@ -164,6 +166,61 @@ public class GameFlowJobTests
         Assert.True(Engine.RunUntil(() => game.IsOpen<GameResultView>(), 600));
         Assert.False(game.IsOpen<RevertPopup>());
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ACityWithoutCitizensIsRevivedWithCitizensAndGrowth()
+    {
+        using var game = InCity(TutorialFlag.Finish);
+        var city = game.UserService.UserCityState;
+        city.Growth = -0.5f;
+        city.Population = 0;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<EndGameAnimationView>(), 60));
+        Assert.Equal("No citizens left!", game.View<EndGameAnimationView>().LoseGameContainer.TextTitle.text);
+
+        Assert.True(Engine.RunUntil(() => game.IsOpen<RevertPopup>(), 600));
+        Assert.Equal("Bring people back?", game.View<RevertPopup>().TextTitle.text);
+        WatchVideo(game);
+        Assert.Equal(game.UserService.GeneralConfig.VideoCivilizationEndCitizenAdd, city.Population);
+        Assert.Equal(game.UserService.GeneralConfig.VideoCiviliaztionEndGrowthAdd, city.Growth);
+        Assert.False(game.IsOpen<EndGameAnimationView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WithoutAnAdNoVideoIsOfferedAndALossGoesStraightToTheResult()
+    {
+        IronSourceService.NoAds = true;
+        try
+        {
+            using var game = InCity();
+            var user = game.UserService;
+            user.UserCityState.Treasury = 100;
+            var decision = GameJobTests.Ask(game, CharacterType.ScientistId);
+            Assert.False(decision.BtnAdsDecision.gameObject.activeSelf);
+            Assert.True(decision.BtnYes.gameObject.activeSelf && decision.ImageYesButtonBlock.gameObject.activeSelf);
+            game.ViewManager.BackToFrontView();
+
+            var build = game.View<BuildStructureView>();
+            game.View<MainGameView>().OnBuildStructureClicked();
+            Assert.False(build.EcoStructureCardView.BtnBuild.interactable);
+            Assert.False(build.BtnAdsBuild.gameObject.activeSelf);
+            Assert.True(build.BtnEcoBuild.gameObject.activeSelf);
+            game.ViewManager.BackToFrontView();
+
+            user.UserCityState.AccumulatedCarbonEmission = user.GeneralConfig.EmergencyActivateValue;
+            Assert.True(Engine.RunUntil(() => user.TriggerEmergencyState, 300));
+            Assert.False(game.IsOpen<RevertPopup>() || user.IsPaused);
+
+            user.UserCityState.Treasury = 0;
+            Assert.True(Engine.RunUntil(() => game.IsOpen<GameResultView>(), 600));
+            Assert.False(game.IsOpen<RevertPopup>());
+            Assert.Empty(Engine.Errors);
+        }
+        finally
+        {
+            IronSourceService.NoAds = false;
+        }
     }
 
     [Fact]

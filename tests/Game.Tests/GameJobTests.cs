@@ -14,7 +14,7 @@ public class GameJobTests
 {
     // The adviser's decision comes due and the player taps the adviser (1 scientist, 2 capitalist,
     // 3 citizen; the content gives each one decision: 2 YesNo for 800, 3 A/B for 1,000, 1 YesNo for 500).
-    static DecisionView Ask(TestGame game, int characterTypeId)
+    internal static DecisionView Ask(TestGame game, int characterTypeId)
     {
         game.UserService.GetUserMapCharacter(characterTypeId).ChangeState(CharacterState.DecisionReady);
         var main = game.View<MainGameView>();

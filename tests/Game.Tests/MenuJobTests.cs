@@ -216,6 +216,34 @@ public class MenuJobTests
     }
 
     [Fact]
+    public void FewerThanFiveStarsThankThePlayerAndOfferAFeedbackMail()
+    {
+        using var game = InMenu();
+        RatingAsked(game).OnOneToFourStarClick();
+        Assert.Equal(1, PlayerPrefs.GetInt("rate_done"));
+
+        var thanks = game.View<ThankForRatingPopup>();
+        Assert.True(game.IsOpen<ThankForRatingPopup>());
+        Assert.False(game.IsOpen<ShareAndReviewPopup>());
+        WaitShown(thanks.UIAnimation);
+        Assert.Contains("OpenURL: mailto:", Printed(thanks.OnSendFeedbackClicked));
+        Assert.Equal(1, PlayerPrefs.GetInt("review_done"));
+        Assert.False(game.IsOpen<ThankForRatingPopup>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheQuizButtonOnlyPlaysItsSound()
+    {
+        using var game = InMenu();
+        var shown = UnityEngine.Object.FindObjectsOfType<DefaultView>().Where(v => v.gameObject.activeSelf).ToList();
+        game.View<StartMenuView>().OnQuizClicked();
+        Assert.Equal("ButtonQuiz", game.ViewManager.GetComponent<SoundManager>().SoundSource.lastOneShot.name);
+        Assert.Equal(shown, UnityEngine.Object.FindObjectsOfType<DefaultView>().Where(v => v.gameObject.activeSelf).ToList());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ANewGameAfterOneThatReachedADecisionSetReportsThatSet()
     {
         using var game = InMenu();

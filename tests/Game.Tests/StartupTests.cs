@@ -99,6 +99,23 @@ public class StartupTests
     }
 
     [Fact]
+    public void ABackupOfAnOlderVersionIsDroppedAndTheMenuOpens()
+    {
+        using var game = new TestGame();
+        game.UserService.SetTutorialFlag(TutorialFlag.Finish);
+        Engine.RunSeconds(2);
+        Engine.Pause(true);
+        Assert.True(game.UserService.HasGameBackup);
+        PlayerPrefs.SetString("GameBackupVersion", "0.9");
+        game.Restart();
+
+        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.False(game.IsOpen<MainGameView>());
+        Assert.False(game.UserService.HasGameBackup);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void AnUpdatedGameRebuildsItsContentAndKeepsThePlayersRows()
     {
         using var game = new TestGame();

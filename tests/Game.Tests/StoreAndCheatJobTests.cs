@@ -174,6 +174,32 @@ public class StoreAndCheatJobTests
     }
 
     [Fact]
+    public void AFirstDrawGivesAMissingItem_DuplicatesPayGemsBackAndEveryThirdInARowLooksForOne()
+    {
+        using var game = InMenu();
+        var user = game.UserService;
+        user.UnlockAllDecorations();
+        user.GetUserCharacter(102).IsOwned = user.GetUserStructure(210).IsOwned = true;
+        int cost = user.GeneralConfig.GachaTicketRequirement;
+        var gacha = OpenGacha(game, 4 * cost);
+        // Whatever it draws, a player's first draw ends on the one item still missing.
+        Assert.True(Spin(game, gacha.OnBtnGachaClick));
+        Assert.True(user.GetUserStructure(211).IsOwned);
+        Assert.Equal(3 * cost, game.Gems);
+
+        var streak = new int[3];
+        for (int spin = 0; spin < 3; spin++)
+        {
+            long gems = game.Gems;
+            Assert.False(Spin(game, gacha.OnBtnGachaClick));
+            Assert.InRange(game.Gems, gems - cost + 5, gems - cost + 10);
+            streak[spin] = PlayerPrefs.GetInt("gacha_dup_count");
+        }
+        Assert.Equal(new[] { 1, 2, 0 }, streak);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void AFreeSpinPlaysItsVideoFirst_WithoutAdsTheNoVideoPopupShows()
     {
         using var game = InMenu();

@@ -118,9 +118,9 @@ public class DecisionResultView : DefaultView
 					{
 						// A yes answer with a treasury requirement takes that cost off the shown
 						// treasury change, e.g. +500 with a 200 cost shows +300. This changes the
-						// stored outcome data.
+						// stored outcome data, so a result reopened from the backup (IsShowOutcome) is not reduced again.
 						if (characterId == 2 && 
-						    decision.RequirementTreasury > 0 && _outcomeType == DecisionOutcomeType.OK)
+						    decision.RequirementTreasury > 0 && _outcomeType == DecisionOutcomeType.OK && !_decisionData.IsShowOutcome)
 						{
 							if (dictEffects.ContainsKey(characterId))
 							{

@@ -188,6 +188,7 @@ public class GameManager : MonoBehaviour {
 		} else if (_userService.HasGameBackup) {
 			_viewManager.GoToGameView();
 			if(!_userService.LoadSnapshot()) {
+				_userService.LeaveGame();
 				_viewManager.GoToMenuView();
 			}
 		} else {

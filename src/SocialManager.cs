@@ -55,7 +55,7 @@ public class SocialManager : Disposable {
 	}
 
 	private void OnNewScore() {
-		_socialService.SubmitScore(REDApplicationDetails.CurrentDetails.LeaderboardId, _socialDataService.GetHighestScore(), (ok, rank) => {
+		_socialService.SubmitScore(REDApplicationDetails.CurrentDetails.LeaderboardId, _socialDataService.GetInGameScore(), (ok, rank) => {
 			if (ok) {
 				_socialDataService.SetRank(rank);
 			}

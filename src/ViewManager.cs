@@ -319,7 +319,10 @@ public class ViewManager : MonoBehaviour, IViewManager
 
     public void GoToBuildStructureView()
     {
-        ChangeView(BuildStructureView, null);
+        if (_currentView != BuildStructureView)
+        {
+            ChangeView(BuildStructureView, null);
+        }
     }
 
     public void GoToDecisionView(int characterTypeId, DecisionData decisionData, bool boughtTip)

@@ -228,12 +228,18 @@ public class GameFlowJobTests
     {
         using var game = InCity(TutorialFlag.Finish);
         var user = game.UserService;
+        game.ViewManager.SocialManager.SignIn(null);
         Assert.True(Engine.RunUntil(() => user.UserCityState.ElapsedMonths >= 1, 3000));
         long gems = game.Gems;
-        // Outlasting the best game (none yet) is a win: no revive is offered.
+        // Outlasting the best game (none yet) is a win: no revive is offered, the leaderboard gets its score.
         user.UserCityState.Treasury = 0;
-        Assert.True(Engine.RunUntil(() => game.View<EndGameAnimationView>().WinGameContainer.gameObject.activeSelf, 60));
-        Assert.True(Engine.RunUntil(() => game.IsOpen<GameResultView>(), 600));
+        string printed = Printed(() =>
+        {
+            Assert.True(Engine.RunUntil(() => game.View<EndGameAnimationView>().WinGameContainer.gameObject.activeSelf, 60));
+            Assert.True(Engine.RunUntil(() => game.IsOpen<GameResultView>(), 600));
+        });
+        Assert.Contains("score " + user.GetHighestScore() + " to ", printed);
+        Assert.NotEqual(0, user.GetHighestScore());
 
         var result = game.View<GameResultView>();
         var city = user.UserCityState;

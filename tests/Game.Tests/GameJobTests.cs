@@ -225,6 +225,23 @@ public class GameJobTests
     }
 
     [Fact]
+    public void TheOpenBuildPanelStaysAsItIsWhileTheClockTicks()
+    {
+        using var game = InCity();
+        var user = game.UserService;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 600));
+        var build = game.View<BuildStructureView>();
+        Assert.True(Engine.RunUntil(() => !build.IsPlaying, 300));
+        // The clock runs on behind the panel, but the panel does not replay its entry: a tap builds.
+        float time = user.UserCityState.ElapsedTime;
+        Assert.False(Engine.RunUntil(() => build.IsPlaying, 60));
+        Assert.True(user.UserCityState.ElapsedTime > time + 1.5f);
+        build.OnBuildClicked(false);
+        Assert.False(game.IsOpen<BuildStructureView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TappingThePetAndTheDecorationPieceReleaseTheirEffects()
     {
         using var game = InCity();

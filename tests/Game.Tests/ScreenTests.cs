@@ -103,6 +103,33 @@ public class ScreenTests
     }
 
     [Fact]
+    public void TheStarterPackOfferEndsWhenItsCountdownRunsOutAndStaysGoneAfterARestart()
+    {
+        using var game = InMenu();
+        var menu = game.View<StartMenuView>();
+        var pack = game.UserService.GetStartPack();
+        menu.StarterBundle.OnBtnClick();
+        var view = game.View<StarterPackView>();
+        Engine.RunSeconds(2);
+        Assert.Equal(menu.StarterBundle.TextRemain.text, view.TextRemainTime.text);
+
+        // All but the last second passes in one step; the clock takes the rest.
+        game.UserService.UpdateIap((float)pack.RemainTime - 1);
+        Engine.RunSeconds(2);
+        Assert.Equal(0, pack.RemainTime);
+        Assert.Equal("00:00:00", view.TextRemainTime.text);
+        Assert.False(menu.StarterBundle.gameObject.activeSelf);
+        WaitShown(view.UIAnimation);
+        view.OnBtnCloseClick();
+        Assert.True(game.IsOpen<MenuPanelView>());
+        Assert.True(menu.BirdContainer.gameObject.activeSelf);
+
+        game.Restart();
+        Assert.False(game.View<StartMenuView>().StarterBundle.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void AMailOfAnOwnedDecorationFromTheGameGivesGemsBackAndReturnsToTheGame()
     {
         using var game = new TestGame(start: false);

@@ -99,7 +99,7 @@ public class StartupTests
     }
 
     [Fact]
-    public void ABackupOfAnOlderVersionIsDroppedAndTheMenuOpens()
+    public void ABackupOfAnOlderVersionIsDroppedAndTheMenuOpensWithNoGameBehindIt()
     {
         using var game = new TestGame();
         game.UserService.SetTutorialFlag(TutorialFlag.Finish);
@@ -112,6 +112,41 @@ public class StartupTests
         Assert.True(game.IsOpen<MenuPanelView>());
         Assert.False(game.IsOpen<MainGameView>());
         Assert.False(game.UserService.HasGameBackup);
+        float time = game.UserService.UserCityState.ElapsedTime;
+        Engine.RunSeconds(3);
+        Assert.Equal(time, game.UserService.UserCityState.ElapsedTime);
+
+        // Sent to the background from the menu, the app opens the menu again at the next start.
+        Engine.Pause(true);
+        game.Restart();
+        Assert.True(game.IsOpen<MenuPanelView>() && !game.IsOpen<MainGameView>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ADecisionAndThenItsResultLeftOpenAreReopenedAtTheNextStart_ThePlanCostTakenOnce()
+    {
+        using var game = TestGame.InCity();
+        GameJobTests.Ask(game, CharacterType.CapitalistId);
+        Engine.Pause(true);
+        game.Restart();
+        var decision = game.View<DecisionView>();
+        Assert.True(game.IsOpen<DecisionView>() && game.UserService.IsPaused);
+        Assert.Equal(game.UserService.GetTranslatedText("Decision_PlanB_3"), decision.ABContainer.TextB.text);
+        TestGame.WaitShown(decision.UIAnimation);
+        decision.OnOkClicked(false);
+        string shown = game.View<DecisionResultView>().EffectList[2].TextChangeAmountConverted.text;
+        long treasury = game.UserService.UserCityState.Treasury;
+        Engine.Pause(true);
+        game.Restart();
+
+        var result = game.View<DecisionResultView>();
+        Assert.True(game.IsOpen<DecisionResultView>() && game.UserService.IsPaused);
+        Assert.Equal(shown, result.EffectList[2].TextChangeAmountConverted.text);
+        Assert.Equal(treasury, game.UserService.UserCityState.Treasury);
+        Assert.True(Engine.RunUntil(() => !result.ImageBlocker.gameObject.activeSelf, 300));
+        result.OnOkClicked();
+        Assert.False(game.IsOpen<DecisionResultView>() || game.UserService.IsPaused);
         Assert.Empty(Engine.Errors);
     }
 

@@ -133,14 +133,14 @@ public class ScreenTests
     public void AMailOfAnOwnedDecorationFromTheGameGivesGemsBackAndReturnsToTheGame()
     {
         using var game = new TestGame(start: false);
-        File.WriteAllText(Path.Combine(game.DataPath, "mailbox.txt"), "4 deco 107\n5 deco 107\n");
+        File.WriteAllText(Path.Combine(game.DataPath, "mailbox.txt"), "4 deco 107\n5 deco 107\n6 char 102\n7 char 101\n");
         game.Start();
         game.UserService.SetTutorialFlag(TutorialFlag.Finish);
         long gems = game.Gems;
 
         game.View<MainGameView>().OnMailClicked();
         var mail = game.View<MailView>();
-        Assert.Equal(2, mail.List.Count);
+        Assert.Equal(4, mail.List.Count);
         WaitShown(mail.UIAnimation);
         var first = mail.List[0];
         first.OnBtnClaimClick();
@@ -152,12 +152,25 @@ public class ScreenTests
         mail.List[0].OnBtnClaimClick();
         Assert.True(game.Gems > gems);
         Assert.True(game.View<GainServerItemPopup>().ImageGemFrame.gameObject.activeSelf);
+        game.View<GainServerItemPopup>().OnBtnOKClick();
+
+        // A character is granted as the gacha grants one: new when not owned, gems when owned.
+        gems = game.Gems;
+        mail.List[0].OnBtnClaimClick();
+        Assert.True(game.UserService.GetUserCharacter(102).IsOwned);
+        Assert.Equal(gems, game.Gems);
+        game.View<GainServerItemPopup>().OnBtnOKClick();
+        mail.List[0].OnBtnClaimClick();
+        Assert.True(game.Gems > gems);
         Assert.Empty(mail.List);
         Assert.True(mail.TextNoMail.gameObject.activeSelf);
 
         mail.OnBtnCloseClick();
         Assert.False(game.IsOpen<MailView>());
         Assert.True(game.IsOpen<MainGameView>());
+        game.Restart();
+        Assert.True(game.UserService.GetUserCharacter(102).IsOwned);
+        Assert.True(game.UserService.GetUserCharacter(102).IsNew());
         Assert.Empty(Engine.Errors);
     }
 

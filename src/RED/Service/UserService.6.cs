@@ -614,7 +614,22 @@ namespace RED.Service
             }
             else if (rewardType == "char")
             {
-                statusType = "Character";
+                UserCharacter character = GetUserCharacter((int)value);
+                if (character != null)
+                {
+                    if (character.IsOwned)
+                    {
+                        dup = true;
+                    }
+                    else
+                    {
+                        character.IsOwned = true;
+                        character.SetNew(true);
+                        character.Save();
+                    }
+                    statusStar = character.NumOfStar;
+                    statusType = "Character";
+                }
             }
             else if (rewardType == "deco")
             {
@@ -654,7 +669,7 @@ namespace RED.Service
                 }
             }
 
-            // A "gem" or "char" reward never sets dup, so compensation applies only to owned
+            // A "gem" reward never sets dup, so compensation applies only to owned characters,
             // decorations and structures. An id that resolves to null grants nothing.
             if(dup)
             {

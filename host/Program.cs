@@ -53,9 +53,14 @@ public static class MainScene
             viewManager.SettingView.SettingElementViews = settingRows.ToArray();
             // The builder's eco button is the eco card's build button.
             viewManager.BuildStructureView.BtnEcoBuild = viewManager.BuildStructureView.EcoStructureCardView.BtnBuild;
-            // The collection detail page has a look for each collection type.
+            // The collection detail page and the gained-item popup have a look for each collection type.
             viewManager.CollectionDetailsView.UIConfig = ((CollectionType[])Enum.GetValues(typeof(CollectionType)))
                 .Select(type => new CollectionDetailsUIConfig { Name = type.ToString(), Type = type }).ToArray();
+            viewManager.GainItemPopup.UIConfig = ((CollectionType[])Enum.GetValues(typeof(CollectionType)))
+                .Select(type => new GainItemPopup.GachaUIConfig { Name = type.ToString(), Type = type }).ToArray();
+            // Each collection page has a header for its category.
+            viewManager.CollectionSubcategoryView.CollectionSubcategoryHeaderInfo = ((Category[])Enum.GetValues(typeof(Category)))
+                .Select(category => new CollectionSubcategoryHeaderInfo { Name = category.ToString(), Category = category }).ToArray();
             // Each news ticker headline carries its text on its own object, which the ticker moves.
             foreach (NewsHeadlineElementView headline in viewManager.MainGameView.NewsHeadlineContainer.TextList)
             {

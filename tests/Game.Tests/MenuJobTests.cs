@@ -132,6 +132,7 @@ public class MenuJobTests
         // Pets 101 and 103, deco pieces 102 and 107, floor 104, each group padded to a row of 3.
         var cells = CollectionPage(game, c => c.OnBtnDecorationClick());
         Assert.Equal(9, cells.Length);
+        Assert.Equal(user.GetTranslatedText("UI_CollectionCategory_Decoration"), game.View<CollectionSubcategoryView>().TextTitle.text);
         Assert.Equal(new[] { 0, 1, 3, 6 }, Enumerable.Range(0, 9).Where(i => Owned(cells[i])));
         Assert.True(cells[1].ImageNew.gameObject.activeSelf);
         Assert.False(user.GetUserDecoration(103).IsNew());
@@ -166,6 +167,7 @@ public class MenuJobTests
 
         int structure = user.GetEcoFriendlyStructure(true)[0];
         CollectionPage(game, c => c.OnBtnStructureClick())[0].OnBtnSelfClick();
+        Assert.Equal(user.GetTranslatedText("UI_CollectionCategory_Structure"), game.View<CollectionSubcategoryView>().TextTitle.text);
         Assert.Equal(user.GetTranslatedText("Structure_StructureName_" + structure), detail.TextName.text);
         Assert.True(detail.ImageMaxBlockBg.gameObject.activeSelf);
         Assert.Equal(user.GetStructureData(structure).IsOwned, !detail.ImageLocked.gameObject.activeSelf);

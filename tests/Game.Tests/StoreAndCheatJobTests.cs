@@ -185,6 +185,9 @@ public class StoreAndCheatJobTests
         // Whatever it draws, a player's first draw ends on the one item still missing.
         Assert.True(Spin(game, gacha.OnBtnGachaClick));
         Assert.True(user.GetUserStructure(211).IsOwned);
+        var popup = game.View<GainItemPopup>();
+        Assert.Equal(user.GetTranslatedText("Structure_StructureName_211"), popup.TextName.text);
+        Assert.Equal(user.GetTranslatedText("Structure_StructureDescription_211"), popup.TextDesc.text);
         Assert.Equal(3 * cost, game.Gems);
 
         var streak = new int[3];

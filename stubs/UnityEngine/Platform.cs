@@ -165,8 +165,17 @@ namespace UnityEngine
             return o;
         }
 
-        /// <summary>A folder of art holds nothing headless: an empty array (the callers look sprites up by name and handle a miss).</summary>
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        /// <summary>
+        /// A folder of art gives a blank placeholder for each name that its list in stubs/UnityEngine/Resources
+        /// holds (path + ".txt", one name a line); a folder with no list gives an empty array.
+        /// </summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            using Stream list = typeof(Resources).Assembly.GetManifestResourceStream("Resources/" + path);
+            if (list == null) return new T[0];
+            return new StreamReader(list).ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(name => (T)Load(path + "/" + name, typeof(T))).ToArray();
+        }
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }

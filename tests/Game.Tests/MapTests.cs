@@ -52,6 +52,9 @@ public class MapTests
             Assert.IsType<REDISOPropMapObject>(prop);
             Assert.Equal(map.REDISOMap.GetTileCenter(p.X, p.Y).x, prop.transform.localPosition.x);
             Assert.Equal(map.REDISOMap.GetTileCenter(p.X, p.Y).y, prop.transform.localPosition.y);
+            // Each season has its sprite from the map's art folder.
+            Assert.Equal(Season.SeasonSpriteNames.Select(season => string.Format(user.GetProp(p.PropId).SpriteName, season)),
+                ((REDISOPropMapObject)prop).SeasonSprites.Select(sprite => sprite?.name));
         }
         Assert.Empty(Engine.Errors);
     }
@@ -69,6 +72,9 @@ public class MapTests
         var cell = Structure(user.UserMapGridObjects);
         var building = Assert.IsType<REDISOBuildingMapObject>(Placed(map)[$"{cell.X}_{cell.Y}"]);
         Assert.Equal(map.REDISOMap.GetTileCenter(cell.X, cell.Y).x, building.transform.localPosition.x);
+        var structure = user.GetStructure(cell.ObjectId);
+        Assert.Equal(structure.TopImage, building.TopSprite?.name);
+        Assert.Equal(structure.PatternType, building.PatternType);
         Engine.RunSeconds(1f);
         // Shadow, bottom, one floor per level, top.
         Assert.Equal(cell.ObjectLevel + 3, building.SpriteRenderers.Length);

@@ -116,10 +116,11 @@ public class DecisionResultView : DefaultView
 
 					if (displayIndex < EffectList.Length)
 					{
-						// A yes answer with a treasury requirement takes that cost off the shown
-						// treasury change, e.g. +500 with a 200 cost shows +300. This changes the
-						// stored outcome data, so a result reopened from the backup (IsShowOutcome) is not reduced again.
-						if (characterId == 2 && 
+						// A yes answer that paid a treasury requirement takes that cost off the shown
+						// treasury change, e.g. +500 with a 200 cost shows +300; one paid by a video shows
+						// the change alone. This changes the stored outcome data, so a result reopened
+						// from the backup (IsShowOutcome) is not reduced again.
+						if (characterId == 2 && !_decisionData.IsAnsweredFree &&
 						    decision.RequirementTreasury > 0 && _outcomeType == DecisionOutcomeType.OK && !_decisionData.IsShowOutcome)
 						{
 							if (dictEffects.ContainsKey(characterId))

@@ -425,6 +425,7 @@ public class DecisionView : DefaultView
 
 		SoundManager.PlayDecisionYes();
 		
+        _decisionData.IsAnsweredFree = isFree;
         DecisionManager.AnswerDecision(_decisionData, "OK", isFree);
         ViewManager.GoToDecisionResultView(_decisionData, "OK");
 

@@ -179,7 +179,7 @@ public class GameJobTests
     {
         using var game = InCity();
         var user = game.UserService;
-        user.UserCityState.Treasury = 100;
+        user.UserCityState.Treasury = 300;
         var view = Ask(game, CharacterType.ScientistId);
         Assert.False(view.BtnYes.gameObject.activeSelf);
         Assert.True(view.BtnAdsDecision.gameObject.activeSelf);
@@ -189,9 +189,16 @@ public class GameJobTests
         WatchVideo(game, game.ViewManager.NoCoinWatchVideoPopup);
         Assert.True(game.IsOpen<DecisionResultView>());
         var treasuryEffect = user.CurrentDecisionData.YesResultEffects[CharacterType.CapitalistId];
-        Assert.Equal(100 + (long)(100 * treasuryEffect.AmountFloat), user.UserCityState.Treasury);
+        Assert.Equal(300 + (long)(300 * treasuryEffect.AmountFloat), user.UserCityState.Treasury);
         Assert.False(user.CanPlayVideoInDecision);
         Assert.Equal(CharacterState.Answered, user.GetUserMapCharacter(CharacterType.ScientistId).State);
+        // The result shows the treasury change alone, the unpaid cost not taken off, and so again when reopened.
+        long change = user.UserCityState.Treasury - 300;
+        string shown = string.Format("({0}{1})", change > 0 ? "+" : "", change);
+        Assert.Equal(shown, game.View<DecisionResultView>().EffectList[2].TextChangeAmountConverted.text);
+        Engine.Pause(true);
+        game.Restart();
+        Assert.Equal(shown, game.View<DecisionResultView>().EffectList[2].TextChangeAmountConverted.text);
         Assert.Empty(Engine.Errors);
     }
 

@@ -125,6 +125,15 @@ namespace RED.Models
             set;
         }
 
+        /// <summary>
+        /// True when the yes answer was paid by a video rather than the treasury; not saved.
+        /// </summary>
+        public bool IsAnsweredFree
+        {
+            get;
+            set;
+        }
+
         public string ToJson()
         {
             Dictionary<string, object> dataObj = new Dictionary<string, object>();

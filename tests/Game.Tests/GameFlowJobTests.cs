@@ -55,11 +55,16 @@ public class GameFlowJobTests
         Assert.True(Engine.RunUntil(() => user.UserCityState.ElapsedMonths >= 2, 3000));
         game.View<MainGameView>().OnNewsClicked();
         var rows = game.View<NewsView>().List;
+        // News keeps coming: the newest row is of this month.
         Assert.NotEmpty(rows);
-        Assert.All(rows, row => Assert.Equal(user.UserCityState.ElapsedMonths + " months ago", row.TextPublishTime.text));
+        Assert.Equal("0 months ago", rows[0].TextPublishTime.text);
         Assert.All(rows, row => Assert.Contains(string.Format(" {0:n0} citizens", user.UserNewsHeadlineDictionary["Population"].Amount), row.TextNews.text));
         game.View<NewsView>().OnCloseClicked();
         Assert.True(game.IsOpen<MainGameView>() && !game.IsOpen<NewsView>());
+        // A queued news becomes the current one in turn.
+        user.PushNews("Overpopulation");
+        var queued = user.UserNewsList.Single(n => n.News?.TriggerType == "Overpopulation");
+        Assert.True(Engine.RunUntil(() => user.CurrentNewsRecord == queued, 300));
         Assert.Empty(Engine.Errors);
     }
 

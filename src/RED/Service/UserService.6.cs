@@ -109,8 +109,10 @@ namespace RED.Service
                     PushNews("Population");
                 }
                 
-                // This runs after PushNews so that a record queued just above can become current
-                // in the same tick.
+                // The current news is cleared so that each firing takes the next queued record. This
+                // runs after PushNews so that a record queued just above can become current in the
+                // same tick.
+                ClearCurrentNewsRecord();
                 AssignCurrentNewsRecord();
 
                 newsParams.RemainingNewsCooldown = 1;

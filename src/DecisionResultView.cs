@@ -120,7 +120,7 @@ public class DecisionResultView : DefaultView
 						// treasury change, e.g. +500 with a 200 cost shows +300; one paid by a video shows
 						// the change alone. This changes the stored outcome data, so a result reopened
 						// from the backup (IsShowOutcome) is not reduced again.
-						if (characterId == 2 && !_decisionData.IsAnsweredFree &&
+						if (characterId == 2 && !_decisionData.IsAnsweredFree && decision != null &&
 						    decision.RequirementTreasury > 0 && _outcomeType == DecisionOutcomeType.OK && !_decisionData.IsShowOutcome)
 						{
 							if (dictEffects.ContainsKey(characterId))

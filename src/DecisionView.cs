@@ -174,10 +174,9 @@ public class DecisionView : DefaultView
 
             }
 
-            // This uses decision outside the null check above, so a missing decision throws here.
             // When the player cannot pay but an in-game ad is available, the paid choice is
             // swapped for an ad-funded one at the same displayed cost.
-            if(_treasuryStatus.Treasury < decision.RequirementTreasury && GameStateService.CanPlayVideoInDecision && ViewManager.AdsService.HasAds("InGame"))
+            if(decision != null && _treasuryStatus.Treasury < decision.RequirementTreasury && GameStateService.CanPlayVideoInDecision && ViewManager.AdsService.HasAds("InGame"))
             {
                 switch(decision.Type)
                 {
@@ -216,7 +215,7 @@ public class DecisionView : DefaultView
                 {
                     // Ad-funded tip is offered only if the ad-funded decision is not already being
                     // offered, so at most one ad button shows at a time.
-                    if(_treasuryStatus.Treasury >= decision.RequirementTreasury || !GameStateService.CanPlayVideoInDecision)
+                    if(decision == null || _treasuryStatus.Treasury >= decision.RequirementTreasury || !GameStateService.CanPlayVideoInDecision)
                     {
                         if(GameStateService.CanPlayVideoInTip && ViewManager.AdsService.HasAds("InGame"))
                         {

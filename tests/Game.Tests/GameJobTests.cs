@@ -203,6 +203,27 @@ public class GameJobTests
     }
 
     [Fact]
+    public void ADecisionGoneFromTheContentReopensFromTheBackupAndCanBeAnswered()
+    {
+        using var game = InCity();
+        Ask(game, CharacterType.CapitalistId);
+        // An update of the content drops the open decision (3, an A/B with a cost) before the game resumes.
+        game.UserService.Connection.Execute("DELETE FROM decision WHERE decision_id = 3");
+        Engine.Pause(true);
+        game.Restart();
+        var view = game.View<DecisionView>();
+        Assert.True(game.IsOpen<DecisionView>());
+        WaitShown(view.UIAnimation);
+        view.OnOkClicked(false);
+        var result = game.View<DecisionResultView>();
+        Assert.True(game.IsOpen<DecisionResultView>());
+        Assert.True(Engine.RunUntil(() => !result.ImageBlocker.gameObject.activeSelf, 300));
+        result.OnOkClicked();
+        Assert.True(game.IsOpen<MainGameView>() && !game.UserService.IsPaused);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheExactCostBuildsAndAVideoBuildsTheEcoStructureTheTreasuryCannotAfford()
     {
         using var game = InCity();

@@ -385,10 +385,10 @@ public class SettingView : DefaultView
 				bool finishPopup = false;
 				// Bundle positions 0, 1 and 2 map to the Decoration popup, the Structure popup and
 				// the purchase popup. Any bundles beyond the third show nothing and do not wait,
-				// because finishPopup is set to true at the start.
+				// because finishPopup is set to true for them at the start.
 				for (int i = 0; i < maxBundle; ++i)
 				{
-					finishPopup = false;
+					finishPopup = i > 2;
 					if (i == 0)
 					{
 						int decorationCount = 0;

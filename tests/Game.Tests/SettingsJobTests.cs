@@ -124,16 +124,24 @@ public class SettingsJobTests
     }
 
     [Fact]
-    public void TheRestoreRowFailsOnAndroid_OnAppleItRegrantsTheStarterPackOfAReinstallWithItsPopupsInTurn()
+    public void TheRestoreRowFailsOnAndroid_OnAppleItRegrantsTheBundlesOfAReinstallWithTheirPopupsInTurn()
     {
         using var game = new TestGame();
         int pack = game.UserService.GeneralConfig.StarterPackId;
-        Assert.True(game.BuyPaid(pack));
-        // The game is installed anew; the store account keeps the pack.
+        // The content holds a second bundle, and a fourth entry (gems) in the starter pack.
+        void AddBundles()
+        {
+            game.UserService.Connection.Execute("INSERT INTO iap_store (iap_store_id, product_type, sku, purchase_type, is_enable) VALUES (12, 'Bundle', 'deco_pack', 'IAP', 1)");
+            game.UserService.Connection.Execute("INSERT INTO store_product_bundle (iap_store_id, type, value) VALUES (?, 'Gem', 50), (12, 'Decoration', 103)", pack);
+            game.Restart();
+        }
+        AddBundles();
+        Assert.True(game.BuyPaid(pack) && game.BuyPaid(12));
+        // The game is installed anew; the store account keeps both bundles.
         Engine.Quit();
         Directory.Delete(game.DataPath, true);
         game.Start();
-        game.Restart();
+        AddBundles();
         var settings = game.OpenSettings();
         Assert.False(game.UserService.IsBundlePurchased(pack));
 
@@ -168,6 +176,11 @@ public class SettingsJobTests
         }
         Assert.True(Engine.RunUntil(() => game.IsOpen<PurchasePopup>(), 30));
         Assert.False(game.IsOpen<GainItemPopup>());
+        // The fourth entry has no popup of its own; the second bundle's comes next.
+        WaitShown(game.View<PurchasePopup>().UIAnimationSuccess);
+        game.View<PurchasePopup>().OnBtnOKClick();
+        Assert.True(Engine.RunUntil(() => game.IsOpen<GainItemPopup>(), 30));
+        Assert.True(game.UserService.GetUserDecoration(103).IsOwned);
         Assert.Empty(Engine.Errors);
     }
 

@@ -38,8 +38,9 @@ public class DecisionTipElementView : MonoBehaviour
 			switch (data.EffectType)
 			{
 				case RED.Models.DecisionType.DecisionTypeCarbon:
-					// Uses the same rule as the result element: for carbon a fall is good.
-					isPositive = data.AmountFloat <= 0;
+					// As in the result element, for carbon a fall is good; the change is read as the
+					// arrow below reads it, the float unless it is zero, else the integer amount.
+					isPositive = (data.AmountFloat != 0 ? data.AmountFloat : data.AmountLong) <= 0;
 					break;
 				default:
 					isPositive = data.AmountFloat > 0 || data.AmountLong > 0;

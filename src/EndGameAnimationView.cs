@@ -103,8 +103,8 @@ public class EndGameAnimationView : DefaultView {
     {
         if(!_isWin && GameStateService.CanPlayVideoInLose && ViewManager.AdsService.HasAds("InGame"))
         {
-            // Popup type picks population first, while the revival below restores treasury first;
-            // when both are zero only the treasury is refilled.
+            // Popup type picks population first; the revival below refills each of treasury and
+            // population that is at zero, so both when both are.
             ViewManager.ShowRevertPopup(GameStateService.PopulationStatus.Population <= 0 ? "Population" : "Treasury", delegate(Popup.CallBackIndex index) {
                 if(index == Popup.CallBackIndex.Yes)
                 {
@@ -112,7 +112,7 @@ public class EndGameAnimationView : DefaultView {
                     {
                         GameStateService.TreasuryStatus.Treasury = UserDataService.GeneralConfig.VideoBankruptCoinAdd;
                     }
-                    else if(GameStateService.PopulationStatus.Population <= 0)
+                    if(GameStateService.PopulationStatus.Population <= 0)
                     {
                         GameStateService.PopulationStatus.Population = UserDataService.GeneralConfig.VideoCivilizationEndCitizenAdd;
                         

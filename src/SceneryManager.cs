@@ -50,12 +50,12 @@ public class SceneryManager : DisposableMono
         if (x < 0 
             || y < 0
             || x >= _outerGridPropGrid.GetLength(0)
-            || y >= _outerGridPropGrid.GetLength(1))
+            || y >= _outerGridPropGrid.GetLength(1)
+            || _outerGridPropGrid[x, y] == null)
         {
             return;
         }
 
-        // Unlike RemoveProp, no null check here, so an in-range cell with no prop throws.
         _outerGridPropGrid[x, y].AssignSeasonalSprites(_spriteDictionary, spriteName);
         _outerGridPropGrid[x, y].SetSeason(season, 0f, isAnimate);
     }

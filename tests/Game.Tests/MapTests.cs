@@ -107,6 +107,28 @@ public class MapTests
     }
 
     [Fact]
+    public void PropsWithNoPlaceOnTheMapOrItsRingAreSkipped()
+    {
+        using var game = new TestGame(false);
+        game.Launch();
+        // The scenery ring has a prop at (6, 1) and none at (6, 0).
+        var ring = GameObject.Find("MapManagerScenery").GetComponent<SceneryManager>().OuterGridPropArray[0];
+        ring.TileIndexX = MapManager.GRID_SIZE;
+        ring.TileIndexY = 1;
+        game.WaitUntilLoaded();
+        var map = Map("MapManager");
+        game.ViewManager.StartNewGame();
+        var placed = Placed(map).Keys.ToList();
+
+        map.AddProp(MapManager.GRID_SIZE, 0, 1);
+        // Past the map's edge the prop finds no tile and goes back to the pool.
+        map.AddProp(MapManager.GRID_SIZE + 1, MapManager.GRID_SIZE + 1, 1);
+        Assert.Equal(placed, Placed(map).Keys);
+        Assert.Equal(1, map.PropCache.transform.childCount);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void SeasonChangeSwapsTheSeasonalSprites()
     {
         using var game = new TestGame();

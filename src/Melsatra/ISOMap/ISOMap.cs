@@ -379,7 +379,7 @@ namespace Melsatra.ISOMap
             {
                 return false;
             }
-            if ((tmo.GetTileX() > tileX + 1) || (tmo.GetTileY() > tileY + 1))
+            if ((tmo.GetTileX() > tileX + 1) || (tmo.GetTileY() > tileY + 1) || (tileX >= TileLine) || (tileY >= TileLine))
             {
                 return false;
             }

@@ -105,6 +105,9 @@ public class MapManager : DisposableMono, IMapManager
                         break;
                     case UserMapChangeType.FirstStructure:
                     case UserMapChangeType.Add:
+                        // The new building replaces whatever the tile held, so a removal or level
+                        // change logged before it in this pass no longer applies.
+                        _buildingLevelChangeDictionary.Remove(pos);
                         AddStructure(changeLog.X, changeLog.Y, changeLog.ObjectId, changeLog.ObjectLevel);
                         break;
                     // A removal is stored as -1 and wins over any level change logged for the same

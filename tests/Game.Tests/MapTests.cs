@@ -129,6 +129,24 @@ public class MapTests
     }
 
     [Fact]
+    public void BuildingLoggedAfterARemovalOfItsTileStands()
+    {
+        using var game = new TestGame();
+        var user = game.UserService;
+        var map = Map("MapManager");
+        game.ViewManager.StartNewGame();
+        user.BuildStructure(true);
+        var cell = Structure(user.UserMapGridObjects);
+
+        // The map reads both entries in one pass: the tile's building is removed, then one is built there.
+        user.UserMapChangeLog.Add(new UserMapChangeLog(UserMapChangeType.Remove, cell));
+        user.UserMapChangeLog.Add(new UserMapChangeLog(UserMapChangeType.Add, cell));
+        user.TriggerMapChange = true;
+        Assert.Contains($"{cell.X}_{cell.Y}", Placed(map).Keys);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void SeasonChangeSwapsTheSeasonalSprites()
     {
         using var game = new TestGame();

@@ -224,6 +224,30 @@ public class MapTests
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void SpriteAnimationPlaysOnceToItsEndOrUntilStopped()
+    {
+        using var game = new TestGame();
+        var animator = new GameObject("Animator").AddComponent<Melsatra.Animation.SpriteAnimator>();
+        var once = new Melsatra.Animation.AnimationInfo { Name = "once", Frames = new Sprite[3] };
+        animator.Animations = new[] { once };
+        animator.Init();
+
+        animator.Play("once", false);
+        Assert.True(animator.IsPlaying);
+        Engine.RunSeconds(0.5f);
+        Assert.True(once.IsAnimationEnd());
+        Assert.False(animator.IsPlaying);
+
+        // Played again it starts over; a loop plays until it is stopped.
+        animator.Play("once", true);
+        Assert.False(once.IsAnimationEnd());
+        Engine.RunSeconds(0.5f);
+        Assert.True(animator.IsPlaying);
+        animator.Stop();
+        Assert.False(animator.IsPlaying);
+    }
+
     // The map follows UserService's trigger properties, whose getters return a constant: a
     // subscription must fire on every notification of its property, and no more once disposed.
     [Fact]

@@ -76,6 +76,7 @@ namespace Melsatra.Animation {
         public virtual void ForcePlay(string animationName, bool loop = true, int startFrame = 0) {
             if (AnimationInfoDictionary.ContainsKey(animationName) == true) {
                 _currentAnimation = AnimationInfoDictionary[animationName];
+                _currentAnimation.Init();
                 IsLoop = loop;
                 IsPlaying = true;
                 // Shows the first frame now rather than one frame later, when the coroutine first
@@ -95,7 +96,7 @@ namespace Melsatra.Animation {
         /// </summary>
         /// <returns>The animation.</returns>
         protected virtual IEnumerator PlayAnimation() {
-            while (IsLoop == true && _currentAnimation != null && !_currentAnimation.IsAnimationEnd()) {
+            while (_currentAnimation != null && !_currentAnimation.IsAnimationEnd()) {
                 // Timing comes from Time.deltaTime, so it follows Time.timeScale as well as
                 // FPSMultiplier.
                 _currentAnimation.AddTimer(Time.deltaTime, IsLoop, FPSMultiplier);
@@ -104,10 +105,12 @@ namespace Melsatra.Animation {
             }
             // Clearing this lets a later Play with the same name start again.
             _currentAnimation = null;
+            IsPlaying = false;
         }
 
         public virtual void Stop() {
             StopAllCoroutines();
+            IsPlaying = false;
         }
 
         public virtual void UpdateSprite() {

@@ -423,8 +423,8 @@ public class MapManager : DisposableMono, IMapManager
         {
             pmo.gameObject.name = string.Format("{0}_{1}_prop", x, y);
             pmo.AssignSeasonalSprites(SpriteDictionary, prop.SpriteName);
-            // New props always start as Spring with no delay, whatever the current season is.
-            pmo.SetSeason(SeasonEnum.Spring, 0f, true);
+            // New props start in the current season with no delay, as scenery props do.
+            pmo.SetSeason(_currentSeason, 0f, true);
             
             if (!REDISOMap.AssignTileObject(pmo, x, y, 1f, false))
             {

@@ -107,8 +107,11 @@ public class EffectManager : MonoBehaviour, IEffectManager
 				{
 					pausableTextAnimation.InitFadeAnimation(PausableTextAnimation.Type.Growth, amount, null, delegate() {
 						PoolManager.CacheObject(PausableTextAnimationEffect, obj);
-						// Clearing this lets the next penalty spawn a fresh effect.
-						_pausableTextAnimation = null;
+						// Clearing this lets the next penalty spawn a fresh effect, unless a newer
+						// text holds the field now.
+						if (_pausableTextAnimation == pausableTextAnimation) {
+							_pausableTextAnimation = null;
+						}
 					}, IsPauseCarbonPenaltyEffect);
 					pausableTextAnimation.StartFadeAnimation();
 				}
@@ -135,7 +138,9 @@ public class EffectManager : MonoBehaviour, IEffectManager
 			{
 				pausableTextAnimation.InitFadeAnimation(type, amount, trailText, delegate() {
 					PoolManager.CacheObject(PausableTextAnimationEffect, obj);
-					_pausableTextAnimation = null;
+					if (_pausableTextAnimation == pausableTextAnimation) {
+						_pausableTextAnimation = null;
+					}
 				}, false, pauseTime);
 				pausableTextAnimation.StartFadeAnimation();
 			}

@@ -145,9 +145,9 @@ public class PoolManager : MonoBehaviour
 
         public bool IsMeetMaxCount()
         {
-            // Checks with less-than, so a pool accepts objects until it holds MaxCache + 1. A pool
-            // without info always counts as full.
-            return CacheDataInfo == null || CacheDataInfo.MaxCache < Container.Count;
+            // A pool is full once it holds MaxCache objects. A pool without info always counts as
+            // full.
+            return CacheDataInfo == null || CacheDataInfo.MaxCache <= Container.Count;
         }
     }
 }

@@ -105,6 +105,9 @@ public class MapManager : DisposableMono, IMapManager
                         break;
                     case UserMapChangeType.FirstStructure:
                     case UserMapChangeType.Add:
+                        // The new building replaces whatever the tile held, so a removal or level
+                        // change logged before it in this pass no longer applies.
+                        _buildingLevelChangeDictionary.Remove(pos);
                         AddStructure(changeLog.X, changeLog.Y, changeLog.ObjectId, changeLog.ObjectLevel);
                         break;
                     // A removal is stored as -1 and wins over any level change logged for the same
@@ -420,8 +423,8 @@ public class MapManager : DisposableMono, IMapManager
         {
             pmo.gameObject.name = string.Format("{0}_{1}_prop", x, y);
             pmo.AssignSeasonalSprites(SpriteDictionary, prop.SpriteName);
-            // New props always start as Spring with no delay, whatever the current season is.
-            pmo.SetSeason(SeasonEnum.Spring, 0f, true);
+            // New props start in the current season with no delay, as scenery props do.
+            pmo.SetSeason(_currentSeason, 0f, true);
             
             if (!REDISOMap.AssignTileObject(pmo, x, y, 1f, false))
             {

@@ -107,6 +107,46 @@ public class MapTests
     }
 
     [Fact]
+    public void PropsWithNoPlaceOnTheMapOrItsRingAreSkipped()
+    {
+        using var game = new TestGame(false);
+        game.Launch();
+        // The scenery ring has a prop at (6, 1) and none at (6, 0).
+        var ring = GameObject.Find("MapManagerScenery").GetComponent<SceneryManager>().OuterGridPropArray[0];
+        ring.TileIndexX = MapManager.GRID_SIZE;
+        ring.TileIndexY = 1;
+        game.WaitUntilLoaded();
+        var map = Map("MapManager");
+        game.ViewManager.StartNewGame();
+        var placed = Placed(map).Keys.ToList();
+
+        map.AddProp(MapManager.GRID_SIZE, 0, 1);
+        // Past the map's edge the prop finds no tile and goes back to the pool.
+        map.AddProp(MapManager.GRID_SIZE + 1, MapManager.GRID_SIZE + 1, 1);
+        Assert.Equal(placed, Placed(map).Keys);
+        Assert.Equal(1, map.PropCache.transform.childCount);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BuildingLoggedAfterARemovalOfItsTileStands()
+    {
+        using var game = new TestGame();
+        var user = game.UserService;
+        var map = Map("MapManager");
+        game.ViewManager.StartNewGame();
+        user.BuildStructure(true);
+        var cell = Structure(user.UserMapGridObjects);
+
+        // The map reads both entries in one pass: the tile's building is removed, then one is built there.
+        user.UserMapChangeLog.Add(new UserMapChangeLog(UserMapChangeType.Remove, cell));
+        user.UserMapChangeLog.Add(new UserMapChangeLog(UserMapChangeType.Add, cell));
+        user.TriggerMapChange = true;
+        Assert.Contains($"{cell.X}_{cell.Y}", Placed(map).Keys);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void SeasonChangeSwapsTheSeasonalSprites()
     {
         using var game = new TestGame();
@@ -182,6 +222,30 @@ public class MapTests
         Assert.Same(animator, container.GetComponentInChildren<CharacterAnimator>());
         Assert.Equal("idle", animator.CurrentAnimation);
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void SpriteAnimationPlaysOnceToItsEndOrUntilStopped()
+    {
+        using var game = new TestGame();
+        var animator = new GameObject("Animator").AddComponent<Melsatra.Animation.SpriteAnimator>();
+        var once = new Melsatra.Animation.AnimationInfo { Name = "once", Frames = new Sprite[3] };
+        animator.Animations = new[] { once };
+        animator.Init();
+
+        animator.Play("once", false);
+        Assert.True(animator.IsPlaying);
+        Engine.RunSeconds(0.5f);
+        Assert.True(once.IsAnimationEnd());
+        Assert.False(animator.IsPlaying);
+
+        // Played again it starts over; a loop plays until it is stopped.
+        animator.Play("once", true);
+        Assert.False(once.IsAnimationEnd());
+        Engine.RunSeconds(0.5f);
+        Assert.True(animator.IsPlaying);
+        animator.Stop();
+        Assert.False(animator.IsPlaying);
     }
 
     // The map follows UserService's trigger properties, whose getters return a constant: a

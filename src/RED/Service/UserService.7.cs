@@ -544,8 +544,8 @@ namespace RED.Service
                             long value = s.AdditionalCarbon * obj.ObjectLevel;
                             accumulated += value;
                             obj.TriggerCarbonEffect = value;
+                            obj.ReleaseCarbonRemainTime = s.CarbonReleasePeriod;
                         }
-                        obj.ReleaseCarbonRemainTime = s.CarbonReleasePeriod;
                         structureCount++;
                     }
                     obj.EarnTreasuryRemainTime--;
@@ -554,8 +554,8 @@ namespace RED.Service
                         if (s != null) {
                             obj.TriggerTreasuryEffect = s.EarnTreasuryAmount * obj.ObjectLevel;
                             UserCityState.Treasury += s.EarnTreasuryAmount * obj.ObjectLevel;
+                            obj.EarnTreasuryRemainTime = s.EarnTreasuryPeriod;
                         }
-                        obj.EarnTreasuryRemainTime = s.EarnTreasuryPeriod;
                     }
                 }
             }

@@ -126,11 +126,11 @@ WHERE general_config_id = 1;
 -- Advisers
 -- ============================================================================
 
-CREATE TABLE "character_type_id" (
+CREATE TABLE "character_type" (
   "character_type_id" INTEGER PRIMARY KEY,
   "name" TEXT DEFAULT ''
 );
-INSERT INTO character_type_id (character_type_id, name) VALUES
+INSERT INTO character_type (character_type_id, name) VALUES
   (1, 'Scientist'),
   (2, 'Capitalist'),
   (3, 'Citizen');

@@ -5,7 +5,7 @@ namespace RED.Models
 {
 	using Melsatra.Data;
 
-	[Table("character_type_id")]
+	[Table("character_type")]
 	public class CharacterType : IDataAccessObject
 	{
 

@@ -63,12 +63,12 @@ public class StartupTests
         Assert.Empty(Engine.Errors);
     }
 
-    // The city as the backup stores it: city state, map cells and advisers.
+    // The city as the backup stores it: city state, map cells and advisers (with their happiness range).
     static string CitySnapshot(UserService user)
     {
         return user.UserCityState.GenerateCityStateJson()
             + string.Concat(user.UserMapGridObjects.Values.Select(o => o.ToJson() + o.Tier))
-            + string.Concat(new[] { 1, 2, 3 }.Select(t => user.GetUserMapCharacter(t).ToJson()));
+            + string.Concat(new[] { 1, 2, 3 }.Select(t => user.GetUserMapCharacter(t).ToJson() + user.GetUserMapCharacter(t).CurrentHappinessRange));
     }
 
     [Fact]

@@ -86,9 +86,7 @@ namespace RED.Models {
             root.Add(HappinessKey, Happiness);
             root.Add(PrevHappinessKey, PrevHappiness);
             root.Add(RemainCountdownKey, RemainCountdown);
-            // CurrentHappinessRange is saved from HappinessInt, not from the property itself. A
-            // reload therefore stores happiness times 100, rounded.
-            root.Add(CurrentHappinessRangeKey, HappinessInt);
+            root.Add(CurrentHappinessRangeKey, CurrentHappinessRange);
             root.Add(StateKey, (int)State);
             root.Add(PenaltyLevelKey, PenaltyLevel);
 

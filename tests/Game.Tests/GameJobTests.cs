@@ -249,6 +249,29 @@ public class GameJobTests
     }
 
     [Fact]
+    public void APopulationFallingBelowItsRangeTakesThatRangesBlockBack()
+    {
+        using var game = InCity();
+        var user = game.UserService;
+        var city = user.UserCityState;
+        Assert.True(Engine.RunUntil(() => game.IsOpen<BuildStructureView>(), 600));
+        var build = game.View<BuildStructureView>();
+        Assert.True(Engine.RunUntil(() => !build.IsPlaying, 300));
+        build.OnBuildClicked(false);
+        var structure = user.UserMapGridObjects.Values.Single(o => o.ObjectType == MapObjectType.Structure);
+        // The content's ranges step at 1,000, 1,300 and 1,700 with one block each.
+        city.Population = 1290;
+        Assert.True(Engine.RunUntil(() => city.Population >= 1300, 600));
+        Assert.Equal((1300, 2), (city.CurrentPopulationRange, structure.ObjectLevel));
+
+        city.Growth = -0.05f;
+        Assert.True(Engine.RunUntil(() => city.Population < 1300, 600));
+        Assert.InRange(city.Population, 1001, 1299);
+        Assert.Equal((1000, 1), (city.CurrentPopulationRange, structure.ObjectLevel));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TappingThePetAndTheDecorationPieceReleaseTheirEffects()
     {
         using var game = InCity();

@@ -370,17 +370,17 @@ namespace RED.Service
 			else if(direction == "Negative")
 			{
 				var populationRanges = _cityDisplayDictionary.Keys.OrderBy(x => x).ToList();
-				// If currentPopulationRange is not a key, the loop starts at -2 and never runs, so
+				// If currentPopulationRange is not a key, the loop starts at -1 and never runs, so
 				// the change is 0.
-				for(int i = populationRanges.IndexOf(currentPopulationRange) - 1; i >= 0; i--)
+				for(int i = populationRanges.IndexOf(currentPopulationRange); i > 0; i--)
 				{
-					// Going down, a lower range counts when the population is at or below it, so
-					// landing exactly on a threshold also removes that range's builds.
-					if(newPopulation <= populationRanges[i])
+					// Going down, a range is lost when the population falls below it: its builds go
+					// and the range below becomes current. Landing exactly on a threshold keeps it.
+					if(newPopulation < populationRanges[i])
 					{
 						buildRangeChange -= _cityDisplayDictionary[populationRanges[i]].BuildCount;
-						newRange = populationRanges[i];
-						buildTier = _cityDisplayDictionary[populationRanges[i]].Tier;
+						newRange = populationRanges[i - 1];
+						buildTier = _cityDisplayDictionary[populationRanges[i - 1]].Tier;
 					}
 					else
 					{

@@ -87,11 +87,11 @@ public class MapTests
         Engine.RunSeconds(1f);
         Assert.Equal(raised + 3, building.SpriteRenderers.Length);
 
-        // The city shrinks: lost floors go back to the block pool.
+        // The city shrinks, staying above the 1,000 citizens its building came with: lost floors go back to the block pool.
         user.SetTutorialFlag(TutorialFlag.Finish);
         Assert.True(Engine.RunUntil(() =>
         {
-            user.UserCityState.Growth = -0.5f;
+            user.UserCityState.Growth = -0.3f;
             return cell.ObjectLevel < raised;
         }));
         Engine.RunSeconds(1f);

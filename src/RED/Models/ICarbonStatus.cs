@@ -11,6 +11,6 @@ namespace RED.Models
         long CurrentCarbonEmissionRange { get; set; }
         long HighestCarbonEmissionRange { get; set; }
         long PrevCarbonEmission { get; set; }
-        long DeltaCarbonEmission { get; }
+        float DeltaCarbonEmission { get; }
     }
 }

@@ -154,11 +154,10 @@ namespace RED.Models
         public long PrevPopulation { get; set; }
         public long PrevCarbonEmission { get; set; }
         /// <summary>
-        /// This is long division, so the result truncates to a whole number. With a positive
-        /// emission it is 0 unless the previous emission was zero or negative. Example: current 520
-        /// and previous 400 give 120 / 520 = 0.
+        /// The change since the previous emission, relative to the current one. Example: current
+        /// 520 and previous 400 give 120 / 520 = 0.23.
         /// </summary>
-        public long DeltaCarbonEmission 
+        public float DeltaCarbonEmission 
         { 
             get 
             {
@@ -167,7 +166,7 @@ namespace RED.Models
                 {
                     return 0;
                 }
-                return (this.CarbonEmission - this.PrevCarbonEmission) / (this.CarbonEmission);
+                return (float)(this.CarbonEmission - this.PrevCarbonEmission) / (this.CarbonEmission);
             } 
         }
         public long DeltaPopulation

@@ -73,6 +73,12 @@ namespace RED.Models
                     else
                     {
                         randomGachaChance -= gc.Chance;
+                        // A roll at the very top of the total (Range includes it), or one left
+                        // over by rounding, falls to the last entry that has a chance.
+                        if (gc.Chance > 0)
+                        {
+                            retGachaConfig = gc;
+                        }
                     }
                 }
             }

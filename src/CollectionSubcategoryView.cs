@@ -240,7 +240,7 @@ public class CollectionSubcategoryView : DefaultView
         }
 
         // Pads with placeholder cells. For example 7 ids give 7 + (3 - 1) = 9 cells.
-        int cellCount = decorationIds.Count + (HorizontalCellCount - decorationIds.Count % HorizontalCellCount);
+        int cellCount = decorationIds.Count + (HorizontalCellCount - decorationIds.Count % HorizontalCellCount) % HorizontalCellCount;
         int unlockedAmount = 0;
         for (int i = 0; i < cellCount; i++)
         {
@@ -285,7 +285,7 @@ public class CollectionSubcategoryView : DefaultView
         CollectionType collectionType = ecoFriendly ? CollectionType.StructureEcoFriendly : CollectionType.StructureEcoUnfriendly;
 
         // Uses the same padding rule as decorations, so 4 ids give 4 + 2 = 6 cells.
-        int cellCount = structureIds.Count + (HorizontalCellCount - structureIds.Count % HorizontalCellCount);
+        int cellCount = structureIds.Count + (HorizontalCellCount - structureIds.Count % HorizontalCellCount) % HorizontalCellCount;
         int unlockedAmount = 0;
         for (int i = 0; i < cellCount; i++)
         {

@@ -175,6 +175,22 @@ public class MenuJobTests
     }
 
     [Fact]
+    public void AGroupThatFillsWholeRowsGetsNoBlankRow()
+    {
+        using var game = new TestGame();
+        // A third pet and a third eco structure in the content.
+        game.UserService.Connection.Execute("INSERT INTO decoration (decoration_id, decoration_name, sequence, type, rarity) VALUES (?, ?, 3, 'Pet', 'Common')", 105, 105);
+        game.UserService.Connection.Execute("INSERT INTO structure (structure_id, sequence, is_eco_friendly, rarity, structure_name, image_id) VALUES (?, 3, 1, 'Epic', 'Dam', ?)", 212, 212);
+        game.Restart();
+
+        Assert.Equal(9, CollectionPage(game, c => c.OnBtnDecorationClick()).Length);
+        var header = game.View<CollectionSubcategoryView>().Content.GetComponentsInChildren<SubcategoryHeader>()[0];
+        Assert.Equal("1 / 3", header.TextCount.text);
+        Assert.Equal(6, CollectionPage(game, c => c.OnBtnStructureClick()).Length);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheLeaderboardButtonOpensThePlatformLeaderboard()
     {
         using var game = InMenu();

@@ -38,7 +38,6 @@ public class DecorationContainer : DisposableMono
 	        _inited = true;
 		}
 
-		_cacheKey = string.Empty;
 		OnChangeDecorationId();
 	}
 

@@ -268,6 +268,13 @@ public class GameJobTests
         var texts = Object.FindObjectsOfType<TextAnimation>().Select(t => t.TextElement.text).ToList();
         Assert.Contains("+20" + user.GetTranslatedText(DefaultView.UITreasuryUnitKey), texts);
         Assert.Contains("-10", texts);
+
+        // The next game shows the same pet again, not a copy of it.
+        var pet = main.PetContainer.GetComponentInChildren<DecorationAnimator>();
+        user.LeaveGame(false);
+        game.ViewManager.GoToMenuViewFromGame();
+        game.View<MenuPanelView>().OnStartNewGameClicked();
+        Assert.Same(pet, main.PetContainer.GetComponentInChildren<DecorationAnimator>());
         Assert.Empty(Engine.Errors);
     }
 

@@ -147,13 +147,13 @@ public class UIAnimation : MonoBehaviour
 
         #region === 參數初始化 ===
         _startDelay = startDelay;
-        _callback = callback;
         if (_sequence != null)
         {
-            // Kill(true) completes the old sequence, which can run its callback before the new one
-            // is stored.
+            // Kill(true) completes the old sequence, which runs its own callback, so the new one
+            // is stored only after it.
             _sequence.Kill(true);
         }
+        _callback = callback;
         if (_contentList == null)
         {
             _contentList = new List<GameObject>();

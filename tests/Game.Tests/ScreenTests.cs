@@ -209,6 +209,20 @@ public class ScreenTests
     }
 
     [Fact]
+    public void AShowAnimationPlayedAgainEndsTheFirstWithItsOwnCallbackAndCallsTheNewOneAtItsEnd()
+    {
+        using var game = InMenu();
+        var animation = game.View<PopupOK>().UIAnimation;
+        var called = new System.Collections.Generic.List<string>();
+        animation.PlayShowAnimation(() => called.Add("first"));
+        animation.PlayShowAnimation(() => called.Add("second"));
+        Assert.Equal(new[] { "first" }, called);
+        WaitShown(animation);
+        Assert.Equal(new[] { "first", "second" }, called);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheHelpPanelBrowsesItsPagesAndPausesTheGameThatOpenedIt()
     {
         using var game = new TestGame();

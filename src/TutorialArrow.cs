@@ -32,9 +32,10 @@ public class TutorialArrow : MonoBehaviour
     {
         if (_tween != null)
         {
-            // Kill(true) completes before killing, so the arrow is left at the tween's end value
-            // rather than at its start.
-            _tween.Kill(true);
+            // Rewinding before killing puts the arrow back where it started, so the next play
+            // bounces from the same place.
+            _tween.Rewind();
+            _tween.Kill();
         }
     }
     #endregion

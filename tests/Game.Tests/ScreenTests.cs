@@ -227,8 +227,12 @@ public class ScreenTests
     {
         using var game = new TestGame();
         game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        game.View<MainGameView>().OnTriggerHelpPanel();
         var panel = game.View<TutorialPanelPopup>();
+        // The first page's arrow, with its art, bounces and comes back to its place on each page change.
+        var arrow = panel.Pages[0].TutorialArrowList[0].ImageArrow;
+        arrow.sprite = new Sprite();
+        Vector3 place = arrow.transform.localPosition;
+        game.View<MainGameView>().OnTriggerHelpPanel();
         Assert.True(game.IsOpen<TutorialPanelPopup>());
         Assert.True(game.UserService.IsPaused);
         WaitShown(panel.UIAnimation);
@@ -236,11 +240,15 @@ public class ScreenTests
         panel.OnBtnNextClick();
         Assert.True(panel.Pages[1].gameObject.activeSelf && !panel.Pages[0].gameObject.activeSelf);
         Assert.Equal("2/" + panel.Pages.Length, panel.TextPage.text);
+        Assert.Equal(place, arrow.transform.localPosition);
         panel.OnBtnPrevClick();
         Assert.True(panel.Pages[0].gameObject.activeSelf);
+        Engine.RunSeconds(0.2f);
+        Assert.NotEqual(place, arrow.transform.localPosition);
 
         game.PressKey(KeyCode.Escape);
         Assert.False(game.IsOpen<TutorialPanelPopup>());
+        Assert.Equal(place, arrow.transform.localPosition);
         Assert.False(game.UserService.IsPaused);
         Assert.Empty(Engine.Errors);
     }

@@ -54,10 +54,11 @@ public class TutorialPopupPage : MonoBehaviour {
             // Killing the old tween first stops a second Play from stacking another bounce.
             if (_tween != null)
             {
-                _tween.Kill(true);
+                _tween.Rewind();
+                _tween.Kill();
             }
-            // Measured from the current y, so a Play after a completed Stop starts from the
-            // shifted position and drifts.
+            // Measured from the current y, which the rewind above and in Stop has put back at the
+            // start, so the bounce does not drift.
             _tween = ImageArrow.rectTransform.DOLocalMoveY(ImageArrow.rectTransform.localPosition.y + 5, 0.5f).SetLoops(-1, DG.Tweening.LoopType.Yoyo).Play();
         }
     }
@@ -66,8 +67,9 @@ public class TutorialPopupPage : MonoBehaviour {
     {
         if (_tween != null)
         {
-            // Kill(true) leaves the image at the end of its move, not at where it started.
-            _tween.Kill(true);
+            // Rewinding before killing leaves the image where it started.
+            _tween.Rewind();
+            _tween.Kill();
         }
 
         foreach (var arrow in TutorialArrowList)

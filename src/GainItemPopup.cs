@@ -79,6 +79,7 @@ public class GainItemPopup : Popup
     private Sequence _starAnimationSeq;
     private Sequence _rewardAnimationSeq;
     private Sequence _starArrayAnimationSeq;
+    private Sequence _coverSeq;
     
     /// <summary>
     /// Start frame per entry of ImageStarArray; entries past the sixteenth reuse the first value.
@@ -126,6 +127,11 @@ public class GainItemPopup : Popup
         {
             _starArrayAnimationSeq.Kill();
             _starArrayAnimationSeq = null;
+        }
+        if (_coverSeq != null)
+        {
+            _coverSeq.Kill();
+            _coverSeq = null;
         }
 
         if (param != null)
@@ -378,7 +384,7 @@ public class GainItemPopup : Popup
                 ImageAnimation.gameObject.SetActive(true);
                 ImageAnimation.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 
-                Sequence coverSeq = DOTween.Sequence();
+                Sequence coverSeq = _coverSeq = DOTween.Sequence();
                 coverSeq.Append(ImageAnimation.DOColor(new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.5f));
                 coverSeq.AppendCallback(() =>
                 {
@@ -508,6 +514,11 @@ public class GainItemPopup : Popup
         {
             _rewardAnimationSeq.Kill();
             _rewardAnimationSeq = null;
+        }
+        if (_coverSeq != null)
+        {
+            _coverSeq.Kill();
+            _coverSeq = null;
         }
 
         if (_decorationSelected != null)

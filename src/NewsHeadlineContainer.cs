@@ -106,11 +106,6 @@ public class NewsHeadlineContainer : DisposableMono
             text.Text.rectTransform.localPosition = lastOne.Text.rectTransform.localPosition + new Vector3(lastOne.Text.rectTransform.GetWidth(), 0);
             _centipedeList.Add(text);
         } else {
-            if (!text.IsSpace)
-            {
-                SetNewsText(text);
-            }
-
             var pivotX = NewsTextArea.rectTransform.pivot.x;
             text.Text.rectTransform.localPosition = new Vector3(pivotX, text.Text.rectTransform.localPosition.y, text.Text.rectTransform.localPosition.z);
             

@@ -25,6 +25,7 @@ public Image ImageDecoLeft;
 public Image ImageDecoRight;
 #region Local Variable
 private Sequence _sequence;
+private Tween _glowSpin;
 private Quaternion _imageGlow1StartRotation;
 /// <summary>
 /// Start frame per star by index; stars beyond the twelfth reuse the first entry.
@@ -90,7 +91,7 @@ public void SetEffect(string title, string subtitle, string message)
     _sequence.InsertCallback(15.0f * FRAME_SEC, delegate()
     {
         ImageGlow1.DOFade(1.0f, 0.0f);
-    	ImageGlow1.rectTransform.DOLocalRotate(new Vector3(0,0,90.0f), 1.0f, RotateMode.Fast).SetEase(Ease.Linear).SetLoops(6, LoopType.Incremental);
+    	_glowSpin = ImageGlow1.rectTransform.DOLocalRotate(new Vector3(0,0,90.0f), 1.0f, RotateMode.Fast).SetEase(Ease.Linear).SetLoops(6, LoopType.Incremental);
     });
     _sequence.Insert(15.0f * FRAME_SEC, ImageDecoLeft.DOFade(1.0f, 10f * FRAME_SEC));
     _sequence.Insert(15.0f * FRAME_SEC, ImageDecoRight.DOFade(1.0f, 10f * FRAME_SEC));
@@ -147,13 +148,18 @@ public void SetEffect(string title, string subtitle, string message)
 
 
 /// <summary>
-/// Kill(true) jumps the tweens to their end values before removing the sequence.
+/// Kill(true) jumps the tweens to their end values before removing the sequence; the glow spin is
+/// stopped where it is.
 /// </summary>
 public void StopEffect()
 {
 	if (_sequence != null)
 	{
 		_sequence.Kill(true);
+	}
+	if (_glowSpin != null)
+	{
+		_glowSpin.Kill();
 	}
 }
 

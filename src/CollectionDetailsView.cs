@@ -239,21 +239,23 @@ public class CollectionDetailsView : DefaultView
 
 			if (type == CollectionType.Citizen){ 
 				var title =UserDataService.GetTranslatedText("UI_CollectionEffect_StructurePopulation");
-				var desc = string.Format("<color=#33AC0F>+ {0}</color>", UserDataService.GeneralConfig.BasePopulation) ;
+				var desc = string.Format("+ {0}", UserDataService.GeneralConfig.BasePopulation) ;
 
 				// Case TH or DE. Reduce the word space.
 				if (desc.Length > 10){
 					desc = desc.Replace(" ", string.Empty);
 				}
+				desc = string.Format("<color=#33AC0F>{0}</color>", desc);
 				CollectionDetail.AddEffect(ViewManager.GetUIAtlas().GetSprite("icon_population_small"), title, desc);
 			}else if (type == CollectionType.Capitalist){
 				var title =UserDataService.GetTranslatedText("UI_DecisionResult_Capitalist");
-				var desc = string.Format("<color=#33AC0F>+ {0}{1}</color>", UserDataService.GeneralConfig.BaseTreasury, UserDataService.GetTranslatedText(UITreasuryUnitKey));
+				var desc = string.Format("+ {0}{1}", UserDataService.GeneralConfig.BaseTreasury, UserDataService.GetTranslatedText(UITreasuryUnitKey));
 
 				// Case TH or DE. Reduce the word space.
 				if (desc.Length > 10){
 					desc = desc.Replace(" ", string.Empty);
 				}
+				desc = string.Format("<color=#33AC0F>{0}</color>", desc);
 				CollectionDetail.AddEffect(ViewManager.GetUIAtlas().GetSprite("icon_treasury"), title, desc);
 			}
 		}

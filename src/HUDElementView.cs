@@ -291,8 +291,9 @@ public class HUDElementView : DisposableMono
                 case HUDType.GoldNumber:
                     // Lerping from the already-moved display value eases out rather than moving
                     // linearly; the cast truncates, so positive steps can stall short of the
-                    // target until progress reaches 1 and snaps exactly.
-                    _displayAmount = (long)Mathf.Lerp(_displayAmount, _amount, progress);
+                    // target until progress reaches 1 and snaps exactly. The step is in double,
+                    // as a float would round amounts above about sixteen million.
+                    _displayAmount = (long)(_displayAmount + (_amount - _displayAmount) * (double)progress);
                     break;
                 case HUDType.Percentage:
                     _displayPercentage = Mathf.Lerp(_displayPercentage, _percentage, progress);

@@ -209,12 +209,30 @@ public class ScreenTests
     }
 
     [Fact]
+    public void AShowAnimationPlayedAgainEndsTheFirstWithItsOwnCallbackAndCallsTheNewOneAtItsEnd()
+    {
+        using var game = InMenu();
+        var animation = game.View<PopupOK>().UIAnimation;
+        var called = new System.Collections.Generic.List<string>();
+        animation.PlayShowAnimation(() => called.Add("first"));
+        animation.PlayShowAnimation(() => called.Add("second"));
+        Assert.Equal(new[] { "first" }, called);
+        WaitShown(animation);
+        Assert.Equal(new[] { "first", "second" }, called);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheHelpPanelBrowsesItsPagesAndPausesTheGameThatOpenedIt()
     {
         using var game = new TestGame();
         game.UserService.SetTutorialFlag(TutorialFlag.Finish);
-        game.View<MainGameView>().OnTriggerHelpPanel();
         var panel = game.View<TutorialPanelPopup>();
+        // The first page's arrow, with its art, bounces and comes back to its place on each page change.
+        var arrow = panel.Pages[0].TutorialArrowList[0].ImageArrow;
+        arrow.sprite = new Sprite();
+        Vector3 place = arrow.transform.localPosition;
+        game.View<MainGameView>().OnTriggerHelpPanel();
         Assert.True(game.IsOpen<TutorialPanelPopup>());
         Assert.True(game.UserService.IsPaused);
         WaitShown(panel.UIAnimation);
@@ -222,11 +240,15 @@ public class ScreenTests
         panel.OnBtnNextClick();
         Assert.True(panel.Pages[1].gameObject.activeSelf && !panel.Pages[0].gameObject.activeSelf);
         Assert.Equal("2/" + panel.Pages.Length, panel.TextPage.text);
+        Assert.Equal(place, arrow.transform.localPosition);
         panel.OnBtnPrevClick();
         Assert.True(panel.Pages[0].gameObject.activeSelf);
+        Engine.RunSeconds(0.2f);
+        Assert.NotEqual(place, arrow.transform.localPosition);
 
         game.PressKey(KeyCode.Escape);
         Assert.False(game.IsOpen<TutorialPanelPopup>());
+        Assert.Equal(place, arrow.transform.localPosition);
         Assert.False(game.UserService.IsPaused);
         Assert.Empty(Engine.Errors);
     }

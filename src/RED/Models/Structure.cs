@@ -98,11 +98,11 @@ namespace RED.Models
             {
                 switch (Rarity)
                 {
-                    case "Common":
+                    case StructureRarity.Common:
                         return 1;
-                    case "Epic":
+                    case StructureRarity.Epic:
                         return 2;
-                    case "Legendary":
+                    case StructureRarity.Legendary:
                         return 3;
                     default:
                         return 0;
@@ -184,10 +184,10 @@ namespace RED.Models
             {
                 if(_numOfStar == 0)
                 {
-                    if(Rarity == "Epic")
+                    if(Rarity == StructureRarity.Epic)
                     {
                         _numOfStar = 2;
-                    } else if (Rarity == "Legendary")
+                    } else if (Rarity == StructureRarity.Legendary)
                     {
                         _numOfStar = 3;
                     } else

@@ -84,15 +84,15 @@ namespace RED.Models
 				{
 					if (Type == TypePet)
 					{
-						_decorationType = 1;
+						_decorationType = DecorationTypeValue.Pet;
 					}
 					else if (Type == TypeDecoPiece)
 					{
-						_decorationType = 2;
+						_decorationType = DecorationTypeValue.DecoPiece;
 					}
 					else if (Type == TypeFloor)
 					{
-						_decorationType = 3;
+						_decorationType = DecorationTypeValue.Floor;
 					}
 				}
 				return _decorationType;
@@ -104,11 +104,11 @@ namespace RED.Models
 			get
 			{
 				// Anything other than 1 or 2, unknown types included, maps to Floor.
-				if (DecorationType == 1)
+				if (DecorationType == DecorationTypeValue.Pet)
 				{
 					return CollectionType.Pet;
 				}
-				else if (DecorationType == 2)
+				else if (DecorationType == DecorationTypeValue.DecoPiece)
 				{
 					return CollectionType.DecoPiece;
 				}

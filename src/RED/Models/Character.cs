@@ -103,11 +103,11 @@ namespace RED.Models
 				// Capitalist.
 				switch(CharacterTypeId)
 				{
-					case 1:
+					case CharacterType.ScientistId:
 						return CollectionType.Scientist;
-					case 2:
+					case CharacterType.CapitalistId:
 						return CollectionType.Capitalist;
-					case 3:
+					case CharacterType.CitizenId:
 						return CollectionType.Citizen;
 				}
 				return CollectionType.Capitalist;

@@ -188,8 +188,8 @@ namespace RED.Models {
                     break;
             }
         }
-        private void OnLeaveState(CharacterState newState) {
-            switch (newState) {
+        private void OnLeaveState(CharacterState oldState) {
+            switch (oldState) {
                 case CharacterState.Idle:
                     OnLeaveIdleState();
                     break;

@@ -190,16 +190,16 @@ namespace RED.Service
 			var direction = totalChangeAmount > 0 ? "Negative" : totalChangeAmount < 0 ? "Positive" : "NoChange";
 			LogService.Log($"Carbon Change: {totalChangeAmount} Direction: {direction} CurrentRange: {carbonParams.CurrentCarbonEmissionRange} Current Carbon Emission: {carbonParams.CarbonEmission}");
 			// The emission is cast to int before the range lookup, so values above int range wrap.
-			var eegetResult = OnCarbonEmissionChanged(direction, (int)carbonParams.CarbonEmission, carbonParams.CurrentCarbonEmissionRange);
-			if (eegetResult != null)
+			var changeResult = OnCarbonEmissionChanged(direction, (int)carbonParams.CarbonEmission, carbonParams.CurrentCarbonEmissionRange);
+			if (changeResult != null)
 			{
-				carbonParams.CurrentCarbonEmissionRange = eegetResult.Range;
-				if (eegetResult.ChangeAmount != 0)
+				carbonParams.CurrentCarbonEmissionRange = changeResult.Range;
+				if (changeResult.ChangeAmount != 0)
 				{
-					populationParams.Growth += eegetResult.ChangeAmount;
+					populationParams.Growth += changeResult.ChangeAmount;
 					// The growth change is scaled to whole percent and its sign is flipped for
 					// display. Example: ChangeAmount -0.035 gives 4.
-					TriggerCarbonGrowthDeductionEffect = Mathf.RoundToInt(-eegetResult.ChangeAmount * 100f);
+					TriggerCarbonGrowthDeductionEffect = Mathf.RoundToInt(-changeResult.ChangeAmount * 100f);
 				}
 				// This compares against UserCityState rather than carbonParams, so it behaves as
 				// intended only when both are the same object.
@@ -391,7 +391,7 @@ namespace RED.Service
 				{
 					// The scientist penalty adds a share of the current emission. It is scaled by
 					// the level and truncated toward zero.
-					var carbonAmount = (long) ((float) UserCityState.CarbonEmission *
+					var carbonAmount = (long) (UserCityState.CarbonEmission *
 						GeneralConfig.ScientistPenaltyAmount * userCharacterState.PenaltyLevel);
 					UserCityState.AccumulatedCarbonEmission += carbonAmount;
 					TriggerScientistPenalty = carbonAmount;
@@ -401,10 +401,10 @@ namespace RED.Service
 				{
 					// The capitalist penalty takes a share of the treasury, scaled by the level
 					// and truncated.
-					var population = (long) (UserCityState.Treasury * 
+					var treasuryAmount = (long) (UserCityState.Treasury * 
 					GeneralConfig.CapitalistPenaltyAmount * userCharacterState.PenaltyLevel);
-					UserCityState.Treasury -= population;
-					TriggerCapitalistPenalty = -population;
+					UserCityState.Treasury -= treasuryAmount;
+					TriggerCapitalistPenalty = -treasuryAmount;
 					break;
 				}
 			}

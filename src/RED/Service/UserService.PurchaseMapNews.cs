@@ -539,19 +539,19 @@ namespace RED.Service
 
 		void DisableBlocksInMapByTier(int amount)
 		{
-			var userObjectById = _userMapGridObjects.Values.GroupBy(x => x.Tier)
+			var userObjectsByTier = _userMapGridObjects.Values.GroupBy(x => x.Tier)
 					.ToDictionary(x => x.Key, x => x.ToList());
 
-			foreach(int tierKey in userObjectById.Keys)
+			foreach(int tierKey in userObjectsByTier.Keys)
 			{
 				if(tierKey > 0)
 				{
 					// This compares against the config amount, not `amount`, and tiers of 0 or
 					// below are never disabled.
-					if(userObjectById[tierKey].Count < GeneralConfig.DisableBlocksByTierAmount)
+					if(userObjectsByTier[tierKey].Count < GeneralConfig.DisableBlocksByTierAmount)
 					{
 						LogService.LogError(
-								$"Disable blocks in tier {tierKey} skipped. total blocks: {userObjectById[tierKey].Count}, tried to disable {GeneralConfig.DisableBlocksByTierAmount}", 1);
+								$"Disable blocks in tier {tierKey} skipped. total blocks: {userObjectsByTier[tierKey].Count}, tried to disable {GeneralConfig.DisableBlocksByTierAmount}", 1);
 						continue;
 					}
 					int index = 0;
@@ -560,10 +560,10 @@ namespace RED.Service
 					// check it could loop forever.
 					while(index < amount)
 					{
-						int randomIndex = Random.Range(0, userObjectById[tierKey].Count);
-						if(userObjectById[tierKey][randomIndex].Tier > 0)
+						int randomIndex = Random.Range(0, userObjectsByTier[tierKey].Count);
+						if(userObjectsByTier[tierKey][randomIndex].Tier > 0)
 						{
-							userObjectById[tierKey][randomIndex].Tier = -1;
+							userObjectsByTier[tierKey][randomIndex].Tier = -1;
 							index++;
 						}
 					}
@@ -699,10 +699,10 @@ namespace RED.Service
 		{
 			var mapDictionary = new Dictionary<string, object>();
 
-			foreach(int maoGridObject in UserMapGridObjects.Keys)
+			foreach(int gridObjectKey in UserMapGridObjects.Keys)
 			{
-				mapDictionary.Add(maoGridObject.ToString(),
-						UserMapGridObjects[maoGridObject].ToJson());
+				mapDictionary.Add(gridObjectKey.ToString(),
+						UserMapGridObjects[gridObjectKey].ToJson());
 			}
 
 			// These keys sit beside the numeric cell keys, so they must not be integer strings.

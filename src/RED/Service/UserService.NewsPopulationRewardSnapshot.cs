@@ -192,7 +192,7 @@ namespace RED.Service
         {
             if ( UserNewsHeadlineDictionary.ContainsKey(newsType))
             {
-                var dataObj = UserNewsHeadlineDictionary[newsType];
+                var headline = UserNewsHeadlineDictionary[newsType];
 
                 if (amount != 0)
                 {
@@ -207,7 +207,7 @@ namespace RED.Service
                 // type.
                 if (countOfType < NEWS_RECORD_COUNT)
                 {
-                    _userNewsHeadlineQueue.Enqueue(dataObj);
+                    _userNewsHeadlineQueue.Enqueue(headline);
                 }
 
             }
@@ -238,10 +238,10 @@ namespace RED.Service
         {
             if (UserNewsHeadlineDictionary.ContainsKey(newsType))
             {
-                var dataObj = UserNewsHeadlineDictionary[newsType];
+                var headline = UserNewsHeadlineDictionary[newsType];
                 // Setting TriggerNewsHeadlineUpdate raises PropertyChanged even when the type is
                 // unchanged, so listeners refresh on every amount update.
-                dataObj.Amount = amount;
+                headline.Amount = amount;
 
                 TriggerNewsHeadlineUpdate = newsType;
             }
@@ -262,20 +262,20 @@ namespace RED.Service
             //Check cooldown refresh
             if (populationState.RemainPopulationRefreshTime <= 0)
             {
-                var grp = populationState.Growth;
+                var growth = populationState.Growth;
                 // A growth magnitude below 0.001 counts as no growth. In that case the refresh
                 // timer is not reset and stays at or below 0, so this check repeats on every call
                 // until growth reaches the threshold.
-                var grpExecuted = (grp > 0 && grp >= 0.001f) || (grp < 0 && grp <= -0.001f);
+                var hasGrowth = (growth > 0 && growth >= 0.001f) || (growth < 0 && growth <= -0.001f);
                 string populationChangeType = null;
-                if (grpExecuted)
+                if (hasGrowth)
                 {
                     // The cast to long truncates toward zero. For example, 1234 * 0.015 = 18.51
                     // gives a change of 18 and a remainder of 0.51. For negative growth, 1000 *
                     // -0.0125 = -12.5 gives -12 and a remainder of -0.5.
-                    long populationChange = (long)(populationState.Population * grp);
+                    long populationChange = (long)(populationState.Population * growth);
 
-                    float remainder = (populationState.Population * grp) - populationChange;
+                    float remainder = (populationState.Population * growth) - populationChange;
 
                     // Fractions add up across refreshes. Two remainders of 0.51 reach 1.02, which
                     // yields one extra citizen and leaves 0.02 carried.
@@ -446,12 +446,12 @@ namespace RED.Service
         public RewardData GetPopulationReward(long population)
         {
             //Get the highest or equal range value
-            var rewardAmount = _rewardRangeList[0];
-            for (int id = 0; id < _rewardRangeList.Length; id++)
+            var rewardRange = _rewardRangeList[0];
+            for (int i = 0; i < _rewardRangeList.Length; i++)
             {
-                if (population >= _rewardRangeList[id])
+                if (population >= _rewardRangeList[i])
                 {
-                    rewardAmount = _rewardRangeList[id];
+                    rewardRange = _rewardRangeList[i];
                 }
                 else
                 {
@@ -459,19 +459,19 @@ namespace RED.Service
                 }
             }
 
-            var reward = _rewardDictionary[rewardAmount];
+            var reward = _rewardDictionary[rewardRange];
 
             // This is read before UpdateHighScores raises the stored high score, which is why
             // GainEndGameRewards calls this first. IsHighScore therefore compares against the
             // previous record.
-            var isHS = PopulationStatus.HighestPopulation > UserData.HighScorePopulation;
+            var isHighScore = PopulationStatus.HighestPopulation > UserData.HighScorePopulation;
 
             //Populate a reward data object
             return new RewardData()
             {
                 RewardAmount = reward.RewardAmount,
                 RewardType = reward.RewardType,
-                IsHighScore = isHS
+                IsHighScore = isHighScore
             };
         }
 

@@ -487,14 +487,14 @@ namespace RED.Service
         /// Never takes the level below 1; at level 3 with amount 5 the amount is clamped to 2, and
         /// that clamped amount is what gets logged.
         /// </summary>
-        private void DecreaseStructureLevel(UserMapObject result, int amount = 1) {
-            if (result.ObjectLevel - amount >= 1)
-                result.ObjectLevel -= amount;
+        private void DecreaseStructureLevel(UserMapObject mapObject, int amount = 1) {
+            if (mapObject.ObjectLevel - amount >= 1)
+                mapObject.ObjectLevel -= amount;
             else {
-                amount = result.ObjectLevel - 1;
-                result.ObjectLevel -= amount;
+                amount = mapObject.ObjectLevel - 1;
+                mapObject.ObjectLevel -= amount;
             }
-            LogMapChange(UserMapChangeType.ChangeStructureLevel, result, amount, true);
+            LogMapChange(UserMapChangeType.ChangeStructureLevel, mapObject, amount, true);
 			// Send a news for destroying actual structure only once a game
 			if (!UserCityState.SentRemoveStructureNews) {
 				PushNews("PlayerDestruction");
@@ -502,29 +502,29 @@ namespace RED.Service
 			}
         }
 
-        private void RemoveStructure(UserMapObject result) {
-            var s = GetStructure(result.ObjectId);
+        private void RemoveStructure(UserMapObject mapObject) {
+            var s = GetStructure(mapObject.ObjectId);
             if (s != null) {
                 // Removed Epic or Legendary structures return their rarity to the pool, so the
                 // next eco build at or past the common count draws that rarity.
-                if (result.Rarity == "Epic" || result.Rarity == "Legendary") {
-                    NextStructureRarityList.Add(result.Rarity);
+                if (mapObject.Rarity == "Epic" || mapObject.Rarity == "Legendary") {
+                    NextStructureRarityList.Add(mapObject.Rarity);
                 }
             }
-            result.ObjectType = MapObjectType.None;
-            result.ObjectId = 0;
-            result.ObjectLevel = 0;
-            result.ReleaseCarbonRemainTime = 0;
+            mapObject.ObjectType = MapObjectType.None;
+            mapObject.ObjectId = 0;
+            mapObject.ObjectLevel = 0;
+            mapObject.ReleaseCarbonRemainTime = 0;
             
             // Keeps _structureCount in step with the map, which drives cost tiers and rarity
             // choice.
             _structureCount--;
-            LogMapChange(UserMapChangeType.Remove, result, 0, true);
+            LogMapChange(UserMapChangeType.Remove, mapObject, 0, true);
         }
 
-        private void IncreaseStructureLevel(UserMapObject result, int amount = 1) {
-            result.ObjectLevel += amount;
-            LogMapChange(UserMapChangeType.ChangeStructureLevel, result, amount, true);
+        private void IncreaseStructureLevel(UserMapObject mapObject, int amount = 1) {
+            mapObject.ObjectLevel += amount;
+            LogMapChange(UserMapChangeType.ChangeStructureLevel, mapObject, amount, true);
         }
 
         /// <summary>
@@ -742,9 +742,9 @@ namespace RED.Service
 
         UserBuildCandidate GetNextCandidate(bool isEco) {
             var rarity = "Common";
-            var us = GetNextBuildableStructure(isEco, out rarity);
+            var mapStructure = GetNextBuildableStructure(isEco, out rarity);
             return new UserBuildCandidate() {
-                UserMapStructure = us,
+                UserMapStructure = mapStructure,
                 TreasuryCost = NextStructureCost(isEco),
                 Rarity = rarity
             };

@@ -113,21 +113,21 @@ namespace RED.Service
                 !this._decisionVarianceConfigDictionary[characterType].ContainsKey(variance))
             {
                 LogService.Log(string.Format("Decision variance not found, Variance: {0}", variance));
-                return Mathf.Clamp(baseEffectLevel, 1, 3);
+                return Mathf.Clamp(baseEffectLevel, MIN_EFFECT_LEVEL, MAX_EFFECT_LEVEL);
             }
             var varianceConfig = this._decisionVarianceConfigDictionary[characterType][variance];
 
             // Weighted pick: a roll in [0, total chance) selects the first entry whose running sum
             // reaches it. With chances 2, 1, 1 and a roll of 2.5, the second entry is chosen.
             float fullChance = varianceConfig.Sum(x => x.Chance);
-            float result = Random.Range(0f, fullChance);
+            float roll = Random.Range(0f, fullChance);
             float chance = 0;
             int resultEffectLevel = baseEffectLevel;
 
             for (int i = 0; i < varianceConfig.Count(); i++)
             {
                 chance += varianceConfig[i].Chance;
-                if (result <= chance)
+                if (roll <= chance)
                 {
                     resultEffectLevel += varianceConfig[i].Amount;
                     break;
@@ -136,7 +136,7 @@ namespace RED.Service
 
             // The variance amount may push the level outside 1 to 3, so the result is clamped,
             // e.g. base 3 plus 1 stays 3.
-            return Mathf.Clamp(resultEffectLevel, 1, 3);
+            return Mathf.Clamp(resultEffectLevel, MIN_EFFECT_LEVEL, MAX_EFFECT_LEVEL);
         }
 
         /// <summary>
@@ -166,9 +166,9 @@ namespace RED.Service
                     "No Decision Group Requirements Met: CurrentHighestPopulation: {0:n0}, Treasury: {1:n0}, " +
                     "Checked Groups: ", this.UserCityState.Population, this.UserCityState.Treasury));
 
-                foreach (var groups in this._decisionChanceConfigDictionary[characterTypeId])
+                foreach (var group in this._decisionChanceConfigDictionary[characterTypeId])
                 {
-                    LogService.LogError("Group Id: " + groups.GroupId);
+                    LogService.LogError("Group Id: " + group.GroupId);
                 }
 
                 return null;
@@ -176,13 +176,13 @@ namespace RED.Service
 
             // Same weighted pick as for effect levels, over the available groups only.
             float fullChance = availableGroups.Sum(x => x.Chance);
-            float result = Random.Range(0f, fullChance);
+            float roll = Random.Range(0f, fullChance);
             float chance = 0;
 
             for (int i = 0; i < availableGroups.Count(); i++)
             {
                 chance += availableGroups.ElementAt(i).Chance;
-                if (result <= chance)
+                if (roll <= chance)
                 {
                     groupRequirement = availableGroups.ElementAt(i);
                     break;
@@ -384,8 +384,7 @@ namespace RED.Service
                                 // The ratio is applied to the current emission rate, e.g. 0.5
                                 // times an emission of 1,000 adds 500 to the accumulated total;
                                 // the result is stored back for display.
-                                var targetValue = (long)(UserCityState.CarbonEmission * resultEffect.AmountFloat);
-                                resultEffect.AmountLong = targetValue;
+                                resultEffect.AmountLong = (long)(UserCityState.CarbonEmission * resultEffect.AmountFloat);
 
                                 UserCityState.AccumulatedCarbonEmission += resultEffect.AmountLong;
                                 OnTotalCarbonEmissionsChanged(UserCityState, UserCityState);
@@ -404,8 +403,7 @@ namespace RED.Service
                             {
                                 // The ratio is applied to the current treasury, e.g. -0.1 times
                                 // 5,000 gives -500; the cast to long truncates toward zero.
-                                var targetValue = (long)(UserCityState.Treasury * resultEffect.AmountFloat);
-                                resultEffect.AmountLong = targetValue;
+                                resultEffect.AmountLong = (long)(UserCityState.Treasury * resultEffect.AmountFloat);
 
                                 UserCityState.Treasury += resultEffect.AmountLong;
 

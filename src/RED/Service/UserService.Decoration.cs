@@ -80,11 +80,11 @@ namespace RED.Service
 
             // At most one selection may exist per decoration type; the first id kept is whichever
             // came first in dictionary order, and the rest are deselected and saved.
-            foreach (var userDecoration in userDecorationsDistinct)
+            foreach (var selectedIdsOfType in userDecorationsDistinct)
             {
-                if (userDecoration.Value.Count > 1)
+                if (selectedIdsOfType.Value.Count > 1)
                 {
-                    var list = userDecoration.Value;
+                    var list = selectedIdsOfType.Value;
                     for (int i = 1; i < list.Count; i++)
                     {
                         var targetUserDeco = this.GetUserDecoration(list[i]);

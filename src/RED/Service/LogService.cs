@@ -21,7 +21,7 @@ namespace RED.Service
         /// <summary>
         /// Log warning messages, log errors which might be better avoid
         /// </summary>
-        public static void LogWarning(string message, int logLevel = 2)
+        public static void LogWarning(string message, int logLevel = LogLevel.Warning)
         {
             if (ApplicationDetails.CurrentSkin == null || REDApplicationDetails.CurrentDetails.LogLevel >= logLevel)
             {

@@ -153,7 +153,7 @@ namespace RED.Service
 		public void ActivateCitizenDecision()
 		{
 			// Assumes a character with key 3 is already on the map; otherwise the lookup throws.
-			UserMapCharacterDictionary[3].ChangeState(CharacterState.DecisionReady);
+			UserMapCharacterDictionary[CharacterType.CitizenId].ChangeState(CharacterState.DecisionReady);
 		}
 
 		public ITutorialService GetTutorialService()

@@ -84,7 +84,7 @@ namespace Melsatra.ISOMap
             {
                 // In edit mode the z is forced to -800 so the object sits in front of the map
                 // while edited.
-                base.SetPosition(new Vector3(pos.x, pos.y, -800f));
+                base.SetPosition(new Vector3(pos.x, pos.y, ISOMap.HardCodeMaxZ));
             }
 
             // Runs in both modes so the flip offset always follows the new position.

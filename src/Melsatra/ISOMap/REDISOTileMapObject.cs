@@ -44,7 +44,7 @@ namespace Melsatra.ISOMap
             if (_iisoMap != null)
             {
                 // Unflipped and FlipX share a fixed half-tile downward shift.
-                if (_fliped == 0)
+                if (_fliped == FlipIndex.None)
                 {
                     var offset = -_iisoMap.TileHeight * 0.5f;
                     Container.transform.localPosition = new Vector3(0, offset);

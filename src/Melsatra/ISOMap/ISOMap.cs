@@ -346,8 +346,7 @@ namespace Melsatra.ISOMap
                 UnityEngine.Debug.LogError("failed to place object");
                 return false;
             }
-            bool contain = TileMapObjectSet.Contains(tmo);
-            if (!contain)
+            if (!TileMapObjectSet.Contains(tmo))
             {
                 TileMapObjectSet.Add(tmo);
             }
@@ -407,8 +406,7 @@ namespace Melsatra.ISOMap
         /// <param name="tmo">target tmo.</param>
         public void PickupTileObject(ISOTileMapObject tmo)
         {
-            bool contain = TileMapObjectSet.Contains(tmo);
-            if (contain)
+            if (TileMapObjectSet.Contains(tmo))
             {
                 for (int i = 0; i < tmo.GetTileY(); ++i)
                 {

@@ -260,13 +260,13 @@ namespace Melsatra.ISOMap
         /// <param name="zValue">Z value.</param>
         protected GameObject CreateContainer(float zValue = 0f)
         {
-            GameObject none = new GameObject();
-            none.transform.SetParent(this.transform);
-            none.transform.localPosition = new Vector3(0, 0, zValue);
-            none.transform.localScale = Vector3.one;
-            none.layer = GetISOMapLayer();
+            GameObject container = new GameObject();
+            container.transform.SetParent(this.transform);
+            container.transform.localPosition = new Vector3(0, 0, zValue);
+            container.transform.localScale = Vector3.one;
+            container.layer = GetISOMapLayer();
 
-            return none;
+            return container;
         }
         public static int GetISOMapLayer()
         {

@@ -260,13 +260,13 @@ namespace Melsatra.ISOMap
         /// <param name="zValue">Z value.</param>
         protected GameObject CreateContainer(float zValue = 0f)
         {
-            GameObject none = new GameObject();
-            none.transform.SetParent(this.transform);
-            none.transform.localPosition = new Vector3(0, 0, zValue);
-            none.transform.localScale = Vector3.one;
-            none.layer = GetISOMapLayer();
+            GameObject container = new GameObject();
+            container.transform.SetParent(this.transform);
+            container.transform.localPosition = new Vector3(0, 0, zValue);
+            container.transform.localScale = Vector3.one;
+            container.layer = GetISOMapLayer();
 
-            return none;
+            return container;
         }
         public static int GetISOMapLayer()
         {
@@ -346,8 +346,7 @@ namespace Melsatra.ISOMap
                 UnityEngine.Debug.LogError("failed to place object");
                 return false;
             }
-            bool contain = TileMapObjectSet.Contains(tmo);
-            if (!contain)
+            if (!TileMapObjectSet.Contains(tmo))
             {
                 TileMapObjectSet.Add(tmo);
             }
@@ -407,8 +406,7 @@ namespace Melsatra.ISOMap
         /// <param name="tmo">target tmo.</param>
         public void PickupTileObject(ISOTileMapObject tmo)
         {
-            bool contain = TileMapObjectSet.Contains(tmo);
-            if (contain)
+            if (TileMapObjectSet.Contains(tmo))
             {
                 for (int i = 0; i < tmo.GetTileY(); ++i)
                 {

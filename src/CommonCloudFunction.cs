@@ -45,22 +45,22 @@ public class CommonCloudFunction
 		byte[] dbData = data.GetFileByKey(CommonString.CloudDB);
 		File.WriteAllBytes (dbPath, dbData);
 		if (data.HasAttKey(CommonString.AppVersion)) {
-			PlayerPrefs.SetString (CommonString.AppVersion, (string)data.GetStringByKey (CommonString.AppVersion));
+			PlayerPrefs.SetString (CommonString.AppVersion, data.GetStringByKey (CommonString.AppVersion));
 		}
 		if (data.HasAttKey(CommonString.LastiCloudDate)) {
-			PlayerPrefs.SetString (CommonString.LastiCloudDate, (string)data.GetStringByKey (CommonString.LastiCloudDate));
+			PlayerPrefs.SetString (CommonString.LastiCloudDate, data.GetStringByKey (CommonString.LastiCloudDate));
 		}
 		if (data.HasAttKey(CommonString.UserFirstEntry)) {
-			PlayerPrefs.SetInt(CommonString.UserFirstEntry, (int)data.GetIntByKey(CommonString.UserFirstEntry));
+			PlayerPrefs.SetInt(CommonString.UserFirstEntry, data.GetIntByKey(CommonString.UserFirstEntry));
 		}
 		if (data.HasAttKey(CommonString.FirstGacha)) {
-			PlayerPrefs.SetInt(CommonString.FirstGacha, (int)data.GetIntByKey(CommonString.FirstGacha));
+			PlayerPrefs.SetInt(CommonString.FirstGacha, data.GetIntByKey(CommonString.FirstGacha));
 		}
 		if (data.HasAttKey(CommonString.GameSession)) {
-			PlayerPrefs.SetInt(CommonString.GameSession, (int)data.GetIntByKey(CommonString.GameSession));
+			PlayerPrefs.SetInt(CommonString.GameSession, data.GetIntByKey(CommonString.GameSession));
 		}
 		if (data.HasAttKey(CommonString.InGameSession)) {
-			PlayerPrefs.SetInt(CommonString.InGameSession, (int)data.GetIntByKey(CommonString.InGameSession));
+			PlayerPrefs.SetInt(CommonString.InGameSession, data.GetIntByKey(CommonString.InGameSession));
 		}
 		// Flush now so the restored prefs reach disk without waiting for quit.
 		PlayerPrefs.Save ();

@@ -18,17 +18,17 @@ public class BtnSelected : MonoBehaviour
 		if (_selected) {
 			ImageBg.sprite = SpriteSelected;
 			// Outline is optional; without one only the sprite changes.
-			Outline directionText = Text.GetComponent<Outline>();
-			if(directionText != null)
+			Outline outline = Text.GetComponent<Outline>();
+			if(outline != null)
 			{
-				directionText.effectColor = ColorSelected;
+				outline.effectColor = ColorSelected;
 			}
 		} else {
 			ImageBg.sprite = SpriteNormal;
-			Outline directionText = Text.GetComponent<Outline>();
-			if(directionText != null)
+			Outline outline = Text.GetComponent<Outline>();
+			if(outline != null)
 			{
-				directionText.effectColor = ColorNormal;
+				outline.effectColor = ColorNormal;
 			}
 		}
 		// Selected tab is non-interactable so clicking it again does nothing; deselecting

@@ -165,7 +165,7 @@ public class CollectionSubcategoryView : DefaultView
         SubcategoryHeaderList.Add(subcategoryHeader);
 
         GridLayoutGroup grid = GetCategoryItemGrid();
-        grid.cellSize = new Vector2(144f, 141f);
+        grid.cellSize = new Vector2(CollectionCharacterElementView.CellWidth, CollectionCharacterElementView.CellHeight);
         grid.transform.SetParent(Content.transform, false);
         CategoryItemGridList.Add(grid);
 
@@ -217,7 +217,7 @@ public class CollectionSubcategoryView : DefaultView
         SubcategoryHeaderList.Add(subcategoryHeader);
 
         GridLayoutGroup grid = GetCategoryItemGrid();
-        grid.cellSize = new Vector2(144f, 141f);
+        grid.cellSize = new Vector2(CollectionDecorationElementView.CellWidth, CollectionDecorationElementView.CellHeight);
         grid.transform.SetParent(Content.transform, false);
         CategoryItemGridList.Add(grid);
 
@@ -276,7 +276,7 @@ public class CollectionSubcategoryView : DefaultView
         GridLayoutGroup grid = GetCategoryItemGrid();
         // Structure cells are taller than the 144×141 character and decoration cells, so every
         // pooled grid must have its cellSize set on each use.
-        grid.cellSize = new Vector2(145f, 191f);
+        grid.cellSize = new Vector2(CollectionStructureElementView.CellWidth, CollectionStructureElementView.CellHeight);
         grid.transform.SetParent(Content.transform, false);
         CategoryItemGridList.Add(grid);
 

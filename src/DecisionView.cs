@@ -136,7 +136,7 @@ public class DecisionView : DefaultView
 
                 switch(decision.Type)
                 {
-                    case "A/B":
+                    case DecisionType.AB:
                         if(ABContainer != null)
                         {
                             ABContainer.TextA.text = UserDataService.GetTranslatedText(string.Format(DecisionPlanATextKey, decision.DecisionId));
@@ -151,7 +151,7 @@ public class DecisionView : DefaultView
                         }
                         ImageYesButtonBlock.gameObject.SetActive(false);
                         break;
-                    case "YesNo":
+                    case DecisionType.YesNo:
                     default:
                         if(RequirementContainer != null)
                         {
@@ -180,7 +180,7 @@ public class DecisionView : DefaultView
             {
                 switch(decision.Type)
                 {
-                    case "A/B":
+                    case DecisionType.AB:
                         if(ABContainer != null)
                         {
                             ABContainer.BtnPlanB.gameObject.SetActive(false); 
@@ -425,8 +425,8 @@ public class DecisionView : DefaultView
 		SoundManager.PlayDecisionYes();
 		
         _decisionData.IsAnsweredFree = isFree;
-        DecisionManager.AnswerDecision(_decisionData, "OK", isFree);
-        ViewManager.GoToDecisionResultView(_decisionData, "OK");
+        DecisionManager.AnswerDecision(_decisionData, DecisionOutcomeType.OK, isFree);
+        ViewManager.GoToDecisionResultView(_decisionData, DecisionOutcomeType.OK);
 
         if(!TutorialService.HasTutorialFlag(TutorialFlag.DecisionChoose))
         {
@@ -454,8 +454,8 @@ public class DecisionView : DefaultView
 
 		SoundManager.PlayDecisionNo();
 		
-        DecisionManager.AnswerDecision(_decisionData, "NO", false);
-        ViewManager.GoToDecisionResultView(_decisionData, "NO");
+        DecisionManager.AnswerDecision(_decisionData, DecisionOutcomeType.NO, false);
+        ViewManager.GoToDecisionResultView(_decisionData, DecisionOutcomeType.NO);
 
         if(!TutorialService.HasTutorialFlag(TutorialFlag.DecisionChoose))
         {

@@ -356,12 +356,12 @@ public class DecisionView : DefaultView
             // An EffectType outside these three cases leaves both slots' active state unchanged.
             switch(effects[(int) DecisionTipTypeIndex.Population].EffectType)
             {
-                case "Growth":
-                case "Growth1":
+                case DecisionType.DecisionTypeGrowth:
+                case DecisionType.DecisionTypeGrowth1:
                     uiElements[(int)DecisionTipTypeIndex.Growth].gameObject.SetActive(true);
                     uiElements[(int)DecisionTipTypeIndex.Population].gameObject.SetActive(false);
                     break;
-                case "Population":
+                case DecisionType.DecisionTypePopulation:
                     uiElements[(int)DecisionTipTypeIndex.Growth].gameObject.SetActive(false);
                     uiElements[(int)DecisionTipTypeIndex.Population].gameObject.SetActive(true);
                     break;
@@ -392,11 +392,11 @@ public class DecisionView : DefaultView
                         // leaves the index at 0, which is also the Carbon slot.
                         switch(effects[(int)DecisionTipTypeIndex.Population].EffectType)
                         {
-                            case "Growth":
-                            case "Growth1":
+                            case DecisionType.DecisionTypeGrowth:
+                            case DecisionType.DecisionTypeGrowth1:
                                 uiElementIndex = (int)DecisionTipTypeIndex.Growth;
                                 break;
-                            case "Population":
+                            case DecisionType.DecisionTypePopulation:
                                 uiElementIndex = (int)DecisionTipTypeIndex.Population;
                                 break;
                         }

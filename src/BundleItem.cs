@@ -131,7 +131,7 @@ public class BundleItem : MonoBehaviour
         if (decoration.Treasury != 0)
         {
             string periodDetail = decoration.ActiveEffect == DecorationEffectType.Treasury ? _translationService.GetTranslatedText("UI_CollectionDetail_Tap") : GetSecondUnitString(decoration.TreasuryReleasePeriod);
-            string treasuryDetail = $"<color=#{(decoration.Treasury > 0 ? "33AC0F" : "FF5249")}>{(decoration.Treasury > 0 ? "+" : string.Empty)}{decoration.Treasury}{_translationService.GetTranslatedText("UI_Treasury_Unit")}</color> / {periodDetail}";
+            string treasuryDetail = $"<color=#{(decoration.Treasury > 0 ? "33AC0F" : "FF5249")}>{(decoration.Treasury > 0 ? "+" : string.Empty)}{decoration.Treasury}{_translationService.GetTranslatedText(DefaultView.UITreasuryUnitKey)}</color> / {periodDetail}";
             // For narrow Japanese text
             if (treasuryDetail.Length > 33)
             {
@@ -173,7 +173,7 @@ public class BundleItem : MonoBehaviour
         }
         if (structure.EarnTreasuryAmount != 0)
         {
-            string treasuryDetail = $"<color={(structure.EarnTreasuryAmount > 0 ? "#33AC0F" : "#FF5249")}>{(structure.EarnTreasuryAmount > 0 ? "+" : string.Empty)}{structure.EarnTreasuryAmount}{_translationService.GetTranslatedText("UI_Treasury_Unit")}</color> / {GetSecondUnitString(structure.EarnTreasuryPeriod)}";
+            string treasuryDetail = $"<color={(structure.EarnTreasuryAmount > 0 ? "#33AC0F" : "#FF5249")}>{(structure.EarnTreasuryAmount > 0 ? "+" : string.Empty)}{structure.EarnTreasuryAmount}{_translationService.GetTranslatedText(DefaultView.UITreasuryUnitKey)}</color> / {GetSecondUnitString(structure.EarnTreasuryPeriod)}";
             // For narrow Japanese text
             if (treasuryDetail.Length > 33)
             {

@@ -208,7 +208,7 @@ public class DecisionResultElementView : MonoBehaviour
 
 	private string GetTreasuryUnit()
 	{
-		return _translationService.GetTranslatedText("UI_Treasury_Unit");
+		return _translationService.GetTranslatedText(DefaultView.UITreasuryUnitKey);
 	}
 
 	public void PlayShowAnimation()

@@ -53,11 +53,11 @@ public class BuildStructureView : DefaultView
 		{
 			return;
 		}
-		var tmp = isEco ? _ecoStructure : _nonEcoStructure;
+		var candidate = isEco ? _ecoStructure : _nonEcoStructure;
 		// A free structure can always be built, even with no treasury.
-		if (_treasuryStatus.Treasury >= tmp.TreasuryCost || tmp.TreasuryCost == 0)
+		if (_treasuryStatus.Treasury >= candidate.TreasuryCost || candidate.TreasuryCost == 0)
 		{
-			_treasuryStatus.Treasury -= tmp.TreasuryCost;
+			_treasuryStatus.Treasury -= candidate.TreasuryCost;
 			_structureService.BuildStructure(isEco);
 			_characterService.AddPostBuildCooldown();
 			ViewManager.BackToFrontView();

@@ -32,18 +32,18 @@ public class DebugView : DefaultView
 
     public void OnChangeScientistHappinessClicked(float amount)
     {
-        // The happiness target is the character card enum value cast to int.
-        DebugManager.ChangeHappiness((int)RED.Models.CharacterSelected.ScientistCard, amount);
+        // The happiness target is the character card id.
+        DebugManager.ChangeHappiness(RED.Models.CharacterSelected.ScientistCard, amount);
     }
 
     public void OnChangeCapitalistHappinessClicked(float amount)
     {
-        DebugManager.ChangeHappiness((int)RED.Models.CharacterSelected.CapitalistCard, amount);
+        DebugManager.ChangeHappiness(RED.Models.CharacterSelected.CapitalistCard, amount);
     }
 
     public void OnChangeCitizenHappinessClicked(float amount)
     {
-        DebugManager.ChangeHappiness((int)RED.Models.CharacterSelected.CitizenCard, amount);
+        DebugManager.ChangeHappiness(RED.Models.CharacterSelected.CitizenCard, amount);
     }
 
     public void OnCloseClicked()

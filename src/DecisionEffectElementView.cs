@@ -24,22 +24,22 @@ public class DecisionEffectElementView : MonoBehaviour
 		// but still update the arrow.
 		switch(data.EffectType)
 		{
-			case "Carbon":
+			case EffectType.Carbon:
 				ImageIcon.sprite = _uiAtlas.GetSprite(CarbonIcon);
 				TextAmount.text = string.Format("<color=\"{0}\">{1}</color>", 
-					data.EffectDirection == "Positive" ? "green" : "red", string.Format("{0}", data.AmountLong)
+					data.EffectDirection == DecisionEffect.Positive ? "green" : "red", string.Format("{0}", data.AmountLong)
 				);
 				break;
-			case "Happy":
+			case EffectType.Happy:
 				ImageIcon.sprite = _uiAtlas.GetSprite(GetCharacterHappinessIcon(data.AffectedCharacterId));
 				TextAmount.text = string.Format("<color=\"{0}\">{1}</color>", 
-					data.EffectDirection == "Positive" ? "green" : "red", string.Format("{0}%", (int)(data.AmountFloat * 100))
+					data.EffectDirection == DecisionEffect.Positive ? "green" : "red", string.Format("{0}%", (int)(data.AmountFloat * 100))
 				);
 				break;
 		}
 
 		ImageDirection.sprite = _uiAtlas.GetSprite(
-			GetDirectionIcon(data.EffectDirection == "Positive", data.AmountFloat > 0f ? data.AmountFloat : data.AmountLong)
+			GetDirectionIcon(data.EffectDirection == DecisionEffect.Positive, data.AmountFloat > 0f ? data.AmountFloat : data.AmountLong)
 		);
 	}
 	

@@ -169,7 +169,7 @@ public class DecisionResultView : DefaultView
 			for (int i = 0; i < EffectList.Length; i++)
             {
     			// Elements start at zero scale so each one can grow in when its turn comes.
-    			EffectList[i].transform.transform.localScale = Vector3.zero;
+    			EffectList[i].transform.localScale = Vector3.zero;
             }
             UIAnimation.PlayShowAnimation();
 			PlayUIAnimation();

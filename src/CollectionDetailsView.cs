@@ -74,8 +74,8 @@ public class CollectionDetailsView : DefaultView
 		if (param != null){
 			// Hide every effect row first, because UpdateDetail only turns on as many rows as the
 			// new item has effects. Rows from the previous item would stay visible otherwise.
-			foreach(var deco in DetailEffectComponents){
-				deco.gameObject.SetActive(false);
+			foreach(var effectRow in DetailEffectComponents){
+				effectRow.gameObject.SetActive(false);
 			}
 
 			// The param needs both keys, holding a boxed CollectionType and a boxed int. A missing

@@ -136,7 +136,7 @@ public class DecisionView : DefaultView
 
                 switch(decision.Type)
                 {
-                    case "A/B":
+                    case DecisionType.AB:
                         if(ABContainer != null)
                         {
                             ABContainer.TextA.text = UserDataService.GetTranslatedText(string.Format(DecisionPlanATextKey, decision.DecisionId));
@@ -151,7 +151,7 @@ public class DecisionView : DefaultView
                         }
                         ImageYesButtonBlock.gameObject.SetActive(false);
                         break;
-                    case "YesNo":
+                    case DecisionType.YesNo:
                     default:
                         if(RequirementContainer != null)
                         {
@@ -180,7 +180,7 @@ public class DecisionView : DefaultView
             {
                 switch(decision.Type)
                 {
-                    case "A/B":
+                    case DecisionType.AB:
                         if(ABContainer != null)
                         {
                             ABContainer.BtnPlanB.gameObject.SetActive(false); 
@@ -356,12 +356,12 @@ public class DecisionView : DefaultView
             // An EffectType outside these three cases leaves both slots' active state unchanged.
             switch(effects[(int) DecisionTipTypeIndex.Population].EffectType)
             {
-                case "Growth":
-                case "Growth1":
+                case DecisionType.DecisionTypeGrowth:
+                case DecisionType.DecisionTypeGrowth1:
                     uiElements[(int)DecisionTipTypeIndex.Growth].gameObject.SetActive(true);
                     uiElements[(int)DecisionTipTypeIndex.Population].gameObject.SetActive(false);
                     break;
-                case "Population":
+                case DecisionType.DecisionTypePopulation:
                     uiElements[(int)DecisionTipTypeIndex.Growth].gameObject.SetActive(false);
                     uiElements[(int)DecisionTipTypeIndex.Population].gameObject.SetActive(true);
                     break;
@@ -392,11 +392,11 @@ public class DecisionView : DefaultView
                         // leaves the index at 0, which is also the Carbon slot.
                         switch(effects[(int)DecisionTipTypeIndex.Population].EffectType)
                         {
-                            case "Growth":
-                            case "Growth1":
+                            case DecisionType.DecisionTypeGrowth:
+                            case DecisionType.DecisionTypeGrowth1:
                                 uiElementIndex = (int)DecisionTipTypeIndex.Growth;
                                 break;
-                            case "Population":
+                            case DecisionType.DecisionTypePopulation:
                                 uiElementIndex = (int)DecisionTipTypeIndex.Population;
                                 break;
                         }
@@ -425,8 +425,8 @@ public class DecisionView : DefaultView
 		SoundManager.PlayDecisionYes();
 		
         _decisionData.IsAnsweredFree = isFree;
-        DecisionManager.AnswerDecision(_decisionData, "OK", isFree);
-        ViewManager.GoToDecisionResultView(_decisionData, "OK");
+        DecisionManager.AnswerDecision(_decisionData, DecisionOutcomeType.OK, isFree);
+        ViewManager.GoToDecisionResultView(_decisionData, DecisionOutcomeType.OK);
 
         if(!TutorialService.HasTutorialFlag(TutorialFlag.DecisionChoose))
         {
@@ -454,8 +454,8 @@ public class DecisionView : DefaultView
 
 		SoundManager.PlayDecisionNo();
 		
-        DecisionManager.AnswerDecision(_decisionData, "NO", false);
-        ViewManager.GoToDecisionResultView(_decisionData, "NO");
+        DecisionManager.AnswerDecision(_decisionData, DecisionOutcomeType.NO, false);
+        ViewManager.GoToDecisionResultView(_decisionData, DecisionOutcomeType.NO);
 
         if(!TutorialService.HasTutorialFlag(TutorialFlag.DecisionChoose))
         {

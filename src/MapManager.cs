@@ -368,7 +368,7 @@ public class MapManager : DisposableMono, IMapManager
             {
                 // With no animation, TileType 1 goes to the structure pool and every other type
                 // goes to the prop pool.
-                if (tmo.TileType == 1)
+                if (tmo.TileType == TileMapObjectType.Structure)
                 {
                     CacheStructure(tmo.gameObject);
                 }
@@ -550,7 +550,7 @@ public class MapManager : DisposableMono, IMapManager
         var delay = 0f;
         foreach (var tmo in _mapObjectDictionary.Values)
         {
-            if (tmo.TileType == 2)
+            if (tmo.TileType == TileMapObjectType.Prop)
             {
                 var pmo = (REDISOPropMapObject) tmo;
                 if (pmo != null)

@@ -56,20 +56,20 @@ public class GainServerItemPopup : Popup
         {
             ImageGemFrame.gameObject.SetActive(true);
             string rewardName = string.Empty;
-            if (serverRewardItem.Type == "char")
+            if (serverRewardItem.Type == ServerMailRewardType.Character)
             {
                 // [Name] duplicated / You acquired [Amount] gems.
                 string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupCharacter");
                 string localizeNameKey = string.Format("Characters_CharacterName_{0}", serverRewardItem.OrgValue);
                 rewardName = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
             }
-            else if (serverRewardItem.Type == "deco")
+            else if (serverRewardItem.Type == ServerMailRewardType.Decoration)
             {
                 string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupDecoration");
                 string localizeNameKey = string.Format("Decoration_DecorationName_{0}", serverRewardItem.OrgValue);
                 rewardName = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
             }
-            else if (serverRewardItem.Type == "struc")
+            else if (serverRewardItem.Type == ServerMailRewardType.Structure)
             {
                 string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupStructure");
                 string localizeNameKey = string.Format("Structure_StructureName_{0}", serverRewardItem.OrgValue);
@@ -82,11 +82,11 @@ public class GainServerItemPopup : Popup
             // on the second.
             TextDesc.text = string.Format("{0} \n {1}", rewardName, rewardDecriptionLocaliztionKey);
         }
-        else if (serverRewardItem.Type == "char" || serverRewardItem.Type == "deco")
+        else if (serverRewardItem.Type == ServerMailRewardType.Character || serverRewardItem.Type == ServerMailRewardType.Decoration)
         {
             ImageCDFrame.gameObject.SetActive(true);
 
-            if (serverRewardItem.Type == "char")
+            if (serverRewardItem.Type == ServerMailRewardType.Character)
             {
                 // [Name] acquired.
                 string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardCharacter");
@@ -102,7 +102,7 @@ public class GainServerItemPopup : Popup
                 // sprite.
                 Common.UpdateUIImagePosByPivot(ImageCD, 0, 0);
             }
-            else if (serverRewardItem.Type == "deco")
+            else if (serverRewardItem.Type == ServerMailRewardType.Decoration)
             {
                 // [Name] acquired.
                 string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDecoration");
@@ -115,7 +115,7 @@ public class GainServerItemPopup : Popup
                 Common.UpdateUIImagePosByPivot(ImageCD, 0, 0);
             }
         }
-        else if (serverRewardItem.Type == "struc")
+        else if (serverRewardItem.Type == ServerMailRewardType.Structure)
         {
             ImageStructureFrame.gameObject.SetActive(true);
 
@@ -127,7 +127,7 @@ public class GainServerItemPopup : Popup
             ImageStructure.sprite = ViewManager.GetThumbnailAtlas().GetSprite(structureData.CollectionIconName);
             ImageStructure.SetNativeSize();
         }
-        else if (serverRewardItem.Type == "gem")
+        else if (serverRewardItem.Type == ServerMailRewardType.Gem)
         {
             ImageGemFrame.gameObject.SetActive(true);
 

@@ -67,13 +67,13 @@ public class GameManager : MonoBehaviour {
 			_iCloudService.Init(null);
 
 		_viewManager.SetiCloudService(_iCloudService);
-		if (PlayerPrefs.HasKey("melsatra_app_version")) {
+		if (PlayerPrefs.HasKey(CommonString.AppVersion)) {
 			if (CommonCloudFunction.IsiCloudUploaded()) {
 				iCloudStoreData data = CommonCloudFunction.GetiCloudData("user.gamedata");
-				string dateStr = data.GetStringByKey("last_icloud_date");
+				string dateStr = data.GetStringByKey(CommonString.LastiCloudDate);
 
 				_iCloudService.AddDataToCloud(data, result=> {
-					PlayerPrefs.SetString("last_icloud_date", dateStr);
+					PlayerPrefs.SetString(CommonString.LastiCloudDate, dateStr);
 				});
 			}
 
@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour {
 				cb();
 		}else {
 			_iCloudService.GetFileFromCloud((data)=>{
-				if(data != null && data.HasFileKey("cloud_db")) {
+				if(data != null && data.HasFileKey(CommonString.CloudDB)) {
 					_viewManager.ShowiCloudRestorePopup((ans)=>{
 						if(ans == Popup.CallBackIndex.Yes) {
 							CommonCloudFunction.RestoreDataFromCloud(data, "user.gamedata");
@@ -180,8 +180,8 @@ public class GameManager : MonoBehaviour {
 			_userService.SetCheatUser();
 		}
 		
-		if (!PlayerPrefs.HasKey("user_first_entry")) {
-			PlayerPrefs.SetInt("user_first_entry", 1);
+		if (!PlayerPrefs.HasKey(CommonString.UserFirstEntry)) {
+			PlayerPrefs.SetInt(CommonString.UserFirstEntry, 1);
 			PlayerPrefs.Save();
 			_viewManager.GoToGameView();
 			_userService.IsFirstGame = true;

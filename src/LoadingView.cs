@@ -80,9 +80,9 @@ public class LoadingView : DefaultView
         ImageGroud.sprite = _spAtlas.GetSprite("land");
         ImageMessageBox.gameObject.SetActive(false);
 
-        if (PlayerPrefs.HasKey("language"))
+        if (PlayerPrefs.HasKey(CommonString.Language))
         {
-            string language = PlayerPrefs.GetString("language");
+            string language = PlayerPrefs.GetString(CommonString.Language);
             // A stored ZH selects the ZH strings and CH selects the CN strings; any other stored
             // value falls back to English.
             if (language == "ZH")

@@ -152,16 +152,16 @@ public class GameManager : MonoBehaviour {
 			IronSourceService ironSourceService = ironSourceGameObject.AddComponent<IronSourceService>();
 
 			IAdsService adsService = ironSourceService;
-			ClientIronSourceConfig ac = new ClientIronSourceConfig();
-			ac.UserId = SystemInfo.deviceUniqueIdentifier;
-			ac.AppVersion = CurrentApplicationDetails.ApplicationVersion;
-				ac.IronSourceAppKey = REDApplicationDetails.CurrentDetails.IronSourceInfo.AppId;
+			ClientIronSourceConfig adsConfig = new ClientIronSourceConfig();
+			adsConfig.UserId = SystemInfo.deviceUniqueIdentifier;
+			adsConfig.AppVersion = CurrentApplicationDetails.ApplicationVersion;
+				adsConfig.IronSourceAppKey = REDApplicationDetails.CurrentDetails.IronSourceInfo.AppId;
 				foreach (IronSourceZoneInfo info in REDApplicationDetails.CurrentDetails.IronSourceInfo.ZoneInfo) {
-					ac.ZoneIdDictionary[info.Name] = info.ZoneID;
+					adsConfig.ZoneIdDictionary[info.Name] = info.ZoneID;
 				}
 
 		
-			adsService.Init(ac);
+			adsService.Init(adsConfig);
 			_viewManager.SetAdsService(adsService);
 
 		yield return new WaitForSeconds(0.5f);

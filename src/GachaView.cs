@@ -339,20 +339,20 @@ public class GachaView : DefaultView
 		//1.8 + .6 + 3 + 0
 		yield return new WaitForSeconds(5.4f);
 
-		var gs = UserDataService.GetGachaService();
+		var gachaService = UserDataService.GetGachaService();
 		Category category;
 		int reward;
 		bool dup;
 		int dupReward;
-		Currency dupC;
+		Currency dupCurrency;
 
 		// Cheat builds draw rewards from a fixed sequence instead of a random roll, but show the
 		// same popup.
 		if (REDApplicationDetails.CurrentDetails.EnableCheat)
 		{
-			if (gs.CheatGachaWithSequence(_isFree, out category, out reward, out dup, out dupReward, out dupC))
+			if (gachaService.CheatGachaWithSequence(_isFree, out category, out reward, out dup, out dupReward, out dupCurrency))
 			{
-				ViewManager.ShowGainItemPopup(category, reward, dup, dupReward, dupC, true, (Popup.CallBackIndex ans) =>
+				ViewManager.ShowGainItemPopup(category, reward, dup, dupReward, dupCurrency, true, (Popup.CallBackIndex ans) =>
 				{
 					this.SoundManager.PlayGachaIntroBgm();
 					UpdateGachaUI();
@@ -365,9 +365,9 @@ public class GachaView : DefaultView
 				}, true);
 			}
 		}
-		else if (gs.Gacha(_isFree, out category, out reward, out dup, out dupReward, out dupC))
+		else if (gachaService.Gacha(_isFree, out category, out reward, out dup, out dupReward, out dupCurrency))
 		{
-			ViewManager.ShowGainItemPopup(category, reward, dup, dupReward, dupC, true, (Popup.CallBackIndex ans) =>
+			ViewManager.ShowGainItemPopup(category, reward, dup, dupReward, dupCurrency, true, (Popup.CallBackIndex ans) =>
 			{
 				this.SoundManager.PlayGachaIntroBgm();
 				UpdateGachaUI();

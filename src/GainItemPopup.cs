@@ -138,9 +138,9 @@ public class GainItemPopup : Popup
         {
             // Hide every effect row and rating star first; each branch below re-enables only what
             // the item uses.
-            foreach (var x in DetailEffectComponents)
+            foreach (var detailEffect in DetailEffectComponents)
             {
-                x.gameObject.SetActive(false);
+                detailEffect.gameObject.SetActive(false);
             }
 
             foreach (var starImage in ImageStar)
@@ -191,7 +191,7 @@ public class GainItemPopup : Popup
 
             // Defaults used when the category is unknown or the data lookup returns null:
             // Capitalist styling, empty name and description keys, and zero stars.
-            CollectionType type2 = CollectionType.Capitalist;
+            CollectionType collectionType = CollectionType.Capitalist;
             string nameKey = string.Empty;
             string descriptionKey = string.Empty;
             DecorationContainer.gameObject.SetActive(false);
@@ -209,21 +209,21 @@ public class GainItemPopup : Popup
                         ICharacterData chartacterData = UserDataService.GetCharacterService().GetCharacterData(gainId);
                         if (chartacterData != null)
                         {
-                            type2 = chartacterData.CollectionType;
+                            collectionType = chartacterData.CollectionType;
                             nameKey = string.Format("Characters_CharacterName_{0}", gainId);
                             descriptionKey = string.Format("Characters_CharacterDescription_{0}", gainId);
                             star = chartacterData.NumOfStar;
 
                             // Characters fill only the first effect row; collection types other
                             // than Citizen and Capitalist show no effect.
-                            if (type2 == CollectionType.Citizen)
+                            if (collectionType == CollectionType.Citizen)
                             {
-                                string treasuryEffectName = UserDataService.GetTranslatedText("UI_CollectionEffect_StructurePopulation"); // Popluation
-                                string treasuryEffectValue = "<color=#33AC0F>+ " + UserDataService.GeneralConfig.BasePopulation + "</color>";
-                                DetailEffectComponents[0].Init(ViewManager.GetUIAtlas().GetSprite("icon_population_small"), treasuryEffectName, treasuryEffectValue);
+                                string populationEffectName = UserDataService.GetTranslatedText("UI_CollectionEffect_StructurePopulation"); // Popluation
+                                string populationEffectValue = "<color=#33AC0F>+ " + UserDataService.GeneralConfig.BasePopulation + "</color>";
+                                DetailEffectComponents[0].Init(ViewManager.GetUIAtlas().GetSprite("icon_population_small"), populationEffectName, populationEffectValue);
                                 DetailEffectComponents[0].gameObject.SetActive(true);
                             }
-                            else if (type2 == CollectionType.Capitalist)
+                            else if (collectionType == CollectionType.Capitalist)
                             {
                                 string treasuryEffectName = UserDataService.GetTranslatedText("UI_DecisionResult_Capitalist");
                                 string treasuryEffectValue = "<color=#33AC0F>+ " + UserDataService.GeneralConfig.BaseTreasury + "</color>";
@@ -238,14 +238,14 @@ public class GainItemPopup : Popup
                         IDecorationData DecorationData = UserDataService.GetDecorationService().GetDecorationData(gainId);
                         if (DecorationData != null)
                         {
-                            type2 = DecorationData.CollectionType;
+                            collectionType = DecorationData.CollectionType;
                             nameKey = string.Format("Decoration_DecorationName_{0}", gainId);
                             descriptionKey = string.Format("Decoration_DecoratoinDescription_{0}", gainId);
 
                             DecorationContainer.gameObject.SetActive(true);
                             // Floor decorations use a static thumbnail; the others are drawn by
                             // DecorationContainer from the selected id in its idle animation.
-                            if (type2 == CollectionType.Floor)
+                            if (collectionType == CollectionType.Floor)
                             {
                                 ImageIcon.sprite = ViewManager.GetThumbnailAtlas().GetSprite(DecorationData.CollectionBigIconName);
                                 ImageIcon.SetNativeSize();
@@ -297,7 +297,7 @@ public class GainItemPopup : Popup
                         IStructureData structureData = UserDataService.GetStructureService().GetStructureData(gainId);
                         if (structureData != null)
                         {
-                            type2 = structureData.CollectionType;
+                            collectionType = structureData.CollectionType;
                             nameKey = string.Format("Structure_StructureName_{0}", gainId);
                             descriptionKey = string.Format("Structure_StructureDescription_{0}", gainId);
 
@@ -345,19 +345,19 @@ public class GainItemPopup : Popup
             }
 
             string categoryTag;
-            string categoryName;
+            string newItemTemplate;
             // The "new" banner gets the category from the UI_GachaTag_ key for the collection
             // type, replacing [CATEGORY] in the template.
             if (!isDup)
             {
-                categoryTag = string.Format("UI_GachaTag_{0}", type2.ToString());
-                categoryName = UserDataService.GetTranslatedText(GachaNewString);
-                TextNewGain.text = categoryName.Replace("[CATEGORY]", UserDataService.GetTranslatedText(categoryTag));
+                categoryTag = string.Format("UI_GachaTag_{0}", collectionType.ToString());
+                newItemTemplate = UserDataService.GetTranslatedText(GachaNewString);
+                TextNewGain.text = newItemTemplate.Replace("[CATEGORY]", UserDataService.GetTranslatedText(categoryTag));
             }
 
             foreach (GachaUIConfig config in UIConfig)
             {
-                if (config.Type == type2)
+                if (config.Type == collectionType)
                 {
                     ImageHeaderBar.sprite = config.ImageHeaderBg;
                     TextName.GetComponent<Outline>().effectColor = config.TextNameOutlineColor;

@@ -110,36 +110,36 @@ public class MainGameView : DefaultView
             // every handler twice.
             this.ClearDisposables();
 
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerGameFinish, OnTriggerGameFinish));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerEmergencyState, OnEmergencyStateTriggered));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IClimateStatus, SeasonEnum>(GameStateService.ClimateStatus, () => GameStateService.ClimateStatus.CurrentSeason, OnSeasonChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IPopulationStatus, long>(GameStateService.PopulationStatus, () => GameStateService.PopulationStatus.Population, OnPopulationChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<ITreasuryStatus, long>(GameStateService.TreasuryStatus, () => GameStateService.TreasuryStatus.Treasury, OnTreasuryChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IPopulationStatus, float>(GameStateService.PopulationStatus, () => GameStateService.PopulationStatus.Growth, OnGrowthChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<ICarbonStatus, long>(GameStateService.CarbonStatus, () => GameStateService.CarbonStatus.CarbonEmission, OnCarbonEmissionChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IDateTimeStatus, int>(GameStateService.DateTimeStatus, () => GameStateService.DateTimeStatus.ElapsedMonths, OnMonthChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerOverPopState, OnOverPopStateTriggered));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerOverPopDeductionEffect, OnOverPopDeductionTriggered));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerCarbonGrowthDeductionEffect, OnCarbonGrowthDeductionTriggered));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerPetFartCarbon, OnTriggerPetCarbonEffect));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerPetEmitTreasury, OnTriggerPetTreasuryEffect));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerDecoEmitTreasury, OnTriggerDecorationTreasuryEffect));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerDecoEmitCarbon, OnTriggerDecorationCarbonEffect));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerHelpPanel, OnTriggerHelpPanel));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IDecorationService, int>(DecorationService, () => DecorationService.FloorSelected, OnFloorChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerBuildPanel, OnBuildPanelTriggered));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerRevertCarbon, OnRevertCarbonTriggered));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerScientistPenalty, OnTriggerScientistPenalty));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerCitizenPenalty, OnTriggerCitizenPenalty));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, long>(GameStateService, () => GameStateService.TriggerCapitalistPenalty, OnTriggerCapitalistPenalty));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IRewardService, long>(RewardService, () => RewardService.NextRewardTargetPopulation, OnNextRewardTargetPopulationReached));
-            AddDisposable(PropertyWeakSubscription.Subscribe<IGameStateService, bool>(GameStateService, () => GameStateService.TriggerGameStart, OnNewGameStarted));
-            AddDisposable(PropertyWeakSubscription.Subscribe<ICharacterSelected, bool>(CharacterService.ScientistSelected, () => CharacterService.ScientistSelected.TriggerAnimation, CharacterAnimationChange));
-            AddDisposable(PropertyWeakSubscription.Subscribe<ICharacterSelected, bool>(CharacterService.CapitalistSelected, () => CharacterService.CapitalistSelected.TriggerAnimation, CharacterAnimationChange));
-            AddDisposable(PropertyWeakSubscription.Subscribe<ICharacterSelected, bool>(CharacterService.CitizenSelected, () => CharacterService.CitizenSelected.TriggerAnimation, CharacterAnimationChange));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerGameFinish, OnTriggerGameFinish));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerEmergencyState, OnEmergencyStateTriggered));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService.ClimateStatus, () => GameStateService.ClimateStatus.CurrentSeason, OnSeasonChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService.PopulationStatus, () => GameStateService.PopulationStatus.Population, OnPopulationChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService.TreasuryStatus, () => GameStateService.TreasuryStatus.Treasury, OnTreasuryChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService.PopulationStatus, () => GameStateService.PopulationStatus.Growth, OnGrowthChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService.CarbonStatus, () => GameStateService.CarbonStatus.CarbonEmission, OnCarbonEmissionChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService.DateTimeStatus, () => GameStateService.DateTimeStatus.ElapsedMonths, OnMonthChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerOverPopState, OnOverPopStateTriggered));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerOverPopDeductionEffect, OnOverPopDeductionTriggered));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerCarbonGrowthDeductionEffect, OnCarbonGrowthDeductionTriggered));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerPetFartCarbon, OnTriggerPetCarbonEffect));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerPetEmitTreasury, OnTriggerPetTreasuryEffect));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerDecoEmitTreasury, OnTriggerDecorationTreasuryEffect));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerDecoEmitCarbon, OnTriggerDecorationCarbonEffect));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerHelpPanel, OnTriggerHelpPanel));
+            AddDisposable(PropertyWeakSubscription.Subscribe(DecorationService, () => DecorationService.FloorSelected, OnFloorChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerBuildPanel, OnBuildPanelTriggered));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerRevertCarbon, OnRevertCarbonTriggered));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerScientistPenalty, OnTriggerScientistPenalty));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerCitizenPenalty, OnTriggerCitizenPenalty));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerCapitalistPenalty, OnTriggerCapitalistPenalty));
+            AddDisposable(PropertyWeakSubscription.Subscribe(RewardService, () => RewardService.NextRewardTargetPopulation, OnNextRewardTargetPopulationReached));
+            AddDisposable(PropertyWeakSubscription.Subscribe(GameStateService, () => GameStateService.TriggerGameStart, OnNewGameStarted));
+            AddDisposable(PropertyWeakSubscription.Subscribe(CharacterService.ScientistSelected, () => CharacterService.ScientistSelected.TriggerAnimation, CharacterAnimationChange));
+            AddDisposable(PropertyWeakSubscription.Subscribe(CharacterService.CapitalistSelected, () => CharacterService.CapitalistSelected.TriggerAnimation, CharacterAnimationChange));
+            AddDisposable(PropertyWeakSubscription.Subscribe(CharacterService.CitizenSelected, () => CharacterService.CitizenSelected.TriggerAnimation, CharacterAnimationChange));
             // Subscribes to the pause flag so the input blocker follows pause and resume.
-            AddDisposable(PropertyWeakSubscription.Subscribe<IUserDataService, bool>(UserDataService, () => UserDataService.IsPaused, OnPauseStateChanged));
-            AddDisposable(PropertyWeakSubscription.Subscribe<ISaveService, bool>(SaveService, () => SaveService.TriggerResume, OnResumeGameFromSave));
+            AddDisposable(PropertyWeakSubscription.Subscribe(UserDataService, () => UserDataService.IsPaused, OnPauseStateChanged));
+            AddDisposable(PropertyWeakSubscription.Subscribe(SaveService, () => SaveService.TriggerResume, OnResumeGameFromSave));
 
             // Calls each handler once by hand so the HUD shows the current state straight away
             // instead of waiting for the first property change.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using RED.Service;
 using RED.Models;
-using static RED.Models.Season;
 using Melsatra;
 using DG.Tweening;
 

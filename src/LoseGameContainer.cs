@@ -24,8 +24,8 @@ public class LoseGameContainer : MonoBehaviour
     public Text TextSubtitle;
     public Outline TextOutlineTitle;
 
-    private Sequence _sequence1;
-    private Sequence _sequence2;
+    private Sequence _introSequence;
+    private Sequence _barSlideSequence;
 
     [Header("Losetype valueds")]
     public Color TextColorPopulationZero;
@@ -74,44 +74,44 @@ public class LoseGameContainer : MonoBehaviour
         StopEffect();
         ImageBar1.rectTransform.localPosition = _imageBar1StartPosition;
 
-        // Sequence 1
-        _sequence1 = DOTween.Sequence();
-        _sequence1.SetEase(Ease.Linear);
+        // Intro sequence
+        _introSequence = DOTween.Sequence();
+        _introSequence.SetEase(Ease.Linear);
         if (ImageDimBg != null)
         {
             // Zero-length tweens at time 0 set the starting state, so every replay begins hidden
             // regardless of where the last one ended.
-            _sequence1.Insert(0f, ImageDimBg.DOFade(0f, 0f).SetEase(Ease.Linear));
+            _introSequence.Insert(0f, ImageDimBg.DOFade(0f, 0f).SetEase(Ease.Linear));
         }
-        _sequence1.Insert(0f, TextTitle.DOFade(0f, 0f).SetEase(Ease.Linear));
-        _sequence1.Insert(0f, TextTitleShadow.DOFade(0f, 0f).SetEase(Ease.Linear));
-        _sequence1.Insert(0f, TextSubtitle.DOFade(0f, 0f).SetEase(Ease.Linear));
-        _sequence1.Insert(0f, ImageBar1.DOFade(0f, 0f).SetEase(Ease.Linear));
-        _sequence1.Insert(0f, ImageBar2.DOFade(0f, 0f).SetEase(Ease.Linear));
-        _sequence1.Insert(0f, ImageBar2.rectTransform.DOScaleY(1.2f, 0f).SetEase(Ease.Linear));
-        SetTitleTextEffect(_sequence1, _textTitleStartPosition, TextTitle);
+        _introSequence.Insert(0f, TextTitle.DOFade(0f, 0f).SetEase(Ease.Linear));
+        _introSequence.Insert(0f, TextTitleShadow.DOFade(0f, 0f).SetEase(Ease.Linear));
+        _introSequence.Insert(0f, TextSubtitle.DOFade(0f, 0f).SetEase(Ease.Linear));
+        _introSequence.Insert(0f, ImageBar1.DOFade(0f, 0f).SetEase(Ease.Linear));
+        _introSequence.Insert(0f, ImageBar2.DOFade(0f, 0f).SetEase(Ease.Linear));
+        _introSequence.Insert(0f, ImageBar2.rectTransform.DOScaleY(1.2f, 0f).SetEase(Ease.Linear));
+        SetTitleTextEffect(_introSequence, _textTitleStartPosition, TextTitle);
         // The shadow copy runs the same effect 7 units lower, so it stays offset under the title.
-        SetTitleTextEffect(_sequence1, (_textTitleStartPosition - new Vector3(0, 7, 0)), TextTitleShadow);
+        SetTitleTextEffect(_introSequence, (_textTitleStartPosition - new Vector3(0, 7, 0)), TextTitleShadow);
         if (ImageDimBg != null)
         {
             // Starting at 0.01 instead of 0 keeps this fade apart from the zero-length hide
             // inserted at the same instant.
-            _sequence1.Insert(0.01f, ImageDimBg.DOFade(1f, 2f).SetEase(Ease.Linear));
+            _introSequence.Insert(0.01f, ImageDimBg.DOFade(1f, 2f).SetEase(Ease.Linear));
         }
-        _sequence1.Insert((18f * FRAME_SEC), TextSubtitle.DOFade(1f, (15f * FRAME_SEC)).SetEase(Ease.Linear));
-        _sequence1.Insert((10 * FRAME_SEC), ImageBar1.DOFade(1f, (20f * FRAME_SEC)).SetEase(Ease.Linear));
-        _sequence1.Insert((5 * FRAME_SEC), ImageBar2.DOFade(1f, (25f * FRAME_SEC)).SetEase(Ease.Linear));
-        _sequence1.Insert((5 * FRAME_SEC), ImageBar2.rectTransform.DOScaleY(1f, (15f * FRAME_SEC)).SetEase(Ease.Linear));
-        _sequence1.Play();
+        _introSequence.Insert((18f * FRAME_SEC), TextSubtitle.DOFade(1f, (15f * FRAME_SEC)).SetEase(Ease.Linear));
+        _introSequence.Insert((10 * FRAME_SEC), ImageBar1.DOFade(1f, (20f * FRAME_SEC)).SetEase(Ease.Linear));
+        _introSequence.Insert((5 * FRAME_SEC), ImageBar2.DOFade(1f, (25f * FRAME_SEC)).SetEase(Ease.Linear));
+        _introSequence.Insert((5 * FRAME_SEC), ImageBar2.rectTransform.DOScaleY(1f, (15f * FRAME_SEC)).SetEase(Ease.Linear));
+        _introSequence.Play();
 
-        // Sequence 2
-        _sequence2 = DOTween.Sequence();
+        // Bar slide sequence
+        _barSlideSequence = DOTween.Sequence();
         // Each loop snaps the bar to x 0 then slides it to 42 over half a second; 12 loops run
         // about 6.1 seconds, then it stops at 42.
-        _sequence2.Append(ImageBar1.transform.DOLocalMoveX(0f, 0.01f).SetEase(Ease.Linear));
-        _sequence2.Append(ImageBar1.transform.DOLocalMoveX(42f, (1f/2f)).SetEase(Ease.Linear));
-        _sequence2.SetLoops(12, LoopType.Restart);
-        _sequence2.Play();
+        _barSlideSequence.Append(ImageBar1.transform.DOLocalMoveX(0f, 0.01f).SetEase(Ease.Linear));
+        _barSlideSequence.Append(ImageBar1.transform.DOLocalMoveX(42f, (1f/2f)).SetEase(Ease.Linear));
+        _barSlideSequence.SetLoops(12, LoopType.Restart);
+        _barSlideSequence.Play();
     }
 
     /// <summary>
@@ -137,13 +137,13 @@ public class LoseGameContainer : MonoBehaviour
 
     public void StopEffect()
     {
-        if (_sequence1 != null)
+        if (_introSequence != null)
         {
-            _sequence1.Kill(true);
+            _introSequence.Kill(true);
         }
-        if (_sequence2 != null)
+        if (_barSlideSequence != null)
         {
-            _sequence2.Kill(true);
+            _barSlideSequence.Kill(true);
         }
     }
 }

@@ -98,9 +98,9 @@ public class PurchasePopup : Popup
             if (success)
             {
                 this.TextTitle.color = this.ColorSuccess;
-                this.TextTitle.text = UserDataService.GetTranslatedText("UI_PurcharePopup_SuccessTitle");
+                this.TextTitle.text = UserDataService.GetTranslatedText(UISuccessTitleText);
                 // Remove-ad products use their own description; others substitute [AMOUNT].
-                string ori = (store.ProductType != "RemoveAd") ? UserDataService.GetTranslatedText("UI_PurcharePopup_SuccessDesc") : UserDataService.GetTranslatedText("UI_PurcharePopup_RemoveAdSuccessDesc");
+                string ori = (store.ProductType != "RemoveAd") ? UserDataService.GetTranslatedText(UISuccessText) : UserDataService.GetTranslatedText(UIRemoveAdSuccessText);
                 // For bundles only the first Gem entry fills [AMOUNT]; a bundle without gems
                 // leaves the previous description text unchanged.
                 if (store.IsBundle())
@@ -122,35 +122,34 @@ public class PurchasePopup : Popup
                 this._rewardSeq = DOTween.Sequence();
                 // Incremental loops add 90 degrees each second, so the glow turns continuously, a
                 // full turn every 4 s.
-                this._rewardSeq.Append(this.ImageRewardGlow.rectTransform.DOLocalRotate(new Vector3(0f, 0f, 90f), 1f, RotateMode.Fast).SetEase<Tweener>(Ease.Linear));
-                this._rewardSeq.SetLoops<Sequence>(-1, LoopType.Incremental);
-                this._rewardSeq.Play<Sequence>();
+                this._rewardSeq.Append(this.ImageRewardGlow.rectTransform.DOLocalRotate(new Vector3(0f, 0f, 90f), 1f, RotateMode.Fast).SetEase(Ease.Linear));
+                this._rewardSeq.SetLoops(-1, LoopType.Incremental);
+                this._rewardSeq.Play();
                 this._starSeq = DOTween.Sequence();
                 for (int j = 0; j < this.ImageStar.Length; j++)
                 {
-                    float num2 = (j >= this.StarAnimationStartFrames.Length) ? this.StarAnimationStartFrames[0] : this.StarAnimationStartFrames[j];
-                    REDAnimation.AnimateStar(this._starSeq, num2 * FRAME_SEC, this.ImageStar[j], this.StarFadeFrames, this.StarScaleFrames);
+                    float startFrame = (j >= this.StarAnimationStartFrames.Length) ? this.StarAnimationStartFrames[0] : this.StarAnimationStartFrames[j];
+                    REDAnimation.AnimateStar(this._starSeq, startFrame * FRAME_SEC, this.ImageStar[j], this.StarFadeFrames, this.StarScaleFrames);
                 }
-                this._starSeq.SetLoops<Sequence>(-1);
-                this._starSeq.Play<Sequence>();
-                bool flag = (bool) param[InGameKey];
-                if (flag)
+                this._starSeq.SetLoops(-1);
+                this._starSeq.Play();
+                if ((bool) param[InGameKey])
                 {
-                    this.ImageBg.rectTransform.localPosition = new Vector3(this.ImageBg.rectTransform.localPosition.x, -40f, this.ImageBg.rectTransform.localPosition.z);
+                    this.ImageBg.rectTransform.localPosition = new Vector3(this.ImageBg.rectTransform.localPosition.x, InGameY, this.ImageBg.rectTransform.localPosition.z);
                 }
                 else
                 {
-                    this.ImageBg.rectTransform.localPosition = new Vector3(this.ImageBg.rectTransform.localPosition.x, -99f, this.ImageBg.rectTransform.localPosition.z);
+                    this.ImageBg.rectTransform.localPosition = new Vector3(this.ImageBg.rectTransform.localPosition.x, NormalY, this.ImageBg.rectTransform.localPosition.z);
                 }
                 this.SoundManager.PlayCollectGem();
                 this.UIAnimationSuccess.PlayShowAnimation(null, 0f);
             }
             else
             {
-                this.ImageBg.rectTransform.localPosition = new Vector3(this.ImageBg.rectTransform.localPosition.x, -99f, this.ImageBg.rectTransform.localPosition.z);
+                this.ImageBg.rectTransform.localPosition = new Vector3(this.ImageBg.rectTransform.localPosition.x, NormalY, this.ImageBg.rectTransform.localPosition.z);
                 this.TextTitle.color = this.ColorFail;
-                this.TextTitle.text = UserDataService.GetTranslatedText("UI_PurcharePopup_FailTitle");
-                this.TextDesc.text = UserDataService.GetTranslatedText("UI_PurcharePopup_FailDesc");
+                this.TextTitle.text = UserDataService.GetTranslatedText(UIFailTitleText);
+                this.TextDesc.text = UserDataService.GetTranslatedText(UIFailText);
                 // Sequences are only dropped, not killed, in the failure branch.
                 this._rewardSeq = null;
                 this._starSeq = null;

@@ -32,8 +32,8 @@ public class NoCoinWatchVideoPopup : Popup
         // Both "ZH" and "CH" get the larger sizes (33 and 24) instead of 30 and 20.
         if (language == "ZH" || language == "CH")
         {
-            this.TextTitle.fontSize = 0x21;
-            this.TextDescription.fontSize = 0x18;
+            this.TextTitle.fontSize = 33;
+            this.TextDescription.fontSize = 24;
         }
         else
         {

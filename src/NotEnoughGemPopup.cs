@@ -40,17 +40,16 @@ public class NotEnoughGemPopup : StorePanelView
         }
         if (param.ContainsKey("show_block"))
         {
-            bool show = (bool) param["show_block"];
-            this.ShowBlock(show);
+            this.ShowBlock((bool) param["show_block"]);
         }
         else
         {
             this.ShowBlock(false);
         }
         // Forwarded to the purchase result popup to choose its vertical placement.
-        if (param.ContainsKey("InGameKey"))
+        if (param.ContainsKey(InGameKey))
         {
-            this._isInGame = (bool) param["InGameKey"];
+            this._isInGame = (bool) param[InGameKey];
         }
         this.UIAnimation.PlayShowAnimation(null, 0f);
     }
@@ -87,12 +86,12 @@ public class NotEnoughGemPopup : StorePanelView
             // Both callbacks are copied and cleared before invoking, so a second close or a
             // reentrant call cannot fire them twice.
             Action<Action, DefaultView> cb = this._toViewManagerCB;
-            Action action = this._realCB;
+            Action realCB = this._realCB;
             this._toViewManagerCB = null;
             this._realCB = null;
             if (cb != null)
             {
-                cb(action, this);
+                cb(realCB, this);
             }
         }
     }

@@ -41,11 +41,11 @@ public class OtherGamesPopup : Popup
             this.Buttons[i].localScale = Vector3.one;
             // Grow to 1.05 over 0 to 0.5 s, shrink back to 1 over 0.5 to 1 s, giving a one-second
             // pulse repeated forever.
-            this._sequence.Insert(0f, this.Buttons[i].DOScale(1.05f, 0.5f).SetEase<Tweener>(Ease.Linear));
-            this._sequence.Insert(0.5f, this.Buttons[i].DOScale(1f, 0.5f).SetEase<Tweener>(Ease.Linear));
+            this._sequence.Insert(0f, this.Buttons[i].DOScale(1.05f, 0.5f).SetEase(Ease.Linear));
+            this._sequence.Insert(0.5f, this.Buttons[i].DOScale(1f, 0.5f).SetEase(Ease.Linear));
         }
-        this._sequence.SetLoops<Sequence>(-1, LoopType.Restart);
-        this._sequence.Play<Sequence>();
+        this._sequence.SetLoops(-1, LoopType.Restart);
+        this._sequence.Play();
     }
 
     public override void OnLeaveView()

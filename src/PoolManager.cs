@@ -36,8 +36,7 @@ public class PoolManager : MonoBehaviour
             CacheContainer.transform.localScale = Vector3.one;
         }
         
-        var arr = CacheDataInfoArr;
-        foreach (var cdi in arr)
+        foreach (var cdi in CacheDataInfoArr)
         {
             if (cdi.Prefab != null)
             {

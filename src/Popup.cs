@@ -30,12 +30,12 @@ public abstract class Popup : DefaultView
     protected void ClosePopup(CallBackIndex ans = CallBackIndex.None)
     {
         Action<CallBackIndex, Action<CallBackIndex>, Popup> cb = this._toViewManagerCB;
-        Action<CallBackIndex> action = this._realCB;
+        Action<CallBackIndex> realCB = this._realCB;
         this._toViewManagerCB = null;
         this._realCB = null;
         if (cb != null)
         {
-            cb(ans, action, this);
+            cb(ans, realCB, this);
         }
     }
 
@@ -48,20 +48,19 @@ public abstract class Popup : DefaultView
         base.OnEnterView(param);
         this._toViewManagerCB = null;
         this._realCB = null;
-        if (param.ContainsKey("popup_to_viewmanager"))
+        if (param.ContainsKey(PopupToViewManagerCBKey))
         {
-            this._toViewManagerCB = (Action<CallBackIndex, Action<CallBackIndex>, Popup>) param["popup_to_viewmanager"];
+            this._toViewManagerCB = (Action<CallBackIndex, Action<CallBackIndex>, Popup>) param[PopupToViewManagerCBKey];
         }
-        if (param.ContainsKey("real_call_back_key"))
+        if (param.ContainsKey(RealCBKey))
         {
-            this._realCB = (Action<CallBackIndex>) param["real_call_back_key"];
+            this._realCB = (Action<CallBackIndex>) param[RealCBKey];
         }
         // The backdrop dims to alpha 0.3 only when requested; otherwise it is fully transparent
         // but keeps its colour.
-        if (param.ContainsKey("show_block"))
+        if (param.ContainsKey(ShowBlockKey))
         {
-            bool show = (bool) param["show_block"];
-            this.ShowBlock(show);
+            this.ShowBlock((bool) param[ShowBlockKey]);
         }
         else
         {

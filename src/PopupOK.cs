@@ -14,8 +14,8 @@ public class PopupOK : Popup
     public override void ShowPopup(Dictionary<string, object> param)
     {
         // Missing keys fall back to placeholder text, which shows up visibly on screen.
-        this.TextTitle.text = !param.ContainsKey("title_key") ? "Title" : param["title_key"].ToString();
-        this.TextDesc.text = !param.ContainsKey("desc_key") ? "Desc Desc Desc" : param["desc_key"].ToString();
+        this.TextTitle.text = !param.ContainsKey(TitleKey) ? "Title" : param[TitleKey].ToString();
+        this.TextDesc.text = !param.ContainsKey(DescKey) ? "Desc Desc Desc" : param[DescKey].ToString();
         this.UIAnimation.PlayShowAnimation(null, 0f);
     }
 

@@ -21,16 +21,16 @@ public class PopupYesNo : Popup
 
     public override void ShowPopup(Dictionary<string, object> param)
     {
-        this.TextTitle.text = !param.ContainsKey("title_key") ? "Title" : param["title_key"].ToString();
-        this.TextDesc.text = !param.ContainsKey("desc_key") ? "Desc Desc Desc" : param["desc_key"].ToString();
+        this.TextTitle.text = !param.ContainsKey(TitleKey) ? "Title" : param[TitleKey].ToString();
+        this.TextDesc.text = !param.ContainsKey(DescKey) ? "Desc Desc Desc" : param[DescKey].ToString();
         // Unboxing requires the stored value to be an int; a long or string here throws.
-        this._gemCost = !param.ContainsKey("gem_cost_key") ? 0 : ((int) param["gem_cost_key"]);
+        this._gemCost = !param.ContainsKey(GemCostKey) ? 0 : ((int) param[GemCostKey]);
         // A positive cost replaces the Yes label with the cost; zero or negative keeps the plain
         // label.
         if (this._gemCost > 0)
         {
             // Key presence was checked above, so the "0" fallback is never reached here.
-            this.TextGemCost.text = !param.ContainsKey("gem_cost_key") ? "0" : param["gem_cost_key"].ToString();
+            this.TextGemCost.text = !param.ContainsKey(GemCostKey) ? "0" : param[GemCostKey].ToString();
             this.TextGemCost.gameObject.SetActive(true);
             this.TextOk.gameObject.SetActive(false);
             // With too few gems Yes is greyed and its press animation disabled, yet it stays

@@ -128,8 +128,8 @@ public class PurchasePopup : Popup
                 this._starSeq = DOTween.Sequence();
                 for (int j = 0; j < this.ImageStar.Length; j++)
                 {
-                    float startFrame = (j >= this.StarAnimationStartFrames.Length) ? this.StarAnimationStartFrames[0] : this.StarAnimationStartFrames[j];
-                    REDAnimation.AnimateStar(this._starSeq, startFrame * FRAME_SEC, this.ImageStar[j], this.StarFadeFrames, this.StarScaleFrames);
+                    float animationStartFrame = (j >= this.StarAnimationStartFrames.Length) ? this.StarAnimationStartFrames[0] : this.StarAnimationStartFrames[j];
+                    REDAnimation.AnimateStar(this._starSeq, animationStartFrame * FRAME_SEC, this.ImageStar[j], this.StarFadeFrames, this.StarScaleFrames);
                 }
                 this._starSeq.SetLoops(-1);
                 this._starSeq.Play();

@@ -40,9 +40,9 @@ public class SettingView : DefaultView
 		}
 		for (int j = 0; j < CheatButton.Length; ++j)
 		{
-			Button b = CheatButton[j];
+			Button cheatButton = CheatButton[j];
 			// Test buttons are visible only when the current application details enable cheats.
-			b.gameObject.SetActive (REDApplicationDetails.CurrentDetails.EnableCheat);
+			cheatButton.gameObject.SetActive (REDApplicationDetails.CurrentDetails.EnableCheat);
 		}
 		DebugManager = UserDataService.GetDebugManager();
 	}

@@ -337,9 +337,9 @@ public class StartMenuView : DefaultView
 	/// </summary>
 	void SetBtnActive(BtnType t)
     {
-		foreach (var i in BtnInfos)
+		foreach (var btnInfo in BtnInfos)
         {
-            i.SetActive(i.Type == t);
+            btnInfo.SetActive(btnInfo.Type == t);
         }
     }
 

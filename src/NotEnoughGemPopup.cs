@@ -30,17 +30,17 @@ public class NotEnoughGemPopup : StorePanelView
         this._realCB = null;
         this._isInGame = false;
         // param is dereferenced without a null check even though it defaults to null.
-        if (param.ContainsKey("popup_to_viewmanager"))
+        if (param.ContainsKey(Popup.PopupToViewManagerCBKey))
         {
-            this._toViewManagerCB = (Action<Action, DefaultView>) param["popup_to_viewmanager"];
+            this._toViewManagerCB = (Action<Action, DefaultView>) param[Popup.PopupToViewManagerCBKey];
         }
-        if (param.ContainsKey("real_call_back_key"))
+        if (param.ContainsKey(Popup.RealCBKey))
         {
-            this._realCB = (Action) param["real_call_back_key"];
+            this._realCB = (Action) param[Popup.RealCBKey];
         }
-        if (param.ContainsKey("show_block"))
+        if (param.ContainsKey(Popup.ShowBlockKey))
         {
-            this.ShowBlock((bool) param["show_block"]);
+            this.ShowBlock((bool) param[Popup.ShowBlockKey]);
         }
         else
         {

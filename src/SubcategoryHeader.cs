@@ -12,10 +12,10 @@ public class SubcategoryHeader : MonoBehaviour
 
     #region === For Prefab ===
     public SubcategoryHeaderInfo[] SubcategoryHeaderInfo;
-    public void Init(CollectionType type, IUserDataService userDataService, int num, int max)
+    public void Init(CollectionType type, IUserDataService userDataService, int count, int max)
     {
         // The count is always written, even when no entry matches the type.
-        TextCount.text = string.Format("{0} / {1}", num, max);
+        TextCount.text = string.Format("{0} / {1}", count, max);
 
         // Every matching entry is applied in order, so with duplicate types the last match wins;
         // with no match the icon, colour and title keep their previous values.

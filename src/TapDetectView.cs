@@ -70,10 +70,10 @@ public class TapDetectView : MonoBehaviour
     /// <summary>
     /// Tap Down
     /// </summary>
-    public void TapDown(BaseEventData bed)
+    public void TapDown(BaseEventData eventData)
     {
         var isTapFinish = true;
-        var touchData = (bed as PointerEventData);
+        var touchData = (eventData as PointerEventData);
         var touchPos = touchData.position;
 
         // Pointer ids outside 0 to AcceptFinger-1, such as negative mouse ids, are not recorded

@@ -9,8 +9,8 @@ public class TileAlert : MonoBehaviour
     /// <summary>
     /// Points the collider helper at the tile object this warning label belongs to.
     /// </summary>
-    public void SetObject(ISOTileMapObject obj)
+    public void SetObject(ISOTileMapObject tileMapObject)
     {
-        ColliderToTileMapObject.ISOTileMapObject = obj;
+        ColliderToTileMapObject.ISOTileMapObject = tileMapObject;
     }
 }

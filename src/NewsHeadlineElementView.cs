@@ -83,7 +83,7 @@ public class NewsHeadlineElementView : DisposableMono {
 
             // "{0:n0}" adds group separators and drops decimals, so 1234567 shows as "1,234,567"
             // in the current culture; the unit is looked up again on every update.
-            Text.text = TranslationService.GetTranslatedText(key).Replace(@"[AMOUNT]", string.Format("{0:n0}", UserNewsHeadline.Amount)).Replace(@"[UNIT]", TranslationService.GetTranslatedText(@"UI_Treasury_Unit"));
+            Text.text = TranslationService.GetTranslatedText(key).Replace(@"[AMOUNT]", string.Format("{0:n0}", UserNewsHeadline.Amount)).Replace(@"[UNIT]", TranslationService.GetTranslatedText(DefaultView.UITreasuryUnitKey));
         }
     }
 }

@@ -100,14 +100,14 @@ public class PurchasePopup : Popup
                 this.TextTitle.color = this.ColorSuccess;
                 this.TextTitle.text = UserDataService.GetTranslatedText(UISuccessTitleText);
                 // Remove-ad products use their own description; others substitute [AMOUNT].
-                string ori = (store.ProductType != "RemoveAd") ? UserDataService.GetTranslatedText(UISuccessText) : UserDataService.GetTranslatedText(UIRemoveAdSuccessText);
+                string ori = (store.ProductType != ProductTypeStr.RemoveAd) ? UserDataService.GetTranslatedText(UISuccessText) : UserDataService.GetTranslatedText(UIRemoveAdSuccessText);
                 // For bundles only the first Gem entry fills [AMOUNT]; a bundle without gems
                 // leaves the previous description text unchanged.
                 if (store.IsBundle())
                 {
                     for (int i = 0; i < store.BundleDetail.StoreProductBundleCount; i++)
                     {
-                        if (store.BundleDetail.GetStoreProductBundle(i).Type == "Gem")
+                        if (store.BundleDetail.GetStoreProductBundle(i).Type == BundleTypeStr.Gem)
                         {
                             this.TextDesc.text = ori.Replace("[AMOUNT]", store.BundleDetail.GetStoreProductBundle(i).Value.ToString());
                             break;

@@ -174,9 +174,9 @@ public class SettingView : DefaultView
 					// PlayerPrefs only in the upload callback, so the stored date changes only
 					// after AddDataToCloud calls back.
 					Melsatra.iCloudService.iCloudStoreData iCloudData = CommonCloudFunction.GetiCloudData("user.gamedata"); 
-					string dateStr = iCloudData.GetStringByKey("last_icloud_date");
+					string dateStr = iCloudData.GetStringByKey(CommonString.LastiCloudDate);
 					ViewManager.iCloudService.AddDataToCloud(iCloudData, result => {
-						PlayerPrefs.SetString("last_icloud_date", dateStr);
+						PlayerPrefs.SetString(CommonString.LastiCloudDate, dateStr);
 						ViewManager.ShowiCloudResultPopup(result, (ans) => {}, true);
 					});
 				}

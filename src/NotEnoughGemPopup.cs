@@ -30,27 +30,26 @@ public class NotEnoughGemPopup : StorePanelView
         this._realCB = null;
         this._isInGame = false;
         // param is dereferenced without a null check even though it defaults to null.
-        if (param.ContainsKey("popup_to_viewmanager"))
+        if (param.ContainsKey(Popup.PopupToViewManagerCBKey))
         {
-            this._toViewManagerCB = (Action<Action, DefaultView>) param["popup_to_viewmanager"];
+            this._toViewManagerCB = (Action<Action, DefaultView>) param[Popup.PopupToViewManagerCBKey];
         }
-        if (param.ContainsKey("real_call_back_key"))
+        if (param.ContainsKey(Popup.RealCBKey))
         {
-            this._realCB = (Action) param["real_call_back_key"];
+            this._realCB = (Action) param[Popup.RealCBKey];
         }
-        if (param.ContainsKey("show_block"))
+        if (param.ContainsKey(Popup.ShowBlockKey))
         {
-            bool show = (bool) param["show_block"];
-            this.ShowBlock(show);
+            this.ShowBlock((bool) param[Popup.ShowBlockKey]);
         }
         else
         {
             this.ShowBlock(false);
         }
         // Forwarded to the purchase result popup to choose its vertical placement.
-        if (param.ContainsKey("InGameKey"))
+        if (param.ContainsKey(InGameKey))
         {
-            this._isInGame = (bool) param["InGameKey"];
+            this._isInGame = (bool) param[InGameKey];
         }
         this.UIAnimation.PlayShowAnimation(null, 0f);
     }
@@ -87,12 +86,12 @@ public class NotEnoughGemPopup : StorePanelView
             // Both callbacks are copied and cleared before invoking, so a second close or a
             // reentrant call cannot fire them twice.
             Action<Action, DefaultView> cb = this._toViewManagerCB;
-            Action action = this._realCB;
+            Action realCB = this._realCB;
             this._toViewManagerCB = null;
             this._realCB = null;
             if (cb != null)
             {
-                cb(action, this);
+                cb(realCB, this);
             }
         }
     }

@@ -40,9 +40,9 @@ public class SettingView : DefaultView
 		}
 		for (int j = 0; j < CheatButton.Length; ++j)
 		{
-			Button b = CheatButton[j];
+			Button cheatButton = CheatButton[j];
 			// Test buttons are visible only when the current application details enable cheats.
-			b.gameObject.SetActive (REDApplicationDetails.CurrentDetails.EnableCheat);
+			cheatButton.gameObject.SetActive (REDApplicationDetails.CurrentDetails.EnableCheat);
 		}
 		DebugManager = UserDataService.GetDebugManager();
 	}
@@ -174,9 +174,9 @@ public class SettingView : DefaultView
 					// PlayerPrefs only in the upload callback, so the stored date changes only
 					// after AddDataToCloud calls back.
 					Melsatra.iCloudService.iCloudStoreData iCloudData = CommonCloudFunction.GetiCloudData("user.gamedata"); 
-					string dateStr = iCloudData.GetStringByKey("last_icloud_date");
+					string dateStr = iCloudData.GetStringByKey(CommonString.LastiCloudDate);
 					ViewManager.iCloudService.AddDataToCloud(iCloudData, result => {
-						PlayerPrefs.SetString("last_icloud_date", dateStr);
+						PlayerPrefs.SetString(CommonString.LastiCloudDate, dateStr);
 						ViewManager.ShowiCloudResultPopup(result, (ans) => {}, true);
 					});
 				}

@@ -59,21 +59,21 @@ public class GainServerItemPopup : Popup
             if (serverRewardItem.Type == ServerMailRewardType.Character)
             {
                 // [Name] duplicated / You acquired [Amount] gems.
-                string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupCharacter");
+                string rewardTemplate = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupCharacter");
                 string localizeNameKey = string.Format("Characters_CharacterName_{0}", serverRewardItem.OrgValue);
-                rewardName = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
+                rewardName = rewardTemplate.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
             }
             else if (serverRewardItem.Type == ServerMailRewardType.Decoration)
             {
-                string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupDecoration");
+                string rewardTemplate = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupDecoration");
                 string localizeNameKey = string.Format("Decoration_DecorationName_{0}", serverRewardItem.OrgValue);
-                rewardName = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
+                rewardName = rewardTemplate.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
             }
             else if (serverRewardItem.Type == ServerMailRewardType.Structure)
             {
-                string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupStructure");
+                string rewardTemplate = UserDataService.GetTranslatedText("UI_ServerMail_RewardDupStructure");
                 string localizeNameKey = string.Format("Structure_StructureName_{0}", serverRewardItem.OrgValue);
-                rewardName = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
+                rewardName = rewardTemplate.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
             }
 
             string rewardDecriptionLocaliztionKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDup");
@@ -89,9 +89,9 @@ public class GainServerItemPopup : Popup
             if (serverRewardItem.Type == ServerMailRewardType.Character)
             {
                 // [Name] acquired.
-                string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardCharacter");
+                string rewardTemplate = UserDataService.GetTranslatedText("UI_ServerMail_RewardCharacter");
                 string localizeNameKey = string.Format("Characters_CharacterName_{0}", serverRewardItem.OrgValue);
-                TextDesc.text = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
+                TextDesc.text = rewardTemplate.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
 
                 // A null result from this lookup throws here; the same holds for the decoration
                 // and structure lookups below.
@@ -105,9 +105,9 @@ public class GainServerItemPopup : Popup
             else if (serverRewardItem.Type == ServerMailRewardType.Decoration)
             {
                 // [Name] acquired.
-                string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardDecoration");
+                string rewardTemplate = UserDataService.GetTranslatedText("UI_ServerMail_RewardDecoration");
                 string localizeNameKey = string.Format("Decoration_DecorationName_{0}", serverRewardItem.OrgValue);
-                TextDesc.text = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
+                TextDesc.text = rewardTemplate.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
 
                 IDecorationData decorationData = UserDataService.GetDecorationService().GetDecorationData(serverRewardItem.OrgValue);
                 ImageCD.sprite = ViewManager.GetThumbnailAtlas().GetSprite(decorationData.CollectionIconName);
@@ -119,9 +119,9 @@ public class GainServerItemPopup : Popup
         {
             ImageStructureFrame.gameObject.SetActive(true);
 
-            string rewardNameLocalizeKey = UserDataService.GetTranslatedText("UI_ServerMail_RewardStructure");
+            string rewardTemplate = UserDataService.GetTranslatedText("UI_ServerMail_RewardStructure");
             string localizeNameKey = string.Format("Structure_StructureName_{0}", serverRewardItem.OrgValue);
-            TextDesc.text = rewardNameLocalizeKey.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
+            TextDesc.text = rewardTemplate.Replace("[NAME]", UserDataService.GetTranslatedText(localizeNameKey));
 
             IStructureData structureData = UserDataService.GetStructureService().GetStructureData(serverRewardItem.OrgValue);
             ImageStructure.sprite = ViewManager.GetThumbnailAtlas().GetSprite(structureData.CollectionIconName);

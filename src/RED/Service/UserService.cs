@@ -89,7 +89,7 @@ namespace RED.Service
 
         /// <summary>
         /// MIN_EFFECT_LEVEL and MAX_EFFECT_LEVEL give an effect-level range of 1 to 3 for the cheat
-        /// service.
+        /// service and the decision effect levels.
         /// </summary>
         const int MIN_EFFECT_LEVEL = 1;
         const int MAX_EFFECT_LEVEL = 3;
